@@ -1,0 +1,11 @@
+namespace ProblemsPageWPFUI.Classes
+{
+    /// <summary>
+    /// Holds exactly two members; the trailing comma adds none.
+    /// </summary>
+    public enum ProblemGroupType
+    {
+        SECURITY,
+        MAINTENANCE,
+    }
+}

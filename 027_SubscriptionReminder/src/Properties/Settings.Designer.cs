@@ -1,0 +1,24 @@
+namespace SubscriptionReminder.Properties {
+    [global::System.Configuration.SettingsProviderAttribute(typeof(@SubscriptionReminderSettingsProvider))][global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "10.0.0.0")]
+    internal sealed partial class Settings: global::System.Configuration.ApplicationSettingsBase {
+        
+        private static Settings defaultInstance = ((Settings)(global::System.Configuration.ApplicationSettingsBase.Synchronized(new Settings())));
+        
+        public static Settings Default {
+            get {
+                return defaultInstance;
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("en")]
+        [global::System.Configuration.SettingsDescriptionAttribute("Config")]
+        public string Culture {
+            get {
+                return ((string)(this["Culture"]));
+            }
+        }
+    }
+}
