@@ -6,12 +6,9 @@ using System.ComponentModel;
 
 using BELVIVEL;
 using BELVIVEL.Common;
-using BELVIVEL.Raptor;
-using BELVIVEL.DiscoverTasks;
 
 using ProgramAcceleratorUI.Classes;
 using ProgramAcceleratorUI.Properties;
-using BELVIVEL.Utilities;
 using System.Windows.Threading;
 
 namespace ProgramAcceleratorUI.Controls

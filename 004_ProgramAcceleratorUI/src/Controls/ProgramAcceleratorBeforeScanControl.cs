@@ -9,13 +9,10 @@ using System.Diagnostics.CodeAnalysis;
 
 using BELVIVEL;
 using BELVIVEL.Common;
-using BELVIVEL.Raptor;
 using BELVIVEL.Controls;
-using BELVIVEL.DiscoverTasks;
 
 using ProgramAcceleratorUI.Classes;
 using ProgramAcceleratorUI.Properties;
-using BELVIVEL.Utilities;
 using System.Windows.Threading;
 using System.Linq.Expressions;
 

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 
 using BELVIVEL;
 using BELVIVEL.Common;
-using BELVIVEL.Raptor;
 
 namespace ProgramAcceleratorUI.Controls
 {

@@ -5,8 +5,6 @@ using System.Windows.Controls;
 
 using BELVIVEL;
 using BELVIVEL.Common;
-using BELVIVEL.Raptor;
-using BELVIVEL.Utilities;
 
 using ProgramAcceleratorUI.Classes;
 using ProgramAcceleratorUI.Properties;
