@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Windows.Navigation;
 using BELVIVEL.Common;
 using BELVIVEL.Controls;
+using RegistryFixer.Settings.UI;
 
 
 namespace RegistryFixerUI
@@ -25,7 +26,7 @@ namespace RegistryFixerUI
             DataContext = _vm;
 
             //we computer group checkstate according to all registry section checkstates.
-            foreach (var section in _vm.RegistrySections)
+            foreach (RegistrySection section in _vm.RegistrySections)
             {
                 // _groups stays empty until OnLoaded, so a handler call from here can only update
                 // the scan button.
@@ -53,7 +54,7 @@ namespace RegistryFixerUI
             bool bAllIsChecked = true;
             bool bAllIsNotChecked = true;
 
-            foreach (var section in _vm.RegistrySections)
+            foreach (RegistrySection section in _vm.RegistrySections)
             {
                 if (section.IsChecked)
                     bAllIsNotChecked = false;
@@ -130,7 +131,7 @@ namespace RegistryFixerUI
                 if (_groups.Count > 0)
                     _groups[0].GroupHeaderVisible = true;
 
-                foreach (var section in _vm.RegistrySections)
+                foreach (RegistrySection section in _vm.RegistrySections)
                     section.IsCheckBoxVisible = true;
 
                 // Sections keep their previous checks, so the header and scan button are
@@ -160,7 +161,7 @@ namespace RegistryFixerUI
                 if (_groups.Count > 0)
                     _groups[0].GroupHeaderVisible = false;
 
-                foreach (var section in _vm.RegistrySections)
+                foreach (RegistrySection section in _vm.RegistrySections)
                 {
                     // Discards any advanced-mode selection.
                     section.IsChecked = true;
@@ -214,7 +215,7 @@ namespace RegistryFixerUI
         void OnGroupCheckBoxClick(object sender, RoutedEventArgs e)
         {
             bool isChecked = (bool)((CheckBox)sender).IsChecked;
-            foreach (var section in _vm.RegistrySections)
+            foreach (RegistrySection section in _vm.RegistrySections)
                 section.IsChecked = isChecked;
 
             // The scan button follows the header: all checked enables it, all cleared disables it.

@@ -21,6 +21,7 @@ using System.IO;
 using System.Reflection;
 using BELVIVEL.Common;
 using BELVIVEL.Controls;
+using ProgramAcceleratorUI.Classes;
 
 namespace RegistryFixerUI
 {
@@ -1236,6 +1237,18 @@ namespace RegistryFixerUI
                 }
             }
             return null;
+        }
+
+        /// <summary>
+        /// Highlights the clicked item (its key is the one shown or protected) and clears the others.
+        /// </summary>
+        private void OnItemMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            RegistryItem clicked = ((FrameworkElement)sender).DataContext as RegistryItem;
+            foreach (RegistryItem item in _registryItems)
+            {
+                item.BorderThick = (item == clicked) ? 1 : 0;
+            }
         }
 
 

@@ -152,13 +152,13 @@ namespace RegistryFixer.Settings.Data
 
         /// <summary>
         /// The root clears the section first so removed keys vanish. Then one entry is written per
-        /// leaf whose Status is not None.
+        /// node whose Status is not None, inner nodes included.
         /// </summary>
         public void Save()
         {
             if (IsRoot) // write ini header
                 m_oIniFile.DeleteSection(m_strIniSection);
-            else if (IsLeafNode && KeyStatus.None != Status) // write path to ini
+            else if (KeyStatus.None != Status) // write path to ini
                 m_oIniFile.Write(m_strIniSection, Path, Status.ToString());
 
             // process childs

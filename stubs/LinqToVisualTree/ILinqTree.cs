@@ -1,0 +1,12 @@
+// Stand-in for the LinqToVisualTree library's ILinqTree<T> interface (not served on NuGet), used
+// by 003 VisualTreeAdapter. Only the members the adapter implements.
+using System.Collections.Generic;
+
+namespace LinqToVisualTree
+{
+    public interface ILinqTree<T>
+    {
+        IEnumerable<T> Children();
+        T Parent { get; }
+    }
+}
