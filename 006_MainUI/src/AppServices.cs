@@ -70,16 +70,6 @@ namespace MainUI
         ImportantUpdatesNeverCheck,
     }
 
-    [Flags]
-    public enum LoadStringTransform
-    {
-        None = 0,
-        Lower = 1,
-        Upper = 2,
-        Title = 4,
-        NoShortcut = 16,
-    }
-
     /// <summary>
     /// Field order and types follow the Win32 MINMAXINFO layout; do not reorder them.
     /// </summary>

@@ -96,6 +96,7 @@ public struct INTEROP_REGISTRATIONDATA
         UpdaterUIMessageWindow,
         SubscriptionUIMessageWindow,
         TrialCountdownControl,
+        BUNDLE_SDK_APP,
     }; 
 
     public enum SubscriptionResult : UInt32
@@ -134,7 +135,52 @@ public struct INTEROP_REGISTRATIONDATA
        E_OEM_LOGIN_FAILURE = (0x80070000 + 0x52e),
        E_NOINTERNET        = (0x80070000 + 0x4c6),
 
+       // Return codes of the licence module's serial, e-mail and registration calls (SS, RC, RG).
+       S_ALREADY_INITIALIZED = 3,
+       HR_SC_NO_SERVER       = (0x80040000 + 0x201),
+       HR_SS_INVALID_SERIAL  = (0x80040000 + 0x202),
+
+       SubscriptionResult_OK                  = S_OK,
+       SubscriptionResult_EmailAccountFound   = 4,
+       SubscriptionResult_NoServer            = (0x80040000 + 0x301),
+       SubscriptionResult_AlreadyActivated    = (0x80040000 + 0x302),
+       SubscriptionResult_PendingActivation   = (0x80040000 + 0x303),
+       SubscriptionResult_InvalidEmailAddress = (0x80040000 + 0x304),
+       SubscriptionResult_InvalidSerialNumber = (0x80040000 + 0x305),
+       SubscriptionResult_PasswordMismatch    = (0x80040000 + 0x306),
+       SubscriptionResult_Expired             = (0x80040000 + 0x307),
+       SubscriptionResult_MaxActivations      = (0x80040000 + 0x308),
+       SubscriptionResult_Blacklisted         = (0x80040000 + 0x309),
+       SubscriptionResult_UnableToRegister    = (0x80040000 + 0x30a),
+
+       E_SERVER_UNAVAILABLE         = (0x80040000 + 0x401),
+       E_SERIALNUMBER_NOT_PUBLISHED = (0x80040000 + 0x402),
+       E_USER_RECORD_NOT_FOUND      = (0x80040000 + 0x403),
+       E_USER_ALREADY_EXISTS        = (0x80040000 + 0x404),
+       E_LICENSE_THRESHOLD_REACHED  = (0x80040000 + 0x405),
+       E_SERIALNUMBER_DUPLICATED    = (0x80040000 + 0x406),
+       E_WEB_REQUEST_PROTOCOL_ERROR = (0x80040000 + 0x407),
+       E_REGISTRATION_FAILED        = (0x80040000 + 0x408),
+
+       // The wizard's message cases, each the result that leads to it.
+       IDS_E_SUBSCRIPTION_INVALID_SERIAL_NUMBER = S_ALREADY_INITIALIZED,
+       IDS_E_SUBSCRIPTION_API_FAILED            = HR_SC_NO_SERVER,
+       IDS_E_SUBSCRIPTION_ACTIVATED_MAX         = SubscriptionResult_MaxActivations,
+       IDS_E_SUBSCRIPTION_PRODUCT_NOT_FOUND     = E_SERIALNUMBER_NOT_PUBLISHED,
+       IDS_E_SUBSCRIPTION_ALREADY_ACTIVATED     = E_SERIALNUMBER_DUPLICATED,
+       IDS_E_SUBSCRIPTION_INVALID_PASSWORD      = SubscriptionResult_PasswordMismatch,
+
     };
+
+    [Flags]
+    public enum LoadStringTransform
+    {
+        None = 0,
+        Lower = 1,
+        Upper = 2,
+        Title = 4,
+        NoShortcut = 16,
+    }
 
     // These need to be kept in sync with SubKeys.h and AQProduct.h
     public static class UrlType

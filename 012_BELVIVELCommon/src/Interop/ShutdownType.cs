@@ -10,8 +10,8 @@ namespace BELVIVEL.Common.Interop
       ST_LOGOFF      = 0,
       ST_SHUTDOWN    = 1,
       ST_REBOOT      = 2,
-      ST_FORCE       = 3,
-      ST_POWEROFF    = 4,
-      ST_FORCEIFHUNG = 5
+      ST_FORCE       = 4,
+      ST_POWEROFF    = 8,
+      ST_FORCEIFHUNG = 0x10
    }
 }

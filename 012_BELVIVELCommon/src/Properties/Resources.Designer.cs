@@ -234,5 +234,50 @@ namespace BELVIVEL.Common.Properties {
                 return ResourceManager.GetString("String1", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Exit.
+        /// </summary>
+        public static string IDS_EXIT {
+            get {
+                return ResourceManager.GetString("IDS_EXIT", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Skip.
+        /// </summary>
+        public static string IDS_SKIP {
+            get {
+                return ResourceManager.GetString("IDS_SKIP", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Done - Read More.
+        /// </summary>
+        public static string IDS_DONE_READMORE {
+            get {
+                return ResourceManager.GetString("IDS_DONE_READMORE", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Rescan.
+        /// </summary>
+        public static string IDS_RESCAN {
+            get {
+                return ResourceManager.GetString("IDS_RESCAN", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Fix.
+        /// </summary>
+        public static string IDS_HOME_FIX {
+            get {
+                return ResourceManager.GetString("IDS_HOME_FIX", resourceCulture);
+            }
+        }
     }
 }

@@ -4,7 +4,7 @@ using System.Diagnostics;
 using System.Threading;
 using System.Windows.Input;
 
-namespace UpdaterUI
+namespace BELVIVEL.Common
 {
     // The following strings are replaced in every URL read from the configuration before it is used.
     // %COMPANY%, %SERIAL%, %CULTURE%, %FLAVOR%, and %PRODUCT%
@@ -15,6 +15,8 @@ namespace UpdaterUI
         /// The command parameter is the URL key from the [URL] section.
         /// </summary>
         public static readonly RoutedCommand LaunchUrl = new RoutedCommand("LAUNCHURL", typeof(Url));
+
+        public static string Purchase => GetUrl(UrlType.Renewal);
 
         public static void BindCommandToWindow(System.Windows.Window window)
         {
