@@ -1,7 +1,6 @@
-using AQUtilLib;
 using Ionic.Zip;
 using Microsoft.Win32;
-using PropertyManagerTypes;
+using static EltaLin.Classes.PropertyManagerTypes;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -404,6 +403,7 @@ namespace EltaLin.Classes
                 }
 
                 // Copy the data file if it does not exists
+                Directory.CreateDirectory(_AppDataDirectory);
                 if (!File.Exists(Path.Combine(_AppDataDirectory, @"ProcessDatabaseSQLite.db")))
                     File.Copy(Path.Combine(_CurrentDirectory, @"DatabaseSQLite\ProcessDatabaseSQLite.db"), Path.Combine(_AppDataDirectory, @"ProcessDatabaseSQLite.db"));
 
@@ -472,9 +472,7 @@ namespace EltaLin.Classes
                 if (BELVIVEL.Common.Config.GetValue<bool>("CONFIG", "PortableFirewall", true))
                 {
                     // Services {MxFw*}
-                    op = new EltaLinOperation("Stopping firewall services", "StartNetDefense", new object[] { Directory.GetCurrentDirectory(), true, true }, typeof(FirewallUtilities));
-                    // The arguments match the ones used to install the firewall services during
-                    // startup, and they run under a "Stopping" message.
+                    op = new EltaLinOperation("Stopping firewall services", "StartNetDefense", new object[] { Directory.GetCurrentDirectory(), false, true }, typeof(FirewallUtilities));
                     _SetupOperations.Add(op);
 
                     // Kernel drivers, must be powered on with admin rights
@@ -962,6 +960,7 @@ namespace EltaLin.Classes
         private void QueueFinalCleanup()
         {
             EltaLinOperation op = new EltaLinOperation("Removing temporary files", "FinalCleanup", new object[] { });
+            _SetupOperations.Add(op);
         }
 
         // This function registers shell extension modules which are not listed in RegisteredFiles.xml
