@@ -69,7 +69,7 @@ namespace InAppMessage
 			// is shutdown.
 			Application.Current.Dispatcher.Invoke(new Action(() =>
 				{
-					Ad = (AdMessage)retrievedMessage;
+					Ad = retrievedMessage as AdMessage;
 
 					if (null != Ad)
 					{
