@@ -88,6 +88,7 @@ namespace SOLLATRA
             // KeepAlive keeps this page instance in the navigation journal, so going back from the
             // settings page returns to the same tab state instead of a new page.
             this.KeepAlive= true;
+            this.buttonOverview.IsChecked = true;
         }
 
         /// <summary>
@@ -119,7 +120,7 @@ namespace SOLLATRA
         {
             // From the start state, Done leaves the tool, so history is saved first. From any
             // other state it only resets the scan state and returns to the overview start page.
-            if (MainViewModel.MainVM.State == MainViewModel.OverviewState.Start)
+            if (MainViewModel.MainVM.State == MainViewModel.OverviewState.Waiting)
             {
                 this.Save();
                 if (SOLLATRAUtilities.IsStandaloneVertion)
@@ -198,14 +199,14 @@ namespace SOLLATRA
                 }
                 else if
                 //If there is junk file or webfile . return to OverviewResult
-                (MainViewModel.MainVM.SectionVisibilityJunkFiles == SectionVisibility.SeverlFiles ||
-                    MainViewModel.MainVM.SectionVisibilityWebFiles == SectionVisibility.SeverlFiles)
+                (MainViewModel.MainVM.SectionVisibilityJunkFiles == Visibility.Visible ||
+                    MainViewModel.MainVM.SectionVisibilityWebFiles == Visibility.Visible)
                 {
                     GotoOverviewResult();
                 }
                 else if
                 //If there is dup file, but the rescan page is not dup , go back to OverviewResult
-                (MainViewModel.MainVM.SectionVisibilityDuplicateFiles == SectionVisibility.SeverlFiles &&
+                (MainViewModel.MainVM.SectionVisibilityDuplicateFiles == Visibility.Visible &&
                     !DuplicatesFinderViewModel.DuplicatesVM.IsRescan)
                 {
                     GotoOverviewResult();
@@ -242,14 +243,14 @@ namespace SOLLATRA
                 }
                 else if
                 //If there is junk file or webfile . return to OverviewResult
-                (MainViewModel.MainVM.SectionVisibilityJunkFiles == SectionVisibility.SeverlFiles ||
-                    MainViewModel.MainVM.SectionVisibilityWebFiles == SectionVisibility.SeverlFiles)
+                (MainViewModel.MainVM.SectionVisibilityJunkFiles == Visibility.Visible ||
+                    MainViewModel.MainVM.SectionVisibilityWebFiles == Visibility.Visible)
                 {
                     GotoOverviewResult();
                 }
                 else if
                 //If there is large file, but the rescan page is not large , go back to OverviewResult
-                (MainViewModel.MainVM.SectionVisibilityLargeFiles == SectionVisibility.SeverlFiles &&
+                (MainViewModel.MainVM.SectionVisibilityLargeFiles == Visibility.Visible &&
                     !LargeFilesFinderViewModel.LargeFilesVM.IsRescan)
                 {
                     GotoOverviewResult();

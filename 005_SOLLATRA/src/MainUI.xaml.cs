@@ -16,6 +16,7 @@ namespace SOLLATRA
         public MainUI()
         {
             InitializeComponent();
+            navigaationFrame.Navigate(new MainControl());
         }
 
         void IToolUI.Refresh()

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Linq;
 using System.Windows.Controls;
 using SOLLATRA.Data;
-using SOLLATRA.RealTime;
 using SOLLATRA.ViewModel;
 using System.ComponentModel;
 

@@ -206,7 +206,7 @@ namespace SOLLATRA.Controls
             IFileObject item = obj as IFileObject;
             if (item == null)
                 return false;
-            if (ResultFilterType == DuplicatesFinderViewModel.FilterType.All)
+            if (ResultFilterType == DuplicatesFinderViewModel.FilterType.LargeFiles)
             {
                 if (item.Size >= FilterSize)
                     return true;

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
  
-using BELVIVEL.Common.Commands;
+using static BELVIVEL.Common.Commands;
 using BELVIVEL.Controls;
 using SOLLATRA.Data;
 using SOLLATRA.ViewModel;

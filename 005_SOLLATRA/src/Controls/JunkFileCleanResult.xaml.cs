@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using SOLLATRA.Data;
 using SOLLATRA.Controls;
-using SOLLATRA.RealTime;
 using SOLLATRA.ViewModel;
 
 namespace SOLLATRA.Controls

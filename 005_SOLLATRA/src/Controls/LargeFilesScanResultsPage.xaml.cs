@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using BELVIVEL.Common;
-using BELVIVEL.Common.Commands;
+using static BELVIVEL.Common.Commands;
 using BELVIVEL.Controls;
 using SOLLATRA.Data;
 using SOLLATRA.Utilities;

@@ -4,15 +4,10 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using System.Windows.Media.Animation;
 using BELVIVEL.Common;
-using BELVIVEL.Common.Commands;
-using BELVIVEL.Common.Service;
+using static BELVIVEL.Common.Commands;
 using BELVIVEL.Controls;
-using BELVIVEL.Common.FileSize;
 using SOLLATRA.Data;
-using SOLLATRA.Commands;
-using SOLLATRA.Utility;
 using SOLLATRA.ViewModel;
-using SOLLATRA.Utility;
 
 namespace SOLLATRA.Controls
 {

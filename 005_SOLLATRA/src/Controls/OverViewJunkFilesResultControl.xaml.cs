@@ -5,7 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
-using BELVIVEL.Common.Commands;
+using static BELVIVEL.Common.Commands;
 using System.Windows.Media.Imaging;
 using SOLLATRA.ViewModel;
 
@@ -133,7 +133,7 @@ namespace SOLLATRA.Controls
                 var state = (JunkFileViewModel.JunkTaskState)value;
                 
                 if((state == JunkFileViewModel.JunkTaskState.Scanning) || 
-                    state == JunkFileViewModel.JunkTaskState.NotScan || 
+                    state == JunkFileViewModel.JunkTaskState.Ready || 
                     state ==JunkFileViewModel.JunkTaskState.ScanFinish)
                 {
                     if (param == "true")

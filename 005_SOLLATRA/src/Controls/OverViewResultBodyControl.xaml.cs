@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using BELVIVEL.Common.Commands;
+using static BELVIVEL.Common.Commands;
 using SOLLATRA.ViewModel;
 
 namespace SOLLATRA.Controls

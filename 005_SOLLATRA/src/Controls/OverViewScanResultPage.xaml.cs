@@ -183,7 +183,7 @@ namespace SOLLATRA.Controls
                 // Setting IsCleanAllChecked first matters because each visible browser section
                 // then copies it; hidden browser sections keep their current choice.
                 WebFilesViewModel.WebFilesVM.IsCleanAllChecked = isChecked.HasValue && isChecked.Value;
-                foreach (var browserSection in WebFilesViewModel.WebFilesVM.BrowserSections)
+                foreach (BrowserSection browserSection in WebFilesViewModel.WebFilesVM.BrowserSections)
                 {
                     if (browserSection.SectionVisibility == Visibility.Visible)
                     {

@@ -52,7 +52,7 @@ namespace SOLLATRA.Controls
         /// </summary>
         private void CheckBox_Click(object sender, RoutedEventArgs e)
         {
-            foreach (var browserSection in _vm.BrowserSections)
+            foreach (BrowserSection browserSection in _vm.BrowserSections)
             {
                 browserSection.IsChecked = _vm.IsCleanAllChecked;
                 foreach (var option in browserSection.BrowserOptions)

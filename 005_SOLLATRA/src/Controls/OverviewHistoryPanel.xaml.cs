@@ -6,7 +6,7 @@ using System.Windows.Media.Animation;
 
 using System.Windows.Controls.Primitives;
 using System.ComponentModel;
-using BELVIVEL.Common.Commands;
+using static BELVIVEL.Common.Commands;
 using SOLLATRA.ViewModel;
 using SOLLATRA.Data;
 

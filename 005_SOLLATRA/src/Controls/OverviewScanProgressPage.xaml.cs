@@ -1,10 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using BELVIVEL.Common.Service;
 using SOLLATRA.ViewModel;
 using SOLLATRA.Data;
-using SOLLATRA.Utility;
 namespace SOLLATRA.Controls
 {
     /// <summary>

@@ -3,11 +3,10 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using System.ComponentModel;
 
-using BELVIVEL.Common.Commands;
+using static BELVIVEL.Common.Commands;
 
 using SOLLATRA.Data;
 using SOLLATRA.ViewModel;
-using SOLLATRA.Utility;
 using SOLLATRA.Controls;
 
 namespace SOLLATRA.Controls

@@ -5,8 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using SOLLATRA.Data;
-using SOLLATRA.Interface;
-using SOLLATRA.Utility;
 using SOLLATRA.ViewModel;
 
 namespace SOLLATRA.Controls
@@ -99,7 +97,7 @@ namespace SOLLATRA.Controls
 						{
 							// Only custom folders can be removed; a built-in target with the same
 							// path stays.
-							if( target.TargetType == ScanTargetType.CustomFolder	&&
+							if( target.TargetType == (int)ScanTargetType.CustomFolder	&&
 								target.FullPath == str)
 							{
 								(DataContext as LargeFilesFinderViewModel).ScanTargetList.Remove((int)LargeFileTab.LargeFile,target);
@@ -113,7 +111,7 @@ namespace SOLLATRA.Controls
 					{
 						foreach( var target in (DataContext as DuplicatesFinderViewModel).ScanTargetList)
 						{
-							if( target.TargetType == ScanTargetType.CustomFolder	&&
+							if( target.TargetType == (int)ScanTargetType.CustomFolder	&&
 								target.FullPath == str)
 							{
 								(DataContext as DuplicatesFinderViewModel).ScanTargetList.Remove((int)LargeFileTab.Duplicates,target);

@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using SOLLATRA.ViewModel;
 
 namespace SOLLATRA.Controls
 {
@@ -14,6 +15,15 @@ namespace SOLLATRA.Controls
 		public StartScanPanel()
 		{
 			InitializeComponent();
+		}
+
+		/// <summary>
+		/// Scan Now of the overview: the progress page starts the all-in-one scan when it loads.
+		/// </summary>
+		private void OnScanNow(object sender, RoutedEventArgs e)
+		{
+			MainViewModel.MainVM.SetOverviewState(MainViewModel.OverviewState.Scanning);
+			OverviewTabItem.OverviewContainer.SwitchPage();
 		}
 	}
 }

@@ -1,6 +1,5 @@
 using System.Text;
 using System.Windows.Controls;
-using WPFCommon;
 using System.Windows;
 using BELVIVEL.Controls;
 using SOLLATRA.Data;
@@ -73,7 +72,7 @@ namespace SOLLATRA.Controls
         /// </summary>
         void OnSelectAll(object sender, RoutedEventArgs e)
         {
-            foreach (var section in _vm.BrowserSections)
+            foreach (BrowserSection section in _vm.BrowserSections)
             {
                 section.IsChecked = _vm.IsCleanAllChecked;
                 foreach (var item in section.BrowserOptions)

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using WPFCommon;
 using BELVIVEL.Controls;
 using SOLLATRA.Data;
 using System.ComponentModel;
@@ -47,7 +46,7 @@ namespace SOLLATRA.Controls
         private string CheckBrowserIsRunning()
         {
             bool ff = false, ch = false;
-            foreach (var section in WebFilesViewModel.WebFilesVM.BrowserSections)
+            foreach (BrowserSection section in WebFilesViewModel.WebFilesVM.BrowserSections)
             {
                 if (section.Index == WebFilesViewModel.BrowserIndex.FIREFOX && section.IsInstalled)
                 {

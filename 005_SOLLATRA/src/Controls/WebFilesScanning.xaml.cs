@@ -26,7 +26,7 @@ namespace SOLLATRA.Controls
 
             // Scans only when not yet started, so reloading this view during a scan neither
             // restarts it nor subscribes twice.
-            if (_vm.ProgressStatus == ProgressStatus.NotStarted)
+            if (_vm.ProgressStatus == WebFilesProgressStatus.NotStarted)
             {
                 // add events
                 _vm.TaskEvent += OnTaskEvent;

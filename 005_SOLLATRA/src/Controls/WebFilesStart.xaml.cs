@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using SOLLATRA.ViewModel;
 using SOLLATRA.Data;
 using System.ComponentModel;
-using MainControl;
 using SOLLATRA.Settings;
 
 namespace SOLLATRA.Controls
@@ -37,7 +36,7 @@ namespace SOLLATRA.Controls
             // Skips the tab-button and settings access while in the designer.
             if (DesignerProperties.GetIsInDesignMode(this)) return;
 
-            SollatraMainControl.SetTabToggleButtonStatus("WebFilesCleaner", true);
+            MainControl.SollatraMainControl.SetTabToggleButtonStatus("WebFilesCleaner", true);
 
             // Saved choices must be loaded first, because the select-all state is computed from
             // each section's IsChecked.

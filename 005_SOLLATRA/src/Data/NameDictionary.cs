@@ -50,35 +50,35 @@ namespace SOLLATRA.Data
       switch (fileType)
       {
         // music
-        case (int)SOLLATRA.Utilities.TypedFileUtility.FileType.Music:
+        case (int)SOLLATRA.Utilities.FileExtensionUtility.FileType.Music:
           {
             Interlocked.Add(ref _musicSize, sfObj.Size);
             break;
           }
 
         // video
-        case (int)SOLLATRA.Utilities.TypedFileUtility.FileType.Video:
+        case (int)SOLLATRA.Utilities.FileExtensionUtility.FileType.Video:
           {
             Interlocked.Add(ref _videoSize, sfObj.Size);
             break;
           }
 
         // Image
-        case (int)SOLLATRA.Utilities.TypedFileUtility.FileType.Image:
+        case (int)SOLLATRA.Utilities.FileExtensionUtility.FileType.Image:
           {
             Interlocked.Add(ref _imageSize, sfObj.Size);
             break;
           }
 
         // APP
-        case (int)SOLLATRA.Utilities.TypedFileUtility.FileType.Apps:
+        case (int)SOLLATRA.Utilities.FileExtensionUtility.FileType.Application:
           {
             Interlocked.Add(ref _appsSize, sfObj.Size);
             break;
           }
 
         // Document
-        case (int)SOLLATRA.Utilities.TypedFileUtility.FileType.Document:
+        case (int)SOLLATRA.Utilities.FileExtensionUtility.FileType.Document:
           {
             Interlocked.Add(ref _documentsSize, sfObj.Size);
             break;

@@ -1,7 +1,5 @@
 using System.ComponentModel;
 
-using WPFCommon.Command;
-using WPFCommon.BaseObject;
 
 namespace SOLLATRA.Data
 {

@@ -844,10 +844,10 @@ namespace SOLLATRA.Data
                 }
             }
 
-            string totalSize = Diagnose.DiagnoseUtility.GetSizeDescription(driveInfo.TotalSize, Diagnose.DiagnoseDataType.GBData);
+            string totalSize = Diagnose.DiagnoseUtility.GetSizeDescription(driveInfo.TotalSize, 2);
             // Used space subtracts all free space on the volume, not only what the current user
             // may use. Example: 500 GB total with 120 GB free shows 380 GB used.
-            string usedSize = Diagnose.DiagnoseUtility.GetSizeDescription(driveInfo.TotalSize - driveInfo.TotalFreeSpace, Diagnose.DiagnoseDataType.GBData);
+            string usedSize = Diagnose.DiagnoseUtility.GetSizeDescription(driveInfo.TotalSize - driveInfo.TotalFreeSpace, 2);
             // The format receives the label, used size and total size, in that order.
             diskTarget.Description = string.Format(DiskInfoFormatString, label, usedSize, totalSize);
         }

@@ -19,7 +19,7 @@ namespace SOLLATRA.ViewModel
 
     using System.Timers;
 
-    using SOLLATRA.ScanManager;
+    using static SOLLATRA.ScanManager;
     using SOLLATRA.Diagnose;
     using SOLLATRA.Data;
     using SOLLATRA.EventArgsEx;

@@ -8,10 +8,9 @@ using System.Runtime.InteropServices;
 using SOLLATRA.Data;
 using SOLLATRA.Diagnose;
 using SOLLATRA.Properties;
-using SOLLATRA.ScanManager;
+using static SOLLATRA.ScanManager;
 using SOLLATRA.Utilities;
 using System.Timers;
-using SOLLATRA.UserControls;
 
 namespace SOLLATRA.ViewModel
 {
@@ -589,27 +588,27 @@ namespace SOLLATRA.ViewModel
                 {
                     switch (FileExtensionUtility.Utility.GetFileType(item.FullPath))
                     {
-                        case (int)FileType.Music:
+                        case (int)FileExtensionUtility.FileType.Music:
                             MusicSizeSortedFileSet.Remove(item);
                             MusicSizeSortedFileSet.sizeScaned -= item.Size;
                             break;
-                    	case (int)FileType.Video:
+                    	case (int)FileExtensionUtility.FileType.Video:
                             VideoSizeSortedFileSet.Remove(item);
                             VideoSizeSortedFileSet.sizeScaned -= item.Size;
                             break;
-                    	case (int)FileType.Image:
+                    	case (int)FileExtensionUtility.FileType.Image:
                             ImageSizeSortedFileSet.Remove(item);
                             ImageSizeSortedFileSet.sizeScaned -= item.Size;
                             break;
-                    	case (int)FileType.PE:
+                    	case (int)FileExtensionUtility.FileType.Application:
                             AppSizeSortedFileSet.Remove(item);
                             AppSizeSortedFileSet.sizeScaned -= item.Size;
                             break;
-                    	case (int)FileType.Doc:
+                    	case (int)FileExtensionUtility.FileType.Document:
                             DocumentSizeSortedFileSet.Remove(item);
                             DocumentSizeSortedFileSet.sizeScaned -= item.Size;
                             break;
-                    	case (int)FileType.Other:
+                    	case (int)FileExtensionUtility.FileType.Other:
                             OtherSizeSortedFileSet.Remove(item);
                             OtherSizeSortedFileSet.sizeScaned -= item.Size;
                             break;
@@ -908,7 +907,7 @@ namespace SOLLATRA.ViewModel
         /// </summary>
         public void StoreScanTargetScanToDataBase()
         {
-            ScanTargetList.UpdateTargetStatusToDataBase((int)ScanTargetTable.PerformanceOption.Update);
+            ScanTargetList.UpdateTargetStatusToDataBase(0);
         }
 
         /// <summary>
@@ -1066,7 +1065,7 @@ namespace SOLLATRA.ViewModel
             {
                 if (null == _scanTargetList)
                 {
-                    _scanTargetList = new ScanTargetTable((int)ScanTargetTable.PerformanceOption.Update);
+                    _scanTargetList = new ScanTargetTable(0);
                 }
                 return _scanTargetList;
             }

@@ -1,9 +1,7 @@
 using SOLLATRA.Controls;
-using SOLLATRA.Controls.OverviewTabItem;
 using SOLLATRA.Data;
 using SOLLATRA.Properties;
 using SOLLATRA.Utilities;
-using SOLLATRA.Utilities.DataBase;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
