@@ -116,7 +116,6 @@ namespace BELVIVEL.Controls
 
         private void OnButtonClick(object sender, RoutedEventArgs e)
         {
-            e.Handled = true;
             RaiseEvent(new WizardButtonEventArgs(WizardButtonEvent, this, (BUTTONS)((Button)sender).Tag));
         }
 
