@@ -19,12 +19,9 @@ namespace SOLLATRA.Utilities
                     return new BigInteger(md5.ComputeHash(stream));
                 }
             }
-            catch (IOException)
+            catch (System.Exception)
             {
-                return BigInteger.Zero;
-            }
-            catch (System.UnauthorizedAccessException)
-            {
+                // Locked, removed or denied files are skipped by the caller.
                 return BigInteger.Zero;
             }
         }
