@@ -72,8 +72,8 @@ namespace SOLLATRA
             // wizardBar it creates are used by every later step.
             this.InitializeComponent();
             this._itemOverview = new OverviewTabItem();
-            // Overview is shown at start-up without any tab being checked, so _selectedTabItem
-            // stays null until the first Checked event.
+            // Overview is shown at start-up; its tab is checked at the end of the constructor, so
+            // _selectedTabItem is set before the wizard bar's first click.
             this.tabContent.Children.Clear();
             this.tabContent.Children.Add(this._itemOverview);
             MainViewModel.MainVM.CreateHistoryItem();
@@ -373,8 +373,7 @@ namespace SOLLATRA
         {
             var args = e as WizardButtonEventArgs;
 
-            // Each button is routed by the Tag of the last checked tab. Before any tab is checked,
-            // _selectedTabItem is null and the Tag lookup throws.
+            // Each button is routed by the Tag of the last checked tab (the overview from start-up).
             switch (args.Button)
             {
 

@@ -115,7 +115,7 @@ namespace SOLLATRA.Controls
     using System.Windows.Markup;
 
     /// <summary>
-    /// With parameter "true", the element is visible in the NotScan, Scanning and ScanFinish states
+    /// With parameter "true", the element is visible in the Ready, Scanning and ScanFinish states
     /// and collapsed otherwise. Any other parameter gives the reverse. A value that is not a
     /// JunkTaskState always collapses.
     /// </summary>

@@ -10,7 +10,7 @@ namespace SOLLATRA.Controls
 	public partial class StartScanPanel : UserControl
 	{
 		/// <summary>
-		/// Only loads the XAML layout; this class adds no behaviour.
+		/// Only loads the XAML layout.
 		/// </summary>
 		public StartScanPanel()
 		{
