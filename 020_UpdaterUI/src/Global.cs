@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Resources;
+using BELVIVEL.Common;
 
 namespace UpdaterUI
 {

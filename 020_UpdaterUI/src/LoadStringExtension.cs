@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Markup;
+using BELVIVEL.Common;
 
 namespace UpdaterUI
 {

@@ -1,4 +1,5 @@
 using System;
+using BELVIVEL.Common;
 
 namespace SubscriptionReminder {
     

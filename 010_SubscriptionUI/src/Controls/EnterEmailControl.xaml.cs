@@ -134,7 +134,7 @@ namespace SubscriptionUI.Controls
 
                 InputValidationResult oInputValidationResult = new InputValidationResult();
                 oInputValidationResult.IsValid = true;
-                oInputValidationResult.Result = AsriopInterop.RC(emailAddress);
+                oInputValidationResult.Result = (SubscriptionResult)AsriopInterop.RC(emailAddress);
                 oDoWorkEventArgs.Result = oInputValidationResult;
             }
             catch (Exception exception)
@@ -150,15 +150,15 @@ namespace SubscriptionUI.Controls
 
         protected override void ProcessValidationResults(InputValidationResult oInputValidationResult)
         {
+            // Stored for the sign-in step, which sends this address together with the password,
+            // and for the new-account step, which shows it for the retype check.
+            DataManager.Instance.SubscriberEmailAddress = this.m_emailAddress;
             switch (oInputValidationResult.Result)
             {
                 case SubscriptionResult.SubscriptionResult_EmailAccountFound:
                     {
                         // Prepare to sign in the existing subscriber.
                         oInputValidationResult.IsSubscriber = true;
-                        // Stored for the sign-in step, which sends this address together with the
-                        // password.
-                        DataManager.Instance.SubscriberEmailAddress = this.m_emailAddress;
                     }
                     break;
                 case SubscriptionResult.SubscriptionResult_NoServer:

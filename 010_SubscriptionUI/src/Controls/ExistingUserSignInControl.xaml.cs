@@ -144,13 +144,13 @@ namespace SubscriptionUI.Controls
             {
                 INTEROP_REGISTRATIONDATA oINTEROP_REGISTRATIONDATA = new INTEROP_REGISTRATIONDATA();
 
-                // EnterEmailControl sets this only on SubscriptionResult_EmailAccountFound.
+                // EnterEmailControl sets this from the address the user entered.
                 oINTEROP_REGISTRATIONDATA.sEmail = DataManager.Instance.SubscriberEmailAddress;
-                oINTEROP_REGISTRATIONDATA.sPassword = inputPassword.Password;
+                oINTEROP_REGISTRATIONDATA.sPassword = this.m_password;
 
                 InputValidationResult oInputValidationResult = new InputValidationResult();
 
-                oInputValidationResult.Result = AsriopInterop.RG(ref oINTEROP_REGISTRATIONDATA);
+                oInputValidationResult.Result = (SubscriptionResult)AsriopInterop.RG(ref oINTEROP_REGISTRATIONDATA);
                 // Days remaining and licences are loaded into DataManager only after a successful
                 // sign-in; other results leave them untouched.
                 if (oInputValidationResult.Result == SubscriptionResult.SubscriptionResult_OK)

@@ -35,6 +35,7 @@ namespace SubscriptionUI.Controls
         {
             InitializeComponent();
             this.DataContext = this;
+            textEmailAddress.Text = DataManager.Instance.SubscriberEmailAddress;
 
             InitializeCountryRegionCombo();
 

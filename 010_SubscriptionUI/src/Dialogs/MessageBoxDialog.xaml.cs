@@ -162,7 +162,7 @@ namespace SubscriptionUI.Dialogs
             {
                 // Convert.ToUInt32 gives 0 for a null ErrorCode. A non-numeric or out-of-range
                 // code throws, and the exception is only traced below.
-                Url.LaunchWithRefId(this.HyperlinkType, RefId.SubscriptionUI_Error, System.Convert.ToUInt32(this.ErrorCode));
+                Url.LaunchWithRefId(this.HyperlinkType, RefId.SubscriptionUIMessageWindow, System.Convert.ToUInt32(this.ErrorCode, 16));
             }
             catch(Exception ex)
             {

@@ -1,7 +1,6 @@
 #region Using Directives
 using BELVIVEL.Common;
 using BELVIVEL.Controls;
-using SubscriptionUI.Classes;
 using SubscriptionUI.ClassObjects;
 using SubscriptionUI.Controls;
 using SubscriptionUI.Events;
