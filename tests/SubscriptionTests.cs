@@ -1,8 +1,12 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Threading.Tasks;
+using System.Xml;
 using BELVIVEL.Common;
 using SubscriptionReminder;
+using SubscriptionUI.ClassObjects;
 using Xunit;
 
 namespace SubscriptionTests
@@ -52,6 +56,11 @@ namespace SubscriptionTests
         public string ReminderCulture()
         {
             return SubscriptionReminder.Properties.Settings.Default.Culture;
+        }
+
+        public string UpdaterCulture()
+        {
+            return UpdaterUI.Properties.Settings.Default.Culture;
         }
 
         /// <summary>
@@ -128,6 +137,47 @@ namespace SubscriptionTests
                 File.WriteAllText(System.IO.Path.Combine(temp.Path, "Product.cfg"), "[Config]\r\nCulture=de\r\n");
                 Assert.Equal("de", DomainRunner.Run(temp.Path, r => r.ReminderCulture()));
             }
+        }
+    }
+
+    public class SubscriptionWizardTests
+    {
+        // The steps hand their values on through DataManager: the UI thread stores what the user
+        // entered, the step's BackgroundWorker reads it back for the licence module's call.
+        [Fact]
+        public void DataManagerCarriesTheStepsValuesToTheWorkerThread()
+        {
+            Assert.True(DataManager.Instance.SendProductUpdates);
+            Assert.True(DataManager.Instance.SendProductOffers);
+
+            DataManager.Instance.SubscriberEmailAddress = "test.user@mail.example";
+            DataManager.Instance.SubscriberPassword = "secret1";
+            DataManager.Instance.SubscriberCountryRegion = "US";
+            DataManager.Instance.SendProductOffers = false;
+
+            DataManager seen = Task.Run(() => DataManager.Instance).Result;
+
+            Assert.Same(DataManager.Instance, seen);
+            Assert.Equal("test.user@mail.example", seen.SubscriberEmailAddress);
+            Assert.Equal("secret1", seen.SubscriberPassword);
+            Assert.Equal("US", seen.SubscriberCountryRegion);
+            Assert.False(seen.SendProductOffers);
+        }
+
+        // NewUserControl fills its country list from ./countries.xml the way this reads it; each
+        // code goes into INTEROP_REGISTRATIONDATA.sCountry (4 chars with the null) and exactly one
+        // entry is preselected.
+        [Fact]
+        public void CountriesXmlLoadsAsTheNewAccountStepReadsIt()
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.XmlResolver = null;
+            doc.Load(Path.Combine(Path.GetDirectoryName(typeof(DataManager).Assembly.Location), "countries.xml"));
+            XmlNode[] nodes = doc.SelectNodes("//country").Cast<XmlNode>().ToArray();
+
+            Assert.NotEmpty(nodes);
+            Assert.All(nodes, n => Assert.InRange(n.Attributes["code"].InnerText.Length, 1, 3));
+            Assert.Single(nodes, n => n.InnerText == "United States");
         }
     }
 }
