@@ -247,6 +247,8 @@ namespace MainUI
                 DevicesRetriever dr = new DevicesRetriever();
                 dr.GetDevices(DevicesRetrieved);
             }
+            else
+                Mouse.OverrideCursor = null;
         }
 
         public void DoPeriodicRefresh(bool bDoPeriodicRefresh = true)

@@ -869,8 +869,8 @@ namespace MainUI
 
                         SecurityProgramInfo_struct fwProgramInfo_str = new SecurityProgramInfo_struct();
                         AQSCInterop.GetNextInstalledSecurityProgram(fwInstalledProgramCount_str.ResultsSetId_int, out fwProgramInfo_str);
-                        ASProgram1Name_string = fwProgramInfo_str.SecurityProgramDisplayName_string;
-                        ASProgram1Status_string = fwProgramInfo_str.ProductStateBits_UInt32.ToString();
+                        FWProgram1Name_string = fwProgramInfo_str.SecurityProgramDisplayName_string;
+                        FWProgram1Status_string = fwProgramInfo_str.ProductStateBits_UInt32.ToString();
 
                         SimpleItem_class itm = new SimpleItem_class();
                         itm.mProp_DisplayName_string = fwProgramInfo_str.SecurityProgramDisplayName_string;

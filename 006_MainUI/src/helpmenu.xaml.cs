@@ -16,6 +16,8 @@ namespace MainUI
         public HelpMenu()
         {
             InitializeComponent();
+            HelpPopup.Placement = PlacementMode.Custom;
+            HelpPopup.CustomPopupPlacementCallback = OnCustomPopupPlacementCallback;
         }
 
         void OnMenuItemClick(object sender, RoutedEventArgs e)

@@ -301,6 +301,60 @@ namespace WPFToolHost
 			return new HandleRef(this, hwndToolCtrl);
 		}
 
+		/// <summary>
+		/// The tool control reports its state with the messages above: buttons in wParam, the
+		/// progress bar (0 first, else second) in wParam with its range (low/high word), position
+		/// or text in lParam, banner texts, help topics and go-to ids as UTF-16 pointers in lParam.
+		/// </summary>
+		protected override IntPtr WndProc(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
+		{
+			ProgressData oProgress = 0 == wParam.ToInt32() ? ProgressData1 : ProgressData2;
+			handled = true;
+			switch (msg)
+			{
+				case WM_SETWIZ:
+					VisibleButtons = (BUTTONS)wParam.ToInt32();
+					break;
+				case WM_ENABLEWIZ:
+					EnabledButtons = (BUTTONS)wParam.ToInt32();
+					break;
+				case WM_SETRANGE:
+					oProgress.Minimum = WinAPI.LOWORD(lParam.ToInt32());
+					oProgress.Maximum = WinAPI.HIWORD(lParam.ToInt32());
+					break;
+				case WM_SETPOS:
+					oProgress.Value = lParam.ToInt32();
+					break;
+				case WM_SETTEXT:
+					oProgress.Text = Marshal.PtrToStringUni(lParam);
+					break;
+				case WM_SETBANNERTITLE:
+					Banner.Title = Marshal.PtrToStringUni(lParam);
+					break;
+				case WM_SETBANNERTEXT:
+					Banner.Text = Marshal.PtrToStringUni(lParam);
+					break;
+				case WM_COMPONENTDONE:
+					Commands.Done.Execute(null, this);
+					break;
+				case WM_HELP:
+					Commands.Help.Execute(lParam.ToInt32(), this);
+					break;
+				case WM_GOTOTOOL:
+				case WM_GOTOTOOL2:
+					Commands.GoTo.Execute(Marshal.PtrToStringUni(lParam), this);
+					break;
+				case WM_SHOW_EXPIRED:
+					if (Commands.ExpiredMessage.CanExecute(null, this))
+						Commands.ExpiredMessage.Execute(null, this);
+					break;
+				default:
+					handled = false;
+					return base.WndProc(hwnd, msg, wParam, lParam, ref handled);
+			}
+			return IntPtr.Zero;
+		}
+
 		protected override void DestroyWindowCore(HandleRef hwnd)
 		{
 			// The window is destroyed before the module is freed, since its class comes from that

@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace MainUI
+{
+	/// <summary>
+	/// A main-window tab page; a tool run from it shows in ToolContent over the page.
+	/// </summary>
+	public partial class OptimizePage : UserControl
+	{
+		public OptimizePage()
+		{
+			InitializeComponent();
+		}
+	}
+}
