@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Markup;
 using System.Windows;
+using BELVIVEL.Common;
 
 namespace MainUI
 {

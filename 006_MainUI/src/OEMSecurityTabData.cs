@@ -5,6 +5,7 @@ using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 
 using MainUI.ProblemsPage;
+using WPFData;
 
 namespace MainUI
 {
