@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -13,6 +14,8 @@ namespace MainUI
 	/// </summary>
 	public class TabItemEx : TabItem
 	{
+		static readonly Dictionary<Type, object> KeptTools = new Dictionary<Type, object>();
+
 		protected override void OnContentChanged(object oldContent, object newContent)
 		{
 			base.OnContentChanged(oldContent, newContent);
@@ -43,8 +46,20 @@ namespace MainUI
 
 			string toolType = parameter.Split('|')[0];
 			Type type = Type.GetType(toolType);
+			object tool;
 
-			ToolContent.Content = type != null ? Activator.CreateInstance(type) : new WPFToolHost.ToolHostEx(parameter);
+			if (type == null)
+				tool = new WPFToolHost.ToolHostEx(parameter);
+			else if (!KeptTools.TryGetValue(type, out tool))
+			{
+				tool = Activator.CreateInstance(type);
+				// A tool that Done does not dispose is kept for the next run: its views may be
+				// process-wide and cannot be placed into a second instance.
+				if (!(tool is IDisposable))
+					KeptTools[type] = tool;
+			}
+
+			ToolContent.Content = tool;
 			e.Handled = true;
 		}
 
