@@ -5,7 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
-using BELVIVEL.Common.Commands;
+using static BELVIVEL.Common.Commands;
 using System.Windows.Media.Imaging;
 using SOLLATRA.ViewModel;
 
@@ -115,7 +115,7 @@ namespace SOLLATRA.Controls
     using System.Windows.Markup;
 
     /// <summary>
-    /// With parameter "true", the element is visible in the NotScan, Scanning and ScanFinish states
+    /// With parameter "true", the element is visible in the Ready, Scanning and ScanFinish states
     /// and collapsed otherwise. Any other parameter gives the reverse. A value that is not a
     /// JunkTaskState always collapses.
     /// </summary>
@@ -133,7 +133,7 @@ namespace SOLLATRA.Controls
                 var state = (JunkFileViewModel.JunkTaskState)value;
                 
                 if((state == JunkFileViewModel.JunkTaskState.Scanning) || 
-                    state == JunkFileViewModel.JunkTaskState.NotScan || 
+                    state == JunkFileViewModel.JunkTaskState.Ready || 
                     state ==JunkFileViewModel.JunkTaskState.ScanFinish)
                 {
                     if (param == "true")
