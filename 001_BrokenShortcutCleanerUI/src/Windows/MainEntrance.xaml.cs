@@ -15,7 +15,9 @@ namespace BrokenShortcutCleanerUI.Windows
 
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
-             
+            // The wizard starts on its first page; later loads keep the page shown.
+            if (null == navigationFrame.Content)
+                navigationFrame.Navigate(new MainWnd());
         }
 
         private void OnUnloaded(object sender, RoutedEventArgs e)

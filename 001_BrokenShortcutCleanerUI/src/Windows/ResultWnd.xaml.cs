@@ -6,7 +6,6 @@ using System.Windows.Threading;
 using System.ComponentModel;
 using BELVIVEL.Common;
 using BELVIVEL.Controls;
-using BELVIVEL.Helpers;
 using BrokenShortcutCleanerUI.Properties;
 using BrokenShortcutCleanerUI.Classes;
 

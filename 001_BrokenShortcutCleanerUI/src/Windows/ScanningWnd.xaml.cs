@@ -6,7 +6,6 @@ using System.Windows.Navigation;
 using System.Windows.Threading;
 using BELVIVEL.Common;
 using BELVIVEL.Controls;
-using BELVIVEL.Helpers;
 using BrokenShortcutCleanerUI.Properties;
 using BrokenShortcutCleanerUI.Classes;
 
