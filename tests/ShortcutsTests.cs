@@ -1,0 +1,169 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using BrokenShortcutCleanerUI.Classes;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// 001 Broken shortcut cleaner: scan, stop and remove through its ViewAdapter and data set, on a
+    /// temp folder standing in for a drive. No UI context here, so the data set raises directly.
+    /// </summary>
+    public class ShortcutsTests : IDisposable
+    {
+        readonly string _dir = Path.Combine(Path.GetTempPath(), "ShortcutsTests_" + Guid.NewGuid().ToString("N"));
+        readonly string _good, _broken, _folder, _shell;
+
+        public ShortcutsTests()
+        {
+            SynchronizationContext.SetSynchronizationContext(null);
+            Directory.CreateDirectory(Path.Combine(_dir, "sub"));
+            string target = Path.Combine(_dir, "target.txt");
+            File.WriteAllText(target, "x");
+            _good = WriteLink("good.lnk", target);
+            _broken = WriteLink(Path.Combine("sub", "broken.lnk"), Path.Combine(_dir, "gone.txt"));
+            _folder = WriteLink("folder.lnk", Path.Combine(_dir, "sub"));
+            _shell = WriteLink("shell.lnk", null);
+        }
+
+        public void Dispose() => Directory.Delete(_dir, true);
+
+        /// <summary>A shell link (MS-SHLLINK) whose LinkInfo holds an ANSI LocalBasePath; with no
+        /// path, a link holding only an item-ID list (a shell item, no file-system target).</summary>
+        string WriteLink(string name, string target)
+        {
+            var b = new List<byte>();
+            b.AddRange(BitConverter.GetBytes(0x4C));
+            b.AddRange(new Guid("00021401-0000-0000-C000-000000000046").ToByteArray());
+            b.AddRange(BitConverter.GetBytes(target == null ? 0x1 : 0x2)); // HasLinkTargetIDList / HasLinkInfo
+            b.AddRange(new byte[0x4C - 24]);
+            if (target == null)
+                b.AddRange(new byte[] { 2, 0, 0, 0 }); // IDListSize 2, terminal id
+            else
+            {
+                byte[] path = Encoding.ASCII.GetBytes(target + "\0");
+                byte[] volume = { 0x11, 0, 0, 0, 3, 0, 0, 0, 0, 0, 0, 0, 0x10, 0, 0, 0, 0 };
+                int pathOffset = 0x1C + volume.Length, suffixOffset = pathOffset + path.Length;
+                foreach (int v in new[] { suffixOffset + 1, 0x1C, 1, 0x1C, pathOffset, 0, suffixOffset })
+                    b.AddRange(BitConverter.GetBytes(v));
+                b.AddRange(volume);
+                b.AddRange(path);
+                b.Add(0);
+            }
+            b.AddRange(new byte[4]);
+            string file = Path.Combine(_dir, name);
+            File.WriteAllBytes(file, b.ToArray());
+            return file;
+        }
+
+        /// <summary>The adapter with every drive row unticked except one, pointed at the temp folder.</summary>
+        ViewAdapter AdapterOnTempFolder()
+        {
+            var adapter = new ViewAdapter();
+            adapter.ViewType = EnumViewType.eAdvanced;
+            var driveRows = adapter.ViewModel.Where(v => v.Level == 1).ToList();
+            Assert.NotEmpty(driveRows);
+            driveRows[0].DriveItem.Name = _dir;
+            foreach (var row in driveRows.Skip(1))
+                row.ItemCheckStatus = false;
+            return adapter;
+        }
+
+        [Fact]
+        public void Scan_FindsAndCountsOnlyTheBrokenShortcut()
+        {
+            var adapter = AdapterOnTempFolder();
+            var finished = new ManualResetEventSlim();
+            adapter.FinishAllScanEvent += (s, e) => finished.Set();
+            Assert.Equal(0, adapter.PercentForDrives2);
+
+            adapter.StartScan = true;
+
+            Assert.True(finished.Wait(10000));
+            Assert.Equal(1u, adapter.TotalBrokenShortcuts);
+            Assert.Equal(4u, adapter.TotalShortcuts);
+            var found = adapter.ViewModel.Single(v => v.Level == 2);
+            Assert.Equal(_broken, found.BrokenShortcutItem.LinkPath);
+            Assert.Equal(Path.Combine(_dir, "gone.txt"), found.BrokenShortcutItem.TargetPath);
+            Assert.Equal("100", adapter.PercentForDrives);
+        }
+
+        [Fact]
+        public void StopScan_RaisesNoFinishedEvent()
+        {
+            var adapter = AdapterOnTempFolder();
+            int testThread = Thread.CurrentThread.ManagedThreadId;
+            bool stopped = false, finished = false, changedAfterStop = false;
+            adapter.FinishAllScanEvent += (s, e) => finished = true;
+            adapter.PropertyChanged += (s, e) =>
+            {
+                if (Thread.CurrentThread.ManagedThreadId == testThread)
+                    return;
+                if (stopped)
+                    changedAfterStop = true;
+                else if (e.PropertyName == "CurrentScanningFile") // the last change of the first folder event
+                {
+                    stopped = true;
+                    adapter.StopScan = true; // as ScanningWnd's Stop button
+                }
+            };
+
+            adapter.StartScan = true;
+            Thread.Sleep(1000);
+
+            Assert.True(stopped);
+            Assert.False(finished);
+            Assert.False(changedAfterStop);
+            Assert.Equal(0u, adapter.TotalBrokenShortcuts);
+        }
+
+        [Fact]
+        public void RemoveLinkFile_DeletesAndCountsIt()
+        {
+            var data = new BrokenShortcutsDataSet();
+            var drive = new TargetDriveInfoEx(_dir, 3, "");
+            var finished = new ManualResetEventSlim();
+            data.ScanningFinishedEvent += (s, e) => finished.Set();
+            data.ScanDrive(drive);
+            Assert.True(finished.Wait(10000));
+            var item = drive.BrokenShortItemExVec.Single();
+            var changes = new List<string>();
+            data.PropertyChanged += (s, e) => changes.Add(e.PropertyName);
+
+            data.RemoveLinkFile(item);
+
+            Assert.False(File.Exists(_broken));
+            Assert.True(File.Exists(_good) && File.Exists(_folder) && File.Exists(_shell));
+            Assert.Equal(1u, data.RemovedBrokenShortcuts);
+            Assert.Equal(new[] { "RemovedBrokenShortcuts" }, changes);
+            Assert.Same(item, drive.BrokenShortItemExVec.Single()); // the cleaner is enumerating it
+        }
+
+        [Fact]
+        public void DriveTicks_ListAndEnableScanning()
+        {
+            var adapter = new ViewAdapter();
+            adapter.ViewType = EnumViewType.eNormal;
+            Assert.Equal(new uint[] { 0 }, adapter.ViewModel.Where(v => v.Level == 0).Select(v => v.GroupID));
+            adapter.ViewType = EnumViewType.eAdvanced;
+            Assert.Equal(3, adapter.ViewModel.Count(v => v.Level == 0));
+            var driveRows = adapter.ViewModel.Where(v => v.Level == 1).ToList();
+            Assert.NotEmpty(driveRows);
+
+            foreach (var row in driveRows)
+                row.ItemCheckStatus = false;
+            Assert.False(adapter.EnableScanning);
+
+            driveRows[0].ItemCheckStatus = true;
+            Assert.True(adapter.EnableScanning);
+
+            var drive = driveRows[0].DriveItem;
+            adapter.ViewModel.First(v => v.Level == 0 && v.GroupID == driveRows[0].GroupID).ItemCheckStatus = false;
+            Assert.False(drive.IsChecked);
+        }
+    }
+}
