@@ -1,4 +1,4 @@
-using BELVIVEL.Common.Commands;
+using static BELVIVEL.Common.Commands;
 using BELVIVEL.Controls;
 using System;
 using System.Collections.Generic;
@@ -475,6 +475,40 @@ namespace SystemTweakUI.Controls
         private void ReportSave(object sender, RoutedEventArgs e)
         {
             this.SaveToRTF();
+        }
+
+        /// <summary>
+        /// Called by a tweak's editor after an edit: the tweak is pending while its value differs
+        /// from the one loaded.
+        /// </summary>
+        private void OnTweakEdited(object sender, RoutedEventArgs e)
+        {
+            TweakEntity tweak = (TweakEntity)((FrameworkElement)sender).DataContext;
+            tweak.Status = tweak.Value == tweak.OriginalValue ? TweakStatus.NoChange : TweakStatus.Pending;
+        }
+
+        /// <summary>
+        /// Lets the user choose the folder of a folder tweak.
+        /// </summary>
+        private void OnSetPath(object sender, RoutedEventArgs e)
+        {
+            TweakEntity tweak = (TweakEntity)((FrameworkElement)sender).DataContext;
+            using (System.Windows.Forms.FolderBrowserDialog dlg = new System.Windows.Forms.FolderBrowserDialog())
+            {
+                dlg.SelectedPath = tweak.Value;
+                if (dlg.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+                    return;
+                tweak.Value = dlg.SelectedPath;
+            }
+            OnTweakEdited(sender, e);
+        }
+
+        /// <summary>
+        /// Opens the engine's own dialog of a custom tweak, which applies its change itself.
+        /// </summary>
+        private void OnCustomTweak(object sender, RoutedEventArgs e)
+        {
+            ((CustomTweak)((FrameworkElement)sender).DataContext).ShowUIDelegate(0, 0);
         }
 
         private void ApplyAll(object sender, RoutedEventArgs e)
