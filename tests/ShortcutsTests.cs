@@ -11,7 +11,7 @@ namespace Tests
 {
     /// <summary>
     /// 001 Broken shortcut cleaner: scan, stop and remove through its ViewAdapter and data set, on a
-    /// temp folder standing in for a drive. No UI context here, so the data set raises directly.
+    /// temp folder standing in for a drive.
     /// </summary>
     public class ShortcutsTests : IDisposable
     {
@@ -20,7 +20,6 @@ namespace Tests
 
         public ShortcutsTests()
         {
-            SynchronizationContext.SetSynchronizationContext(null);
             Directory.CreateDirectory(Path.Combine(_dir, "sub"));
             string target = Path.Combine(_dir, "target.txt");
             File.WriteAllText(target, "x");
@@ -60,9 +59,14 @@ namespace Tests
             return file;
         }
 
+        /// <summary>Inside a test xunit installs a context posting to the thread pool; the data set
+        /// captures the current context when created, so none is left for it (events raised directly).</summary>
+        static void NoUiContext() => SynchronizationContext.SetSynchronizationContext(null);
+
         /// <summary>The adapter with every drive row unticked except one, pointed at the temp folder.</summary>
         ViewAdapter AdapterOnTempFolder()
         {
+            NoUiContext();
             var adapter = new ViewAdapter();
             adapter.ViewType = EnumViewType.eAdvanced;
             var driveRows = adapter.ViewModel.Where(v => v.Level == 1).ToList();
@@ -124,6 +128,7 @@ namespace Tests
         [Fact]
         public void RemoveLinkFile_DeletesAndCountsIt()
         {
+            NoUiContext();
             var data = new BrokenShortcutsDataSet();
             var drive = new TargetDriveInfoEx(_dir, 3, "");
             var finished = new ManualResetEventSlim();
