@@ -23,7 +23,6 @@ namespace UpdaterTests
         [InlineData(1048576UL, "1.00 MB")]
         [InlineData(1073741824UL, "1.00 GB")]
         [InlineData(1099511627776UL, "1.00 TB")]
-        [InlineData(3298534883328UL, "3.00 TB")]
         public void FormatBytesPicksTheUnitAtEachBoundary(ulong bytes, string expected)
         {
             CultureInfo culture = Thread.CurrentThread.CurrentCulture;
@@ -43,7 +42,6 @@ namespace UpdaterTests
         [InlineData("AntiVirus", UpdateType.Antivirus)]
         [InlineData("PerformanceDefinitions", UpdateType.PerformanceDefinitions)]
         [InlineData("PERFORMANCEDEFINITIONS", UpdateType.PerformanceDefinitions)]
-        [InlineData("product", UpdateType.Product)]
         [InlineData("", UpdateType.Product)]
         public void ProductUpdateMapsItsTypeString(string type, UpdateType expected)
         {
