@@ -10,6 +10,8 @@ namespace MainUITests
         // their tabs and the native tool commands that ToolHostEx takes as they are.
         [Theory]
         [InlineData("home", 0, "")]
+        [InlineData("problems", 0, "")]
+        [InlineData("dashboard", 0, "")]
         [InlineData("Reports", 0, "")]
         [InlineData("startup manager", -1, "StartupCommander.exe")]
         [InlineData("registry editor", -1, "RegMagic.exe")]

@@ -304,7 +304,8 @@ namespace WPFToolHost
 		/// <summary>
 		/// The tool control reports its state with the messages above: buttons in wParam, the
 		/// progress bar (0 first, else second) in wParam with its range (low/high word), position
-		/// or text in lParam, banner texts, help topics and go-to ids as UTF-16 pointers in lParam.
+		/// or text in lParam, banner texts and go-to ids as UTF-16 pointers in lParam, the help topic
+		/// id in lParam.
 		/// </summary>
 		protected override IntPtr WndProc(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
 		{
