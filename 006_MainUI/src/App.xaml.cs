@@ -7,7 +7,8 @@ namespace MainUI
 {
 	/// <summary>
 	/// The main program's start: the culture from Product.cfg (or the system's), then the main
-	/// window; the window's settings are saved on exit.
+	/// window; the window's settings are saved on exit. Closing the main window ends the program,
+	/// also while a cached browser window (add device) is only hidden.
 	/// </summary>
 	public partial class App : Application
 	{
