@@ -129,6 +129,8 @@ namespace SOLLATRA
                 }
                 else
                 {
+                    // The host keeps this tool for its next run, which needs a record of its own.
+                    MainViewModel.MainVM.CreateHistoryItem();
                     Commands.Done.Execute(null, this);
                 }
             }
