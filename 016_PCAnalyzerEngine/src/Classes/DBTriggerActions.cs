@@ -276,7 +276,7 @@ namespace PCAnalyzerEngine.Classes
         /// "Unavailable" if no file can be found. The path is lower-cased, which file lookup on
         /// Windows does not mind.
         /// </summary>
-        private static string FixFilePath(string i_sPath)
+        public static string FixFilePath(string i_sPath)
         {
             string sPath = i_sPath.ToLower();
 
