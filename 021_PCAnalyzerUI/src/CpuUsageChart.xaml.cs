@@ -249,6 +249,8 @@ namespace PCAnalyzerUI
 
         public void InitializeView(PM_STATE i_eMode)
         {
+            if (i_eMode == PM_STATE.PM_ACTIVE)
+                Load();
         }
 
         #endregion

@@ -22,6 +22,7 @@ namespace PCAnalyzerUI
         public HostControl()
         {
             InitializeComponent();
+            panelLayout.Children.Add(new MainAnalysisControl());
         }
         #endregion
         #region Event handlers

@@ -7,7 +7,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using BELVIVEL.Common;
-using BELVIVEL.Common.Commands;
+using static BELVIVEL.Common.Commands;
 using BELVIVEL.Common.Interop;
 using BELVIVEL.Controls;
 using PCAnalyzerEngine;

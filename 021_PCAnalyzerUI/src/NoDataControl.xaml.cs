@@ -23,7 +23,7 @@ namespace PCAnalyzerUI
             // Windows is rebooted only after a Yes answer.
             if (MessageBox.Show(msg, mn, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
             {
-                BELVIVEL.Common.Interop.System.ExitWindows(ShutdownType.Reboot);
+                BELVIVEL.Common.Interop.System.ExitWindows(ShutdownType.ST_REBOOT);
             }
 
         }

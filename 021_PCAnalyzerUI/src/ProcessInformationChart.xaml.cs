@@ -94,7 +94,7 @@ namespace PCAnalyzerUI
 						
                         // get recent process records
                        
-                        DatabaseSQLite.MonitoredProcess[] paRecords = Globals.DBEngine().GetRecentProcessRecordsByPid( 5, pSource.Pid);
+                        ProcessDBDataLayer.DatabaseSQLite.MonitoredProcess[] paRecords = Globals.DBEngine().GetRecentProcessRecordsByPid( 5, pSource.Pid);
                         if (paRecords.Length > 0)
                         {
                             // The previous values start as the first record's own values, so the

@@ -259,7 +259,7 @@ namespace PCAnalyzerUI
                 if (dTemp >= 1)
 				{
 					//Convert to GB
-					double dTempGB = dTemp / 1048576;
+					double dTempGB = dTemp / 1024;
 					if (dTempGB >= 1)
 					{
 						sUnitType = "GB";
@@ -434,19 +434,19 @@ namespace PCAnalyzerUI
         public object ImageSource
         {
             get {
-               if (ProcessRecommendation == Globals.GetString("IDS_RECOMMENDED"))
+               if (ProcessRecommendation == Globals.GetString("IDS_UNNECESSARY"))
                 {
                     return g_Bitmaps[0];
                 }
-                else if (ProcessRecommendation == Globals.GetString("IDS_REQUIRED"))
+                else if (ProcessRecommendation == Globals.GetString("IDS_NECESSARY"))
                 {
                     return g_Bitmaps[1];
                 }
-                else if(ProcessRecommendation == Globals.GetString("IDS_DISCRETION"))
+                else if(ProcessRecommendation == Globals.GetString("IDS_USER_CHOICE"))
                 {
                     return g_Bitmaps[2];
                 }
-                else if(ProcessRecommendation == Globals.GetString("IDS_NOT_RCOMMENDED"))
+                else if(ProcessRecommendation == Globals.GetString("IDS_NOT_RECOMMENDED"))
                 {
                     return g_Bitmaps[3];
                 }

@@ -164,7 +164,7 @@ namespace PCAnalyzerUI
                 }
                 if (m_ControlState == PM_STATE.PM_SHUTDOWN)
                 {
-                    return Globals.GetString("IDS_STARTED");
+                    return Globals.GetString("IDS_STOPPED");
                 }
                 return Globals.GetString("IDS_ACTIVE_HEADER");
             }

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 using System.Runtime.InteropServices;
-using PCAnalyzer;
 using System.Xml.Linq;
 using System.Collections.ObjectModel;
 
@@ -58,7 +57,7 @@ namespace PCAnalyzerUI.Classes
                 puFieldID[ uFieldCnt++ ] = uFieldID;
             }
 
-			PMInterop.pmSetFields(puFieldID, uFieldCnt - 1);
+			PMInterop.pmSetFields(puFieldID, uFieldCnt);
 
 			// Startup Session
 			PMInterop.pmInitSessionData(0, ref m_aSessions[0]);

@@ -349,7 +349,7 @@ namespace PCAnalyzerUI.Controls
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
             // The initial order is by display name until the user picks a sort.
-            ActiveProcessDataGrid.SortGrid("DisplayName", ListSortDirection.Ascending);
+            ActiveProcessDataGrid.SortGrid("ProcessDisplayName", ListSortDirection.Ascending);
         }
 
         /// <summary>

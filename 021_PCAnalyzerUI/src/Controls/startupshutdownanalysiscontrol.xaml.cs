@@ -86,7 +86,7 @@ namespace PCAnalyzerUI.Controls
         {
             m_SessionItems = new ObservableCollection<SessionItem>();
 
-            if (m_DisplayState == PM_STATE.PM_STATE_STARTUP)
+            if (m_DisplayState == PM_STATE.PM_STARTUP)
             {
                 m_ItemCount = PMDataManager.Instance().StartupSessions.Count;
                 SessionItem[] foundItems = PMDataManager.Instance().StartupSessions.ToArray<SessionItem>();
@@ -135,13 +135,13 @@ namespace PCAnalyzerUI.Controls
         {
             get
             {
-                if (m_DisplayState == PM_STATE.PM_STATE_STARTUP)
+                if (m_DisplayState == PM_STATE.PM_STARTUP)
                 {
-                    return Classes.Globals.GetString("IDS_STARTUP");
+                    return Globals.GetString("IDS_STARTUP");
                 }
                 else
                 {
-                    return Classes.Globals.GetString("IDS_SHUTDOWN");
+                    return Globals.GetString("IDS_SHUTDOWN");
                 }
             }
         }
@@ -150,13 +150,13 @@ namespace PCAnalyzerUI.Controls
         {
             get
             {
-                if (m_DisplayState == PM_STATE.PM_STATE_STARTUP)
+                if (m_DisplayState == PM_STATE.PM_STARTUP)
                 {
-                    return Classes.Globals.GetString("IDS_STARTED");
+                    return Globals.GetString("IDS_STARTED");
                 }
                 else
                 {
-                    return Classes.Globals.GetString("IDS_STOPPED");
+                    return Globals.GetString("IDS_STOPPED");
                 }
             }
         }
@@ -172,7 +172,7 @@ namespace PCAnalyzerUI.Controls
         {
             get
             {
-                if (m_DisplayState == PM_STATE.PM_STATE_STARTUP)
+                if (m_DisplayState == PM_STATE.PM_STARTUP)
                 {
                     return PMDataManager.Instance().StartupTimestamp;
                 }
@@ -191,7 +191,7 @@ namespace PCAnalyzerUI.Controls
         {
             get
             {
-                if (m_DisplayState == PM_STATE.PM_STATE_STARTUP)
+                if (m_DisplayState == PM_STATE.PM_STARTUP)
                 {
                     if (m_SortType == SORT_VALUE_TYPE.SVT_CPU)
                     {
@@ -233,15 +233,15 @@ namespace PCAnalyzerUI.Controls
             {
                 if (m_SortType == SORT_VALUE_TYPE.SVT_CPU)
                 {
-                    return Classes.Globals.GetString("IDS_CPU");
+                    return Globals.GetString("IDS_CPU");
                 }
                 else if (m_SortType == SORT_VALUE_TYPE.SVT_MEMORY)
                 {
-                    return Classes.Globals.GetString("IDS_MEMORY");
+                    return Globals.GetString("IDS_MEMORY");
                 }
                 else
                 {
-                    return Classes.Globals.GetString("IDS_DISKIO");
+                    return Globals.GetString("IDS_DISKIO");
                 }
             }
         }
@@ -271,7 +271,7 @@ namespace PCAnalyzerUI.Controls
             oPropMgrProxy.OpenEx(Globals.GetStgFileName(), "PCAnalyzerUI", 0);
             // Starts at 0, the index of the CPU entry.
             UInt32 uiSortTypeForLoad = 0;
-            if (m_DisplayState == PM_STATE.PM_STATE_STARTUP)
+            if (m_DisplayState == PM_STATE.PM_STARTUP)
             {
                 oPropMgrProxy.GetDWORD("StartupSortSelection", ref uiSortTypeForLoad);
             }
@@ -340,7 +340,7 @@ namespace PCAnalyzerUI.Controls
             // Saved per display state, so the startup and shutdown views keep separate choices.
             PropMgrProxy.CPropMgrProxy oPropMgrProxy = new PropMgrProxy.CPropMgrProxy();
             oPropMgrProxy.OpenEx(Globals.GetStgFileName(), "PCAnalyzerUI", 0);
-            if (m_DisplayState == PM_STATE.PM_STATE_STARTUP)
+            if (m_DisplayState == PM_STATE.PM_STARTUP)
             {
                 oPropMgrProxy.SetDWORD(STARTUP_KEY, (uint)m_SortType);
             }
@@ -365,15 +365,15 @@ namespace PCAnalyzerUI.Controls
             {
                 if (m_SortType == SORT_VALUE_TYPE.SVT_CPU)
                 {
-                    return Classes.Globals.GetString("IDS_CPU");
+                    return Globals.GetString("IDS_CPU");
                 }
                 else if (m_SortType == SORT_VALUE_TYPE.SVT_MEMORY)
                 {
-                    return Classes.Globals.GetString("IDS_MEMORY");
+                    return Globals.GetString("IDS_MEMORY");
                 }
                 else
                 {
-                    return Classes.Globals.GetString("IDS_DISKIO");
+                    return Globals.GetString("IDS_DISKIO");
                 }
             }
         }

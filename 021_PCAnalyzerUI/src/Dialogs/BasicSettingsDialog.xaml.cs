@@ -165,7 +165,7 @@ DependencyProperty.Register("IsWindowDisabled", typeof(bool), typeof(BasicSettin
                 proxyPropMgr.SetDWORD("PageFileThresholdPercent", 75);
                 proxyPropMgr.SetDWORD("RamThresholdPercent", 75);
                 proxyPropMgr.SetDWORD("PagesOutputThreshold", 256);
-                proxyPropMgr.SetDWORD("PhysicalMemLimitThreshold", 75);
+                proxyPropMgr.SetDWORD("ProcessMemoryPhysicalLimitThreshold", 75);
                 proxyPropMgr.SetDWORD("PercentOfPageFileEnabled", 1);
                 proxyPropMgr.SetDWORD("PercentOfRamEnabled", 1);
                 proxyPropMgr.SetDWORD("PageFileOutputPerSecondEnabled", 1);

@@ -1,13 +1,16 @@
 namespace PCAnalyzerUI
 {
     /// <summary>
-    /// Interaction logic for GeneralTabControl.xaml
+    /// Interaction logic for GeneralAnalysisControl.xaml
     /// </summary>
-    public partial class GeneralTabControl : System.Windows.Controls.UserControl
+    public partial class GeneralAnalysisControl : System.Windows.Controls.UserControl
     {
+        public delegate void UILoadedEventHandler();
+        public event UILoadedEventHandler UILoaded;
+
         #region Constructors and destructors provided by framework.
 
-        public GeneralTabControl()
+        public GeneralAnalysisControl()
         {
             InitializeComponent();
             // Each summary is initialized for its own state right after InitializeComponent, when
@@ -18,5 +21,11 @@ namespace PCAnalyzerUI
         }
 
         #endregion
+
+        private void UserControl_Loaded(object sender, System.Windows.RoutedEventArgs e)
+        {
+            if (UILoaded != null)
+                UILoaded();
+        }
     }
 }
