@@ -1,0 +1,209 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+using BELVIVEL.Common;
+using PCAnalyzerEngine.Classes;
+using ProcessDBDataLayer.DatabaseSQLite;
+using Xunit;
+
+namespace PCAnalyzerTests
+{
+    /// <summary>
+    /// The SQLite package ships SQLite.Interop for x86/x64 only: on other processors (arm64) the
+    /// database tests are skipped.
+    /// </summary>
+    sealed class DatabaseFactAttribute : FactAttribute
+    {
+        public DatabaseFactAttribute()
+        {
+            Architecture arch = RuntimeInformation.ProcessArchitecture;
+            if (arch != Architecture.X64 && arch != Architecture.X86)
+                Skip = "no SQLite.Interop build for " + arch;
+        }
+    }
+
+    /// <summary>
+    /// A file the code under test can only write at a fixed place (the engine's database in
+    /// Config.AppDataPath, the machine-scope settings store): what was there is restored afterwards,
+    /// what the test made is removed.
+    /// </summary>
+    sealed class FixedPlaceFile : IDisposable
+    {
+        readonly string m_strPath, m_strBackup;
+        readonly string m_strCreatedDir;
+
+        public FixedPlaceFile(string i_strPath)
+        {
+            m_strPath = i_strPath;
+            string dir = Path.GetDirectoryName(i_strPath);
+            if (!Directory.Exists(dir))
+            {
+                m_strCreatedDir = dir;
+                while (!Directory.Exists(Path.GetDirectoryName(m_strCreatedDir)))
+                    m_strCreatedDir = Path.GetDirectoryName(m_strCreatedDir);
+                Directory.CreateDirectory(dir);
+            }
+            if (File.Exists(i_strPath))
+            {
+                m_strBackup = Path.Combine(Path.GetTempPath(), "PCAnalyzerTests_" + Guid.NewGuid().ToString("N"));
+                File.Move(i_strPath, m_strBackup);
+            }
+        }
+
+        public string Path_ { get { return m_strPath; } }
+
+        public void Dispose()
+        {
+            if (File.Exists(m_strPath))
+                File.Delete(m_strPath);
+            if (m_strBackup != null)
+                File.Move(m_strBackup, m_strPath);
+            // Folders this made are removed only when nothing else was put in them meanwhile.
+            for (string dir = Path.GetDirectoryName(m_strPath); m_strCreatedDir != null && dir.StartsWith(m_strCreatedDir); dir = Path.GetDirectoryName(dir))
+            {
+                try { Directory.Delete(dir); } catch (IOException) { break; }
+            }
+        }
+    }
+
+    public class PCAnalyzerEngineTests : IDisposable
+    {
+        readonly FixedPlaceFile m_DB = new FixedPlaceFile(Path.Combine(Config.AppDataPath, "ProcessDatabaseSQLite.db"));
+        ProcessDatabaseSQLiteModel m_Seed;
+
+        public PCAnalyzerEngineTests()
+        {
+            // The empty database ProcessDBDataLayer ships (and 007 copies to AppData).
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DatabaseSQLite", "ProcessDatabaseSQLite.db"), m_DB.Path_);
+        }
+
+        public void Dispose()
+        {
+            if (m_Seed != null)
+                m_Seed.Dispose();
+            m_DB.Dispose();
+        }
+
+        ProcessDatabaseSQLiteModel Seed()
+        {
+            if (m_Seed == null)
+                m_Seed = new ProcessDatabaseSQLiteModel("metadata=res://*/DatabaseSQLite.ProcessDatabaseSQLiteModel.csdl|res://*/DatabaseSQLite.ProcessDatabaseSQLiteModel.ssdl|res://*/DatabaseSQLite.ProcessDatabaseSQLiteModel.msl;" +
+                    "provider=System.Data.SQLite;provider connection string=\"data source=" + m_DB.Path_ + "\"");
+            return m_Seed;
+        }
+
+        static MonitoredProcess Process(long session, long pid, DateTime stamp, string name = "app.exe")
+        {
+            return new MonitoredProcess { SessionId = session, ProcessId = pid, TimeStamp = stamp, Name = name, KernelModeTime = 1, WorkingSetSize = 1 };
+        }
+
+        [DatabaseFact]
+        public void CurrentProcessesComeFromTheSessionTwoBeforeTheLast()
+        {
+            PCAnalyzerEngine.Classes.PCAnalyzerEngine engine = new PCAnalyzerEngine.Classes.PCAnalyzerEngine();
+            Assert.Empty(engine.GetCurrentProcesses());	// no session at all
+
+            DateTime now = DateTime.UtcNow;
+            ProcessDatabaseSQLiteModel db = Seed();
+            for (int i = 0; i < 4; i++)
+                db.MonitorSessions.AddObject(new MonitorSession { TimeStamp = now });
+            db.MonitoredProcesses.AddObject(Process(2, 10, now, "a.exe"));
+            db.MonitoredProcesses.AddObject(Process(2, 11, now, "b.exe"));
+            db.MonitoredProcesses.AddObject(Process(3, 12, now, "c.exe"));
+            db.MonitoredProcesses.AddObject(Process(4, 13, now, "d.exe"));
+            db.SaveChanges();
+
+            // Last session is 4: the engine reads session 2, the last one surely complete.
+            Assert.Equal(new long?[] { 10, 11 }, engine.GetCurrentProcesses().Select(p => p.ProcessId).OrderBy(p => p));
+
+            // A monitor that stopped more than two minutes ago has no current processes.
+            foreach (MonitorSession s in db.MonitorSessions)
+                s.TimeStamp = now.AddMinutes(-5);
+            db.SaveChanges();
+            Assert.Empty(new PCAnalyzerEngine.Classes.PCAnalyzerEngine().GetCurrentProcesses());
+        }
+
+        [DatabaseFact]
+        public void RecentCpuUsageIsSortedAndLimitedToTheTimeframe()
+        {
+            PCAnalyzerEngine.Classes.PCAnalyzerEngine engine = new PCAnalyzerEngine.Classes.PCAnalyzerEngine();
+            Assert.Null(engine.GetRecentCpuUsage(2));	// empty table gives null, not an empty array
+
+            DateTime now = DateTime.UtcNow;
+            ProcessDatabaseSQLiteModel db = Seed();
+            db.ProcessorStats.AddObject(new ProcessorStat { TimeStamp = now.AddSeconds(-10), PercentUserTime = 3, PercentPrivilegedTime = 1 });
+            db.ProcessorStats.AddObject(new ProcessorStat { TimeStamp = now.AddSeconds(-30), PercentUserTime = 1, PercentPrivilegedTime = 1 });
+            db.ProcessorStats.AddObject(new ProcessorStat { TimeStamp = now.AddMinutes(-10), PercentUserTime = 9, PercentPrivilegedTime = 9 });
+            db.ProcessorStats.AddObject(new ProcessorStat { TimeStamp = now.AddSeconds(-20), PercentUserTime = 2, PercentPrivilegedTime = 1 });
+            db.SaveChanges();
+
+            ProcessorStat[] stats = engine.GetRecentCpuUsage(2);
+            Assert.Equal(new long?[] { 1, 2, 3 }, stats.Select(s => s.PercentUserTime));
+            Assert.Equal(3, engine.GetLastCPURecord().PercentUserTime);
+        }
+
+        [DatabaseFact]
+        public void RecordsByPidKeepTheNewestMinutesSorted()
+        {
+            DateTime now = DateTime.UtcNow;
+            ProcessDatabaseSQLiteModel db = Seed();
+            for (int i = 79; i >= 0; i--)
+                db.MonitoredProcesses.AddObject(Process(1, 7, now.AddSeconds(-i)));
+            db.MonitoredProcesses.AddObject(Process(1, 8, now));
+            db.SaveChanges();
+
+            PCAnalyzerEngine.Classes.PCAnalyzerEngine engine = new PCAnalyzerEngine.Classes.PCAnalyzerEngine();
+            MonitoredProcess[] records = engine.GetRecentProcessRecordsByPid(1, 7);
+
+            // One minute at one record a second, plus the session's first record.
+            Assert.Equal(61, records.Length);
+            Assert.All(records, r => Assert.Equal(7, r.ProcessId));
+            Assert.Equal(records.OrderBy(r => r.TimeStamp).Select(r => r.Id), records.Select(r => r.Id));
+            Assert.Equal(81, engine.GetProcessRecordsByPid(7).Count + engine.GetProcessRecordsByPid(8).Count);
+        }
+
+        [DatabaseFact]
+        public void ProblemProcessesCanBeIgnoredAndRemoved()
+        {
+            ProcessDatabaseSQLiteModel db = Seed();
+            db.ProblemProcesses.AddObject(new ProblemProcess { ProcessId = 100 });
+            db.ProblemProcesses.AddObject(new ProblemProcess { ProcessId = 200 });
+            db.SaveChanges();
+
+            PCAnalyzerEngine.Classes.PCAnalyzerEngine engine = new PCAnalyzerEngine.Classes.PCAnalyzerEngine();
+            engine.IgnoreProblemProcess("100");
+            engine.RemovePerformanceAlert(200);
+            engine.RemovePerformanceAlert(999);	// unknown pid: nothing removed, no error
+            Assert.Throws<FormatException>(() => engine.IgnoreProblemProcess("pid"));
+
+            ProblemProcess problem = Assert.Single(new PCAnalyzerEngine.Classes.PCAnalyzerEngine().ProblemProcesses());
+            Assert.Equal(100, problem.ProcessId);
+            Assert.True(problem.Ignore);
+        }
+    }
+
+    public class DBTriggerUtilsTests : IDisposable
+    {
+        // DBTriggerUtils opens PCAnalyzer.stg at machine scope, the settings store's fixed place.
+        readonly FixedPlaceFile m_Store = new FixedPlaceFile(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "PropMgr", "PCAnalyzer.stg"));
+
+        public void Dispose()
+        {
+            m_Store.Dispose();
+        }
+
+        [Fact]
+        public void DisabledAlertCategoriesReadAsDisabled()
+        {
+            DBTriggerUtils utils = new DBTriggerUtils();
+            Assert.True(utils.IsEnabled("cpu"));	// never set
+
+            utils.DisableAlerts("CPU and Memory");
+
+            Assert.False(utils.IsEnabled("cpu"));
+            Assert.False(utils.IsEnabled("memory"));
+            Assert.True(utils.IsEnabled("disk"));
+        }
+    }
+}
