@@ -13,6 +13,7 @@ using BELVIVEL.Controls;
 using PCAnalyzerEngine;
 using PCAnalyzerUI.Controls;
 using PCAnalyzerUI.Dialogs;
+using ProgramAcceleratorUI.Classes;
 using Microsoft.Win32;
 using System.ServiceProcess;
 using System.ComponentModel;

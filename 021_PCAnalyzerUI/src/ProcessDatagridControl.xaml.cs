@@ -396,7 +396,7 @@ namespace PCAnalyzerUI {
 				{
 					if (si.MemoryValue > m_GreatestUtilizationValue)
 					{
-						m_GreatestUtilizationValue = si.MemoryValue;
+						m_GreatestUtilizationValue = (ulong)si.MemoryValue;
 					}
 
 					si.SortType = SORT_VALUE_TYPE.SVT_MEMORY;

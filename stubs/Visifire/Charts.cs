@@ -20,8 +20,8 @@ namespace Visifire.Charts
             AxesY = new ObservableCollection<Axis>();
         }
 
-        public ObservableCollection<DataSeries> Series { get; private set; }
-        public ObservableCollection<Axis> AxesY { get; private set; }
+        public ObservableCollection<DataSeries> Series { get; }
+        public ObservableCollection<Axis> AxesY { get; }
         public ColorSets ColorSets { get; set; }
         public string ColorSet { get; set; }
 
