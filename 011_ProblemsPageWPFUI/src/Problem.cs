@@ -4,6 +4,7 @@ using System.Windows.Media;
 using System.ComponentModel;
 using BELVIVEL.Common;
 using System.Windows.Media.Imaging;
+using ProblemsPageWPFUI.Classes;
 
 namespace ProblemsPageWPFUI
 {

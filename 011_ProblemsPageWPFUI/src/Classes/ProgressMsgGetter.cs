@@ -148,12 +148,12 @@ namespace ProblemsPageWPFUI.Classes
                             if (stuMsg.nProgressBar == (int)PROGRESS_BAR_ID.Individual)
                             {
                                 if (_delegateSetIndividualMaxProgress != null)
-                                    App.Current.Dispatcher.Invoke(_delegateSetIndividualMaxProgress, System.Windows.Threading.DispatcherPriority.Send, stuMsg.nValue, stuMsg.strMessage);
+                                    Application.Current.Dispatcher.Invoke(_delegateSetIndividualMaxProgress, System.Windows.Threading.DispatcherPriority.Send, stuMsg.nValue, stuMsg.strMessage);
                             }
                             else if (stuMsg.nProgressBar == (int)PROGRESS_BAR_ID.Overall)
                             {
                                 if (_delegateSetOverallMaxProgress != null)
-                                    App.Current.Dispatcher.Invoke(_delegateSetOverallMaxProgress, System.Windows.Threading.DispatcherPriority.Send, stuMsg.nValue, stuMsg.strMessage);
+                                    Application.Current.Dispatcher.Invoke(_delegateSetOverallMaxProgress, System.Windows.Threading.DispatcherPriority.Send, stuMsg.nValue, stuMsg.strMessage);
                             }
                             break;
                         }
@@ -162,33 +162,33 @@ namespace ProblemsPageWPFUI.Classes
                             if (stuMsg.nProgressBar == (int)PROGRESS_BAR_ID.Individual)
                             {
                                 if (_delegateUpdateIndividualProgress != null)
-                                    App.Current.Dispatcher.Invoke(_delegateUpdateIndividualProgress, System.Windows.Threading.DispatcherPriority.Send, stuMsg.nValue, stuMsg.strMessage);
+                                    Application.Current.Dispatcher.Invoke(_delegateUpdateIndividualProgress, System.Windows.Threading.DispatcherPriority.Send, stuMsg.nValue, stuMsg.strMessage);
                             }
                             else if (stuMsg.nProgressBar == (int)PROGRESS_BAR_ID.Overall)
                             {
                                 if (_delegateUpdateOverallProgress != null)
-                                    App.Current.Dispatcher.Invoke(_delegateUpdateOverallProgress, System.Windows.Threading.DispatcherPriority.Send, stuMsg.nValue, stuMsg.strMessage);
+                                    Application.Current.Dispatcher.Invoke(_delegateUpdateOverallProgress, System.Windows.Threading.DispatcherPriority.Send, stuMsg.nValue, stuMsg.strMessage);
                             }
                             break;
                         }
                     case (int)AI_MSG_TYPE.WPF_MSG_TYPE_ShowMessage:
                         {
                             if (_delegateShowMessage != null)
-                                App.Current.Dispatcher.Invoke(_delegateShowMessage, System.Windows.Threading.DispatcherPriority.Send, stuMsg.strMessage);
+                                Application.Current.Dispatcher.Invoke(_delegateShowMessage, System.Windows.Threading.DispatcherPriority.Send, stuMsg.strMessage);
 
                             break;
                         }
                     case (int)AI_MSG_TYPE.WPF_MSG_TYPE_OneTaskStart:
                         {
                             if (_delegateOneTaskStart != null)
-                                App.Current.Dispatcher.Invoke(_delegateOneTaskStart, System.Windows.Threading.DispatcherPriority.Send, stuMsg.nValue);
+                                Application.Current.Dispatcher.Invoke(_delegateOneTaskStart, System.Windows.Threading.DispatcherPriority.Send, stuMsg.nValue);
 
                             break;
                         }
                     case (int)AI_MSG_TYPE.WPF_MSG_TYPE_OneTaskEnd:
                         {
                             if (_delegateOneTaskEnd != null)
-                                App.Current.Dispatcher.Invoke(_delegateOneTaskEnd, System.Windows.Threading.DispatcherPriority.Send, stuMsg.nValue);
+                                Application.Current.Dispatcher.Invoke(_delegateOneTaskEnd, System.Windows.Threading.DispatcherPriority.Send, stuMsg.nValue);
 
                             break;
                         }
@@ -197,7 +197,7 @@ namespace ProblemsPageWPFUI.Classes
                     case (int)AI_MSG_TYPE.WPF_MSG_TYPE_AllStart:
                         {
                             if (_delegateAllStart != null)
-                                App.Current.Dispatcher.Invoke(_delegateAllStart, System.Windows.Threading.DispatcherPriority.Send, stuMsg.nValue, stuMsg.strMessage);
+                                Application.Current.Dispatcher.Invoke(_delegateAllStart, System.Windows.Threading.DispatcherPriority.Send, stuMsg.nValue, stuMsg.strMessage);
                             break;
                         }
 
@@ -205,7 +205,7 @@ namespace ProblemsPageWPFUI.Classes
                         {
                             if (_delegateAllEnd != null)
                             {
-                                App.Current.Dispatcher.Invoke(_delegateAllEnd, System.Windows.Threading.DispatcherPriority.Send);
+                                Application.Current.Dispatcher.Invoke(_delegateAllEnd, System.Windows.Threading.DispatcherPriority.Send);
                             }
                             break;
                         }

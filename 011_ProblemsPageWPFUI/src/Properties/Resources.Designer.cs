@@ -544,5 +544,32 @@ namespace ProblemsPageWPFUI.Properties {
                 return ResourceManager.GetString("IDS_WINDOWFIREWALL_NAME", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Stop.
+        /// </summary>
+        public static string IDS_STOP_BUTTON {
+            get {
+                return ResourceManager.GetString("IDS_STOP_BUTTON", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Overall progress.
+        /// </summary>
+        public static string IDS_TOTAL_PROGRESS {
+            get {
+                return ResourceManager.GetString("IDS_TOTAL_PROGRESS", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Scanning for problems....
+        /// </summary>
+        public static string IDS_TYPESCANNING {
+            get {
+                return ResourceManager.GetString("IDS_TYPESCANNING", resourceCulture);
+            }
+        }
     }
 }
