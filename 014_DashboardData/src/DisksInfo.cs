@@ -8,7 +8,6 @@ using System.Resources;
 using System.Reflection;
 using WPFData;
 using BELVIVEL.Common;
-using AQ.MessageHandling;
 using System.Windows;
 using System.Threading;
 
