@@ -431,7 +431,7 @@ namespace DashboardPageWPFUI.Controls
                                     oRunningProgramInfo_class.mProp_ProgramPublisher_string = PublisherName_string;
 
                                     // Obtain status recommendation from external file
-                                    XElement xelement = Classes.ExternalSoftwareInformation.Instance.SoftwareInformation(wmi_pi.Name);
+                                    XElement xelement = PCAnalyzerUI.ExternalSoftwareInformation.Instance.SoftwareInformation(wmi_pi.Name);
                                     if (xelement == null)
                                     {
                                         mProp_NumPgms_RunningRecommendation_Unknown_UInt64++;

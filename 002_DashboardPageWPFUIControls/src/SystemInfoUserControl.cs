@@ -11,7 +11,6 @@ namespace DashboardPageWPFUI.Controls
     using System.Windows.Controls;
 
     using BELVIVEL.Common;
-    using PCAnalyzerUI.Resources.WPF;
 
     /// <summary>
     /// Interaction logic for SystemInfoUserControl.xaml
