@@ -1,4 +1,5 @@
 using DashboardData;
+using ProblemsPageWPFUI.Classes;
 using Xunit;
 
 namespace ProblemsDashboardTests
@@ -13,6 +14,18 @@ namespace ProblemsDashboardTests
 
             Assert.InRange(info.mProp_SystemMemoryCurrentUsedPercentage_int, 1, 100);
             Assert.Equal(100, info.mProp_SystemMemoryCurrentUsedPercentage_int + info.mProp_SystemMemoryCurrentFreePercentage_int);
+        }
+    }
+
+    public class ProblemsPageTests
+    {
+        [Fact]
+        public void GroupNamesAreTheUpperCasedResourceTexts()
+        {
+            Assert.Equal("SECURITY", ProblemsPageWPFUI.Classes.ProblemGroupType.SECURITY.DisplayString());
+            Assert.Equal("MAINTENANCE", ProblemsPageWPFUI.Classes.ProblemGroupType.MAINTENANCE.DisplayString());
+            // An engine id outside the enum has no text: its number names the group.
+            Assert.Equal("5", ((ProblemsPageWPFUI.Classes.ProblemGroupType)5).DisplayString());
         }
     }
 }
