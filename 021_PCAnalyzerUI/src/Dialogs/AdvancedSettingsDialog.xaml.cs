@@ -57,7 +57,6 @@ namespace PCAnalyzerUI.Dialogs
                 }),
                 new PerformanceTriggerGroupItem(Properties.Resources.IDS_DISK_ALERT_TRIGGERS, new object[0])
             };
-            dataGridMain.ItemsSource = m_DataSource;
         }
 
         private void OnClose(object sender, RoutedEventArgs e)
