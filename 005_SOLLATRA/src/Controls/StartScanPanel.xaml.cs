@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using SOLLATRA.ViewModel;
 
 namespace SOLLATRA.Controls
 {
@@ -9,11 +10,20 @@ namespace SOLLATRA.Controls
 	public partial class StartScanPanel : UserControl
 	{
 		/// <summary>
-		/// Only loads the XAML layout; this class adds no behaviour.
+		/// Only loads the XAML layout.
 		/// </summary>
 		public StartScanPanel()
 		{
 			InitializeComponent();
+		}
+
+		/// <summary>
+		/// Scan Now of the overview: the progress page starts the all-in-one scan when it loads.
+		/// </summary>
+		private void OnScanNow(object sender, RoutedEventArgs e)
+		{
+			MainViewModel.MainVM.SetOverviewState(MainViewModel.OverviewState.Scanning);
+			OverviewTabItem.OverviewContainer.SwitchPage();
 		}
 	}
 }
