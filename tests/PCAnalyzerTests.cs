@@ -206,4 +206,53 @@ namespace PCAnalyzerTests
             Assert.True(utils.IsEnabled("disk"));
         }
     }
+
+    public class PCAnalyzerUITests
+    {
+        [Fact]
+        public void ByteRatesStepUpBy1024AndRound()
+        {
+            string unit = "";
+            Assert.Equal(500, PCAnalyzerUI.Globals.RoundBytesPerSec(500, ref unit));
+            Assert.Equal("Bps", unit);
+            Assert.Equal(1024, PCAnalyzerUI.Globals.RoundBytesPerSec(1024, ref unit));	// 1 KBps is not above 1
+            Assert.Equal("Bps", unit);
+            Assert.Equal(512, PCAnalyzerUI.Globals.RoundBytesPerSec(524288, ref unit));
+            Assert.Equal("KBps", unit);
+            Assert.Equal(2.86, PCAnalyzerUI.Globals.RoundBytesPerSec(3000000, ref unit));
+            Assert.Equal("MBps", unit);
+            Assert.Equal(3072, PCAnalyzerUI.Globals.RoundBytesPerSec(3221225472d, ref unit));	// MBps is the largest unit
+            Assert.Equal("MBps", unit);
+        }
+
+        [Fact]
+        public void FilePathOfNoFileReadsUnknown()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "pcanalyzertests_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                string file = Path.Combine(dir, "app.exe");
+                File.WriteAllText(file, "");
+                Assert.Equal(file, PCAnalyzerUI.Globals.FixFilePath(file));
+                Assert.Equal("Unknown", PCAnalyzerUI.Globals.FixFilePath(Path.Combine(dir, "gone.exe")));
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public void SoftwareIsFoundByCommandLineThenByExeName()
+        {
+            PCAnalyzerUI.ExternalSoftwareInformation info = PCAnalyzerUI.ExternalSoftwareInformation.Instance;
+
+            Assert.Equal("Network Services Host", (string)info.SoftwareInformation("svchost.exe -k netsvcs").Element("name"));
+            Assert.Equal("Host Process for Windows Services", (string)info.SoftwareInformation(@"C:\Windows\System32\svchost.exe -k LocalService").Element("name"));
+            Assert.Equal("Y", (string)info.SoftwareInformation("\"C:\\Windows\\Explorer.EXE\" /factory").Element("status"));
+            Assert.Null(info.SoftwareInformation("unknown.exe -x"));
+            Assert.Null(info.SoftwareInformation(""));
+        }
+    }
 }
