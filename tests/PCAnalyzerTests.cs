@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using BELVIVEL.Common;
 using PCAnalyzerEngine.Classes;
@@ -24,9 +25,8 @@ namespace PCAnalyzerTests
     }
 
     /// <summary>
-    /// A file the code under test can only write at a fixed place (the engine's database in
-    /// Config.AppDataPath, the machine-scope settings store): what was there is restored afterwards,
-    /// what the test made is removed.
+    /// A file the code under test can only write at a fixed place (the machine-scope settings
+    /// store): what was there is restored afterwards, what the test made is removed.
     /// </summary>
     sealed class FixedPlaceFile : IDisposable
     {
@@ -51,8 +51,6 @@ namespace PCAnalyzerTests
             }
         }
 
-        public string Path_ { get { return m_strPath; } }
-
         public void Dispose()
         {
             if (File.Exists(m_strPath))
@@ -67,30 +65,84 @@ namespace PCAnalyzerTests
         }
     }
 
-    public class PCAnalyzerEngineTests : IDisposable
+    /// <summary>
+    /// An AppDomain over a copy of the test folder whose Product.cfg (read by 012 Config beside
+    /// WPFCommon.dll) puts Config.AppDataPath, where the engine opens its database, in a temporary
+    /// folder. Test bodies run there by name.
+    /// </summary>
+    public sealed class AppDataDomain : IDisposable
     {
-        readonly FixedPlaceFile m_DB = new FixedPlaceFile(Path.Combine(Config.AppDataPath, "ProcessDatabaseSQLite.db"));
-        ProcessDatabaseSQLiteModel m_Seed;
+        readonly string m_strDir = Path.Combine(Path.GetTempPath(), "PCAnalyzerTests_" + Guid.NewGuid().ToString("N"));
+        readonly AppDomain m_Domain;
 
-        public PCAnalyzerEngineTests()
+        public AppDataDomain()
         {
-            // The empty database ProcessDBDataLayer ships (and 007 copies to AppData).
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DatabaseSQLite", "ProcessDatabaseSQLite.db"), m_DB.Path_);
+            string bin = Path.Combine(m_strDir, "bin");
+            string source = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\');
+            foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+            {
+                string target = bin + file.Substring(source.Length);
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
+            File.WriteAllLines(Path.Combine(bin, "Product.cfg"), new[] { "[Config]", "AppDataPath=" + Path.Combine(m_strDir, "data") });
+            m_Domain = AppDomain.CreateDomain("PCAnalyzerTests", null, new AppDomainSetup { ApplicationBase = bin });
+        }
+
+        public void Run(string i_strTest)
+        {
+            m_Domain.DoCallBack(new RemoteTest { Name = i_strTest }.Run);
+            string error = (string)m_Domain.GetData("error");
+            if (error != null)
+                throw new Xunit.Sdk.XunitException(error);
         }
 
         public void Dispose()
         {
-            if (m_Seed != null)
-                m_Seed.Dispose();
-            m_DB.Dispose();
+            AppDomain.Unload(m_Domain);
+            Directory.Delete(m_strDir, true);
         }
 
-        ProcessDatabaseSQLiteModel Seed()
+        [Serializable]
+        class RemoteTest
         {
-            if (m_Seed == null)
-                m_Seed = new ProcessDatabaseSQLiteModel("metadata=res://*/DatabaseSQLite.ProcessDatabaseSQLiteModel.csdl|res://*/DatabaseSQLite.ProcessDatabaseSQLiteModel.ssdl|res://*/DatabaseSQLite.ProcessDatabaseSQLiteModel.msl;" +
-                    "provider=System.Data.SQLite;provider connection string=\"data source=" + m_DB.Path_ + "\"");
-            return m_Seed;
+            public string Name;
+
+            public void Run()
+            {
+                AppDomain.CurrentDomain.SetData("error", null);
+                try
+                {
+                    typeof(PCAnalyzerEngineTests).GetMethod(Name, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+                }
+                catch (TargetInvocationException e)
+                {
+                    AppDomain.CurrentDomain.SetData("error", e.InnerException.ToString());
+                }
+            }
+        }
+    }
+
+    public class PCAnalyzerEngineTests : IClassFixture<AppDataDomain>
+    {
+        readonly AppDataDomain m_Domain;
+
+        public PCAnalyzerEngineTests(AppDataDomain i_Domain)
+        {
+            m_Domain = i_Domain;
+        }
+
+        /// <summary>
+        /// The empty database ProcessDBDataLayer ships (and 007 copies to AppData), put where the
+        /// engine reads it, and a context to seed it through.
+        /// </summary>
+        static ProcessDatabaseSQLiteModel FreshDatabase()
+        {
+            string path = Path.Combine(Config.AppDataPath, "ProcessDatabaseSQLite.db");
+            Directory.CreateDirectory(Config.AppDataPath);
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DatabaseSQLite", "ProcessDatabaseSQLite.db"), path, true);
+            return new ProcessDatabaseSQLiteModel("metadata=res://*/DatabaseSQLite.ProcessDatabaseSQLiteModel.csdl|res://*/DatabaseSQLite.ProcessDatabaseSQLiteModel.ssdl|res://*/DatabaseSQLite.ProcessDatabaseSQLiteModel.msl;" +
+                "provider=System.Data.SQLite;provider connection string=\"data source=" + path + "\"");
         }
 
         static MonitoredProcess Process(long session, long pid, DateTime stamp, string name = "app.exe")
@@ -101,75 +153,103 @@ namespace PCAnalyzerTests
         [DatabaseFact]
         public void CurrentProcessesComeFromTheSessionTwoBeforeTheLast()
         {
-            PCAnalyzerEngine.Classes.PCAnalyzerEngine engine = new PCAnalyzerEngine.Classes.PCAnalyzerEngine();
-            Assert.Empty(engine.GetCurrentProcesses());	// no session at all
+            m_Domain.Run(nameof(CurrentProcesses));
+        }
 
-            DateTime now = DateTime.UtcNow;
-            ProcessDatabaseSQLiteModel db = Seed();
-            for (int i = 0; i < 4; i++)
-                db.MonitorSessions.AddObject(new MonitorSession { TimeStamp = now });
-            db.MonitoredProcesses.AddObject(Process(2, 10, now, "a.exe"));
-            db.MonitoredProcesses.AddObject(Process(2, 11, now, "b.exe"));
-            db.MonitoredProcesses.AddObject(Process(3, 12, now, "c.exe"));
-            db.MonitoredProcesses.AddObject(Process(4, 13, now, "d.exe"));
-            db.SaveChanges();
+        static void CurrentProcesses()
+        {
+            using (ProcessDatabaseSQLiteModel db = FreshDatabase())
+            {
+                PCAnalyzerEngine.Classes.PCAnalyzerEngine engine = new PCAnalyzerEngine.Classes.PCAnalyzerEngine();
+                Assert.Empty(engine.GetCurrentProcesses());	// no session at all
 
-            // Last session is 4: the engine reads session 2, the last one surely complete.
-            Assert.Equal(new long?[] { 10, 11 }, engine.GetCurrentProcesses().Select(p => p.ProcessId).OrderBy(p => p));
+                DateTime now = DateTime.UtcNow;
+                for (int i = 0; i < 4; i++)
+                    db.MonitorSessions.AddObject(new MonitorSession { TimeStamp = now });
+                db.MonitoredProcesses.AddObject(Process(2, 10, now, "a.exe"));
+                db.MonitoredProcesses.AddObject(Process(2, 11, now, "b.exe"));
+                db.MonitoredProcesses.AddObject(Process(3, 12, now, "c.exe"));
+                db.MonitoredProcesses.AddObject(Process(4, 13, now, "d.exe"));
+                db.SaveChanges();
 
-            // A monitor that stopped more than two minutes ago has no current processes.
-            foreach (MonitorSession s in db.MonitorSessions)
-                s.TimeStamp = now.AddMinutes(-5);
-            db.SaveChanges();
-            Assert.Empty(new PCAnalyzerEngine.Classes.PCAnalyzerEngine().GetCurrentProcesses());
+                // Last session is 4: the engine reads session 2, the last one surely complete.
+                Assert.Equal(new long?[] { 10, 11 }, engine.GetCurrentProcesses().Select(p => p.ProcessId).OrderBy(p => p));
+
+                // A monitor that stopped more than two minutes ago has no current processes.
+                foreach (MonitorSession s in db.MonitorSessions)
+                    s.TimeStamp = now.AddMinutes(-5);
+                db.SaveChanges();
+                Assert.Empty(new PCAnalyzerEngine.Classes.PCAnalyzerEngine().GetCurrentProcesses());
+            }
         }
 
         [DatabaseFact]
         public void RecentCpuUsageIsSortedAndLimitedToTheTimeframe()
         {
-            PCAnalyzerEngine.Classes.PCAnalyzerEngine engine = new PCAnalyzerEngine.Classes.PCAnalyzerEngine();
-            Assert.Null(engine.GetRecentCpuUsage(2));	// empty table gives null, not an empty array
+            m_Domain.Run(nameof(RecentCpuUsage));
+        }
 
-            DateTime now = DateTime.UtcNow;
-            ProcessDatabaseSQLiteModel db = Seed();
-            db.ProcessorStats.AddObject(new ProcessorStat { TimeStamp = now.AddSeconds(-10), PercentUserTime = 3, PercentPrivilegedTime = 1 });
-            db.ProcessorStats.AddObject(new ProcessorStat { TimeStamp = now.AddSeconds(-30), PercentUserTime = 1, PercentPrivilegedTime = 1 });
-            db.ProcessorStats.AddObject(new ProcessorStat { TimeStamp = now.AddMinutes(-10), PercentUserTime = 9, PercentPrivilegedTime = 9 });
-            db.ProcessorStats.AddObject(new ProcessorStat { TimeStamp = now.AddSeconds(-20), PercentUserTime = 2, PercentPrivilegedTime = 1 });
-            db.SaveChanges();
+        static void RecentCpuUsage()
+        {
+            using (ProcessDatabaseSQLiteModel db = FreshDatabase())
+            {
+                PCAnalyzerEngine.Classes.PCAnalyzerEngine engine = new PCAnalyzerEngine.Classes.PCAnalyzerEngine();
+                Assert.Null(engine.GetRecentCpuUsage(2));	// empty table gives null, not an empty array
 
-            ProcessorStat[] stats = engine.GetRecentCpuUsage(2);
-            Assert.Equal(new long?[] { 1, 2, 3 }, stats.Select(s => s.PercentUserTime));
-            Assert.Equal(3, engine.GetLastCPURecord().PercentUserTime);
+                DateTime now = DateTime.UtcNow;
+                db.ProcessorStats.AddObject(new ProcessorStat { TimeStamp = now.AddSeconds(-10), PercentUserTime = 3, PercentPrivilegedTime = 1 });
+                db.ProcessorStats.AddObject(new ProcessorStat { TimeStamp = now.AddSeconds(-30), PercentUserTime = 1, PercentPrivilegedTime = 1 });
+                db.ProcessorStats.AddObject(new ProcessorStat { TimeStamp = now.AddMinutes(-10), PercentUserTime = 9, PercentPrivilegedTime = 9 });
+                db.ProcessorStats.AddObject(new ProcessorStat { TimeStamp = now.AddSeconds(-20), PercentUserTime = 2, PercentPrivilegedTime = 1 });
+                db.SaveChanges();
+
+                ProcessorStat[] stats = engine.GetRecentCpuUsage(2);
+                Assert.Equal(new long?[] { 1, 2, 3 }, stats.Select(s => s.PercentUserTime));
+                Assert.Equal(3, engine.GetLastCPURecord().PercentUserTime);
+            }
         }
 
         [DatabaseFact]
         public void RecordsByPidKeepTheNewestMinutesSorted()
         {
-            DateTime now = DateTime.UtcNow;
-            ProcessDatabaseSQLiteModel db = Seed();
-            for (int i = 79; i >= 0; i--)
-                db.MonitoredProcesses.AddObject(Process(1, 7, now.AddSeconds(-i)));
-            db.MonitoredProcesses.AddObject(Process(1, 8, now));
-            db.SaveChanges();
+            m_Domain.Run(nameof(RecordsByPid));
+        }
 
-            PCAnalyzerEngine.Classes.PCAnalyzerEngine engine = new PCAnalyzerEngine.Classes.PCAnalyzerEngine();
-            MonitoredProcess[] records = engine.GetRecentProcessRecordsByPid(1, 7);
+        static void RecordsByPid()
+        {
+            using (ProcessDatabaseSQLiteModel db = FreshDatabase())
+            {
+                DateTime now = DateTime.UtcNow;
+                for (int i = 79; i >= 0; i--)
+                    db.MonitoredProcesses.AddObject(Process(1, 7, now.AddSeconds(-i)));
+                db.MonitoredProcesses.AddObject(Process(1, 8, now));
+                db.SaveChanges();
 
-            // One minute at one record a second, plus the session's first record.
-            Assert.Equal(61, records.Length);
-            Assert.All(records, r => Assert.Equal(7, r.ProcessId));
-            Assert.Equal(records.OrderBy(r => r.TimeStamp).Select(r => r.Id), records.Select(r => r.Id));
-            Assert.Equal(81, engine.GetProcessRecordsByPid(7).Count + engine.GetProcessRecordsByPid(8).Count);
+                PCAnalyzerEngine.Classes.PCAnalyzerEngine engine = new PCAnalyzerEngine.Classes.PCAnalyzerEngine();
+                MonitoredProcess[] records = engine.GetRecentProcessRecordsByPid(1, 7);
+
+                // One minute at one record a second, plus the session's first record.
+                Assert.Equal(61, records.Length);
+                Assert.All(records, r => Assert.Equal(7, r.ProcessId));
+                Assert.Equal(records.OrderBy(r => r.TimeStamp).Select(r => r.Id), records.Select(r => r.Id));
+                Assert.Equal(81, engine.GetProcessRecordsByPid(7).Count + engine.GetProcessRecordsByPid(8).Count);
+            }
         }
 
         [DatabaseFact]
         public void ProblemProcessesCanBeIgnoredAndRemoved()
         {
-            ProcessDatabaseSQLiteModel db = Seed();
-            db.ProblemProcesses.AddObject(new ProblemProcess { ProcessId = 100 });
-            db.ProblemProcesses.AddObject(new ProblemProcess { ProcessId = 200 });
-            db.SaveChanges();
+            m_Domain.Run(nameof(ProblemProcesses));
+        }
+
+        static void ProblemProcesses()
+        {
+            using (ProcessDatabaseSQLiteModel db = FreshDatabase())
+            {
+                db.ProblemProcesses.AddObject(new ProblemProcess { ProcessId = 100 });
+                db.ProblemProcesses.AddObject(new ProblemProcess { ProcessId = 200 });
+                db.SaveChanges();
+            }
 
             PCAnalyzerEngine.Classes.PCAnalyzerEngine engine = new PCAnalyzerEngine.Classes.PCAnalyzerEngine();
             engine.IgnoreProblemProcess("100");
