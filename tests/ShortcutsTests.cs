@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -17,6 +18,7 @@ namespace Tests
     {
         readonly string _dir = Path.Combine(Path.GetTempPath(), "ShortcutsTests_" + Guid.NewGuid().ToString("N"));
         readonly string _good, _broken, _folder, _shell;
+        readonly UiContext _ui = new UiContext();
 
         public ShortcutsTests()
         {
@@ -59,14 +61,28 @@ namespace Tests
             return file;
         }
 
-        /// <summary>Inside a test xunit installs a context posting to the thread pool; the data set
-        /// captures the current context when created, so none is left for it (events raised directly).</summary>
-        static void NoUiContext() => SynchronizationContext.SetSynchronizationContext(null);
+        /// <summary>Stands for the UI thread's dispatcher context, which the data set captures when
+        /// created (Mono has no DispatcherSynchronizationContext; xunit's own context posts to the
+        /// thread pool, out of order): posts run in order on the test thread while it pumps.</summary>
+        sealed class UiContext : SynchronizationContext
+        {
+            readonly BlockingCollection<Action> _posts = new BlockingCollection<Action>();
+            public override void Post(SendOrPostCallback d, object state) => _posts.Add(() => d(state));
+            public void Install() => SetSynchronizationContext(this);
+            /// <summary>Runs posted work until done() holds or the time is up.</summary>
+            public void Pump(Func<bool> done, int ms)
+            {
+                var end = DateTime.UtcNow.AddMilliseconds(ms);
+                while (!done() && DateTime.UtcNow < end)
+                    if (_posts.TryTake(out var action, 20))
+                        action();
+            }
+        }
 
         /// <summary>The adapter with every drive row unticked except one, pointed at the temp folder.</summary>
         ViewAdapter AdapterOnTempFolder()
         {
-            NoUiContext();
+            _ui.Install();
             var adapter = new ViewAdapter();
             adapter.ViewType = EnumViewType.eAdvanced;
             var driveRows = adapter.ViewModel.Where(v => v.Level == 1).ToList();
@@ -81,13 +97,18 @@ namespace Tests
         public void Scan_FindsAndCountsOnlyTheBrokenShortcut()
         {
             var adapter = AdapterOnTempFolder();
-            var finished = new ManualResetEventSlim();
-            adapter.FinishAllScanEvent += (s, e) => finished.Set();
+            int uiThread = Thread.CurrentThread.ManagedThreadId;
+            bool finished = false, offUiThread = false;
+            adapter.FinishAllScanEvent += (s, e) => finished = true;
+            adapter.PropertyChanged += (s, e) => offUiThread |= Thread.CurrentThread.ManagedThreadId != uiThread;
+            adapter.ViewModel.CollectionChanged += (s, e) => offUiThread |= Thread.CurrentThread.ManagedThreadId != uiThread;
             Assert.Equal(0, adapter.PercentForDrives2);
 
             adapter.StartScan = true;
+            _ui.Pump(() => finished, 10000);
 
-            Assert.True(finished.Wait(10000));
+            Assert.True(finished);
+            Assert.False(offUiThread); // the bound list and texts change on the UI thread only
             Assert.Equal(1u, adapter.TotalBrokenShortcuts);
             Assert.Equal(4u, adapter.TotalShortcuts);
             var found = adapter.ViewModel.Single(v => v.Level == 2);
@@ -100,41 +121,33 @@ namespace Tests
         public void StopScan_RaisesNoFinishedEvent()
         {
             var adapter = AdapterOnTempFolder();
-            int testThread = Thread.CurrentThread.ManagedThreadId;
-            bool stopped = false, finished = false, changedAfterStop = false;
+            bool finished = false, changed = false;
             adapter.FinishAllScanEvent += (s, e) => finished = true;
-            adapter.PropertyChanged += (s, e) =>
-            {
-                if (Thread.CurrentThread.ManagedThreadId == testThread)
-                    return;
-                if (stopped)
-                    changedAfterStop = true;
-                else if (e.PropertyName == "CurrentScanningFile") // the last change of the first folder event
-                {
-                    stopped = true;
-                    adapter.StopScan = true; // as ScanningWnd's Stop button
-                }
-            };
-
             adapter.StartScan = true;
-            Thread.Sleep(1000);
+            adapter.PropertyChanged += (s, e) => changed = true;
+            _ui.Pump(() => changed, 10000); // the scan's first progress has reached the page
+            Assert.True(changed);
 
-            Assert.True(stopped);
+            adapter.StopScan = true; // as ScanningWnd's Stop button, on the UI thread
+            changed = false;
+            _ui.Pump(() => finished || changed, 1000);
+
             Assert.False(finished);
-            Assert.False(changedAfterStop);
+            Assert.False(changed);
             Assert.Equal(0u, adapter.TotalBrokenShortcuts);
         }
 
         [Fact]
         public void RemoveLinkFile_DeletesAndCountsIt()
         {
-            NoUiContext();
+            _ui.Install();
             var data = new BrokenShortcutsDataSet();
             var drive = new TargetDriveInfoEx(_dir, 3, "");
-            var finished = new ManualResetEventSlim();
-            data.ScanningFinishedEvent += (s, e) => finished.Set();
+            bool finished = false;
+            data.ScanningFinishedEvent += (s, e) => finished = true;
             data.ScanDrive(drive);
-            Assert.True(finished.Wait(10000));
+            _ui.Pump(() => finished, 10000);
+            Assert.True(finished);
             var item = drive.BrokenShortItemExVec.Single();
             var changes = new List<string>();
             data.PropertyChanged += (s, e) => changes.Add(e.PropertyName);

@@ -170,11 +170,38 @@ namespace BrokenShortcutCleanerUI.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Remove.
+        /// </summary>
+        public static string IDS_REMOVE {
+            get {
+                return ResourceManager.GetString("IDS_REMOVE", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Removing....
         /// </summary>
         public static string IDS_REMOVING {
             get {
                 return ResourceManager.GetString("IDS_REMOVING", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Scan Now.
+        /// </summary>
+        public static string IDS_SCAN {
+            get {
+                return ResourceManager.GetString("IDS_SCAN", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Stop.
+        /// </summary>
+        public static string IDS_STOP {
+            get {
+                return ResourceManager.GetString("IDS_STOP", resourceCulture);
             }
         }
     }
