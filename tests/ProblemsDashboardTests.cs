@@ -1,3 +1,5 @@
+using System.Globalization;
+using System.Threading;
 using DashboardData;
 using ProblemsPageWPFUI.Classes;
 using Xunit;
@@ -22,10 +24,21 @@ namespace ProblemsDashboardTests
         [Fact]
         public void GroupNamesAreTheUpperCasedResourceTexts()
         {
-            Assert.Equal("SECURITY", ProblemsPageWPFUI.Classes.ProblemGroupType.SECURITY.DisplayString());
-            Assert.Equal("MAINTENANCE", ProblemsPageWPFUI.Classes.ProblemGroupType.MAINTENANCE.DisplayString());
-            // An engine id outside the enum has no text: its number names the group.
-            Assert.Equal("5", ((ProblemsPageWPFUI.Classes.ProblemGroupType)5).DisplayString());
+            // Upper-cased in the UI culture: Turkish dots the capital I, which tells the resource
+            // text ("Security") from the enum name the method falls back to ("SECURITY").
+            CultureInfo uiCulture = Thread.CurrentThread.CurrentUICulture;
+            Thread.CurrentThread.CurrentUICulture = new CultureInfo("tr-TR");
+            try
+            {
+                Assert.Equal("SECURİTY", ProblemsPageWPFUI.Classes.ProblemGroupType.SECURITY.DisplayString());
+                Assert.Equal("MAİNTENANCE", ProblemsPageWPFUI.Classes.ProblemGroupType.MAINTENANCE.DisplayString());
+                // An engine id outside the enum has no text: its number names the group.
+                Assert.Equal("5", ((ProblemsPageWPFUI.Classes.ProblemGroupType)5).DisplayString());
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentUICulture = uiCulture;
+            }
         }
     }
 }
