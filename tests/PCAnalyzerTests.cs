@@ -11,15 +11,15 @@ using Xunit;
 namespace PCAnalyzerTests
 {
     /// <summary>
-    /// The SQLite package ships SQLite.Interop for x86/x64 only: on other processors (arm64) the
-    /// database tests are skipped.
+    /// The SQLite package ships SQLite.Interop for x64 (and x86 on Windows) only: on other
+    /// processors (arm64) the database tests are skipped.
     /// </summary>
     sealed class DatabaseFactAttribute : FactAttribute
     {
         public DatabaseFactAttribute()
         {
             Architecture arch = RuntimeInformation.ProcessArchitecture;
-            if (arch != Architecture.X64 && arch != Architecture.X86)
+            if (arch != Architecture.X64 && !(arch == Architecture.X86 && RuntimeInformation.IsOSPlatform(OSPlatform.Windows)))
                 Skip = "no SQLite.Interop build for " + arch;
         }
     }

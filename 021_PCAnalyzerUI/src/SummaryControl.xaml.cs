@@ -50,6 +50,8 @@ namespace PCAnalyzerUI
         public void InitializeView(PM_STATE i_eState)
         {
             m_ControlState = i_eState;
+            NotifyPropertyChanged("ControlHeader");
+            NotifyPropertyChanged("ControlStatusHeader");
 
             if (i_eState == PM_STATE.PM_STARTUP)
             {

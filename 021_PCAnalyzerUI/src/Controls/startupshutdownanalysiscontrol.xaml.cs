@@ -57,9 +57,9 @@ namespace PCAnalyzerUI.Controls
         /// </summary>
         public StartupShutdownAnalysisControl(PM_STATE i_DisplayState)
         {
-            InitializeComponent();
-
             m_DisplayState = i_DisplayState;
+
+            InitializeComponent();
 
             BackgroundWorker bw = new BackgroundWorker();
             bw.DoWork += new DoWorkEventHandler(LoadDataInBackground);
