@@ -43,6 +43,7 @@ namespace EltaLinTests
         }
     }
 
+    [Collection("PropMgr machine store")]
     public class EltaLinUtilitiesTests : IClassFixture<EltaLinMediaFixture>
     {
         readonly EltaLinMediaFixture m_Media;

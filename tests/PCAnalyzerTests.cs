@@ -263,6 +263,9 @@ namespace PCAnalyzerTests
         }
     }
 
+    // In one collection with EltaLinUtilitiesTests, which also makes and removes the machine
+    // store's folder, so the two never run at once (each removes only a folder it made).
+    [Collection("PropMgr machine store")]
     public class DBTriggerUtilsTests : IDisposable
     {
         // DBTriggerUtils opens PCAnalyzer.stg at machine scope, the settings store's fixed place.
