@@ -11,15 +11,15 @@ using Xunit;
 namespace PCAnalyzerTests
 {
     /// <summary>
-    /// The SQLite package ships SQLite.Interop for x86/x64 only: on other processors (arm64) the
-    /// database tests are skipped.
+    /// The SQLite package ships SQLite.Interop for x64 (and x86 on Windows) only: on other
+    /// processors (arm64) the database tests are skipped.
     /// </summary>
     sealed class DatabaseFactAttribute : FactAttribute
     {
         public DatabaseFactAttribute()
         {
             Architecture arch = RuntimeInformation.ProcessArchitecture;
-            if (arch != Architecture.X64 && arch != Architecture.X86)
+            if (arch != Architecture.X64 && !(arch == Architecture.X86 && RuntimeInformation.IsOSPlatform(OSPlatform.Windows)))
                 Skip = "no SQLite.Interop build for " + arch;
         }
     }
@@ -263,6 +263,9 @@ namespace PCAnalyzerTests
         }
     }
 
+    // In one collection with EltaLinUtilitiesTests, which also makes and removes the machine
+    // store's folder, so the two never run at once (each removes only a folder it made).
+    [Collection("PropMgr machine store")]
     public class DBTriggerUtilsTests : IDisposable
     {
         // DBTriggerUtils opens PCAnalyzer.stg at machine scope, the settings store's fixed place.
