@@ -3,6 +3,8 @@ using System.Configuration;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using BELVIVEL.Common;
 using Xunit;
 
@@ -189,6 +191,22 @@ namespace Tests
 			});
 
 			Assert.Equal(new[] { "False", "", "" }, r);
+		}
+
+		// The dashboard widgets stop their loading task when they unload and start another when
+		// they come back: the task started after a waited shutdown gets a live, uncancelled token.
+		[Fact]
+		public void BackgroundTaskRestartsAfterWaitedShutdown()
+		{
+			var task = new BackgroundTask();
+			CancellationToken first = task.Tasks_CancellationToken;
+			task.Background_Task = Task.Factory.StartNew(() => { while (!first.IsCancellationRequested) Thread.Sleep(5); }, first);
+
+			task.ShutdownBackgroundThreads(true, 5000);
+
+			Assert.True(first.IsCancellationRequested);
+			Assert.False(task.IsBackgroundTaskRunning());
+			Assert.False(task.Tasks_CancellationToken.IsCancellationRequested);
 		}
 	}
 

@@ -32,7 +32,6 @@ namespace BELVIVEL.Common
 		{
 			get
 			{
-				// After a waited shutdown the source is null, so this getter then throws.
 				return (m_CancellationTokenSource.Token);
 			}
 		}		
@@ -96,10 +95,10 @@ namespace BELVIVEL.Common
 							break;
 					}
 
-					// Both fields are cleared only when waiting was requested. Without waiting
-					// they are kept, and the source stays cancelled.
+					// Both fields are reset only when waiting was requested, so the next task gets a
+					// fresh token. Without waiting they are kept, and the source stays cancelled.
 					m_Background_Task = null;
-					m_CancellationTokenSource = null;
+					m_CancellationTokenSource = new CancellationTokenSource();
 				}
 			}
 		}

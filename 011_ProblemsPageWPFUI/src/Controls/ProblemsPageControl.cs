@@ -21,11 +21,6 @@ namespace ProblemsPageWPFUI.Controls
             ProblemManager.SCANMODE Mode = ProblemManager.GetScanMode();
             BtnScanNow.Visibility = (Mode == ProblemManager.SCANMODE.Manual) ? Visibility.Visible : Visibility.Hidden;
 
-            // These are static events. UserControl_Unloaded removes both handlers, otherwise the
-            // static events would keep this control alive.
-            ProblemManager.ProblemSelectedChangedEvent += new ProblemManager.ProblemSelectedChangedHandler(ProblemManager_ProblemSelectedChangedEvent);
-            ProblemManager.ReloadProblemEvent += new ProblemManager.ReloadProblemHandler(ProblemManager_ReloadProblemEvent);
-
             ReLoadProblems();
         }
 
@@ -224,11 +219,17 @@ namespace ProblemsPageWPFUI.Controls
             //default hidden, because canvas fill whole scrollviewer, may be beyond window when ReLoadProblems()
             //in constructor, so performance is low..
             ClipRect.Rect = new Rect(0, 0, ScrollView.ActualWidth, ScrollView.ActualHeight);
+
+            // These are static events, added on each Loaded because the overview's tabs unload
+            // the page. UserControl_Unloaded removes both handlers, otherwise the static events
+            // would keep this control alive.
+            ProblemManager.ProblemSelectedChangedEvent += new ProblemManager.ProblemSelectedChangedHandler(ProblemManager_ProblemSelectedChangedEvent);
+            ProblemManager.ReloadProblemEvent += new ProblemManager.ReloadProblemHandler(ProblemManager_ReloadProblemEvent);
         }
 
         private void UserControl_Unloaded(object sender, RoutedEventArgs e)
         {
-            // These must be the same handler methods added in the constructor, so the static
+            // These must be the same handler methods added in UserControl_Loaded, so the static
             // events drop this instance.
             ProblemManager.ProblemSelectedChangedEvent -= new ProblemManager.ProblemSelectedChangedHandler(ProblemManager_ProblemSelectedChangedEvent);
             ProblemManager.ReloadProblemEvent -= new ProblemManager.ReloadProblemHandler(ProblemManager_ReloadProblemEvent);
