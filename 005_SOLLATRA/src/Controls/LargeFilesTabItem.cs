@@ -1,6 +1,3 @@
-using System;
-using System.Threading;
-using System.Windows;
 using System.Windows.Controls;
 using SOLLATRA.ViewModel;
 
@@ -10,7 +7,7 @@ namespace SOLLATRA.Controls
     /// The large-files tab: shows the start, progress or result page for LargeFilesVM.TaskState.
     /// The pages take LargeFilesVM as DataContext from here.
     /// </summary>
-    public class LargeFilesTabItem : UserControl
+    public class LargeFilesTabItem : TabPageHost
     {
         private readonly LargeFilesStartScanPage _startPage = new LargeFilesStartScanPage();
         private readonly LargeFilesScanProgressPage _progressPage = new LargeFilesScanProgressPage();
@@ -33,19 +30,6 @@ namespace SOLLATRA.Controls
             DataContext = LargeFilesFinderViewModel.LargeFilesVM;
             _startPage.DataContext = LargeFilesFinderViewModel.LargeFilesVM;
             Content = _startPage;
-        }
-
-        private void SwitchView(UserControl page)
-        {
-            if (Thread.CurrentThread == Application.Current.Dispatcher.Thread)
-            {
-                Content = page;
-                page.DataContext = LargeFilesFinderViewModel.LargeFilesVM;
-            }
-            else
-            {
-                Application.Current.Dispatcher.Invoke(new Action(() => SwitchView(page)));
-            }
         }
 
         public void SwitchPage()

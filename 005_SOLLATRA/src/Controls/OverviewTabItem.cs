@@ -1,6 +1,3 @@
-using System;
-using System.Threading;
-using System.Windows;
 using System.Windows.Controls;
 using SOLLATRA.ViewModel;
 
@@ -9,7 +6,7 @@ namespace SOLLATRA.Controls
     /// <summary>
     /// The overview tab: shows the start, progress or result page for MainVM.State.
     /// </summary>
-    public class OverviewTabItem : UserControl
+    public class OverviewTabItem : TabPageHost
     {
         private readonly OverviewStartScanPage _startPage = new OverviewStartScanPage();
         private readonly OverviewScanProgressPage _progressPage = new OverviewScanProgressPage();
@@ -22,19 +19,6 @@ namespace SOLLATRA.Controls
             DataContext = MainViewModel.MainVM;
             Content = _startPage;
             OverviewContainer = this;
-        }
-
-        private void SwitchView(UserControl page)
-        {
-            if (Thread.CurrentThread == Application.Current.Dispatcher.Thread)
-            {
-                Content = page;
-                page.DataContext = MainViewModel.MainVM;
-            }
-            else
-            {
-                Application.Current.Dispatcher.Invoke(new Action(() => SwitchView(page)));
-            }
         }
 
         public void SwitchPage()
