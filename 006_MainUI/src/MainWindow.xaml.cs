@@ -49,6 +49,7 @@ namespace MainUI
 			this.InitializeComponent();
 			AllowsTransparency = Properties.Settings.Default.AllowsTransparency;
 			Url.BindCommandToWindow(this);			
+			MainTabControl.Items.CurrentChanging += OnMainTabChanging;
 		}
 
 		public bool IsWindowDisabled
@@ -258,6 +259,9 @@ namespace MainUI
             if (toolHost != null && toolHost.Content != null)
             {
                 BELVIVEL.Common.Commands.Done.Execute(null, toolHost);
+                // A tool that stays keeps its tab, as in OnMainTabChanging.
+                if (toolHost.HasContent)
+                    return;
             }
 
             int tabindex;
@@ -451,6 +455,26 @@ namespace MainUI
             }
             
         }
+
+		/// <summary>
+		/// Leaving a main tab (the user's pick or OnGotoTool's) asks its hosted tool to finish first,
+		/// as OnClosing does; when the tool stays, the tab does not change.
+		/// </summary>
+		void OnMainTabChanging(object sender, CurrentChangingEventArgs e)
+		{
+			TabItem mainTab = MainTabControl.Items.CurrentItem as TabItem;
+			FrameworkElement page = mainTab == null ? null : mainTab.Content as FrameworkElement;
+			ContentControl toolHost = page == null ? null : page.FindName("ToolContent") as ContentControl;
+			if (!e.IsCancelable || toolHost == null || !toolHost.HasContent)
+				return;
+
+			BELVIVEL.Common.Commands.Done.Execute(null, toolHost);
+			if (toolHost.HasContent)
+			{
+				e.Cancel = true;
+				MainTabControl.SelectedItem = mainTab;
+			}
+		}
 
 		#endregion
 

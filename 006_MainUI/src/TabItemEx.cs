@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -14,7 +13,9 @@ namespace MainUI
 	/// </summary>
 	public class TabItemEx : TabItem
 	{
-		static readonly Dictionary<Type, object> KeptTools = new Dictionary<Type, object>();
+		// The disk space saver's pages hang off static view models and cannot be placed into a
+		// second instance, so its one instance is kept for the next run; every other tool starts anew.
+		static SOLLATRA.MainUI DiskSpaceSaver;
 
 		protected override void OnContentChanged(object oldContent, object newContent)
 		{
@@ -50,14 +51,10 @@ namespace MainUI
 
 			if (type == null)
 				tool = new WPFToolHost.ToolHostEx(parameter);
-			else if (!KeptTools.TryGetValue(type, out tool))
-			{
+			else if (type == typeof(SOLLATRA.MainUI))
+				tool = DiskSpaceSaver ?? (DiskSpaceSaver = new SOLLATRA.MainUI());
+			else
 				tool = Activator.CreateInstance(type);
-				// A tool that Done does not dispose is kept for the next run: its views may be
-				// process-wide and cannot be placed into a second instance.
-				if (!(tool is IDisposable))
-					KeptTools[type] = tool;
-			}
 
 			ToolContent.Content = tool;
 			e.Handled = true;
