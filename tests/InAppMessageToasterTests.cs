@@ -1,9 +1,13 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Reflection.Emit;
 using System.Resources;
+using System.Threading;
+using System.Threading.Tasks;
 using InAppMessage;
 using WPFToaster.Classes;
 using Xunit;
@@ -11,11 +15,13 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// 022 InAppMessage: AdMessage as MessageRetriever builds it from a server reply, and Global.LoadString
-	/// (its strings through 012 Config and the INI stand-in). Mono has no PresentationFramework, yet the
-	/// ResourceManager reads InAppMessage's assembly attributes, ThemeInfo among them; these cases run in
-	/// an AppDomain of their own where that one attribute and its enum are answered by an in-memory
-	/// assembly.
+	/// 022 InAppMessage: MessageRetriever fetching a message from a local server, AdMessage as it builds it
+	/// from a server reply, and Global.LoadString (its strings through 012 Config and the INI stand-in).
+	/// Mono has no PresentationFramework, yet the ResourceManager reads InAppMessage's assembly attributes,
+	/// ThemeInfo among them; nor PresentationCore, which Url's RoutedCommand and StatusMessage's Color
+	/// fields need loaded. These cases run in an AppDomain of their own where those types (and ThemeInfo's
+	/// enum) are answered by an in-memory assembly; the retrieval runs in a temp folder "app" whose
+	/// Product.cfg points [URL] InAppMessaging at the server.
 	/// 019 WPFToasterEngine: Globals.InvokeFunction (the add-on call behind the toaster's buttons, links,
 	/// dynamic text and enabled callback) and the resource ToasterManager reads before showing a toaster.
 	/// InvokeFunction loads add-ons from WPFToasterEngine.dll's folder, so those cases run in an AppDomain
@@ -53,23 +59,23 @@ namespace Tests
 			}
 		}
 
-		private static object[] RunInAppMessage(Func<object[]> step)
+		private static object[] RunInAppMessage(Func<object[]> step, string baseDirectory = null)
 		{
-			return RunInDomain(AppDomain.CurrentDomain.BaseDirectory, () =>
+			return RunInDomain(baseDirectory ?? AppDomain.CurrentDomain.BaseDirectory, () =>
 			{
-				AppDomain.CurrentDomain.AssemblyResolve += (sender, args) => args.Name.StartsWith("PresentationFramework,") ? ThemeInfoOnly() : null;
+				AppDomain.CurrentDomain.AssemblyResolve += (sender, args) => args.Name.StartsWith("PresentationFramework,") || args.Name.StartsWith("PresentationCore,") ? WpfStandIn() : null;
 				AppDomain.CurrentDomain.SetData("result", ((Func<object[]>)AppDomain.CurrentDomain.GetData("step"))());
 			}, step);
 		}
 
-		private static AssemblyBuilder themeInfoOnly;
+		private static AssemblyBuilder wpfStandIn;
 
-		private static Assembly ThemeInfoOnly()
+		private static Assembly WpfStandIn()
 		{
-			if (null == themeInfoOnly)
+			if (null == wpfStandIn)
 			{
-				themeInfoOnly = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("PresentationFramework"), AssemblyBuilderAccess.Run);
-				ModuleBuilder module = themeInfoOnly.DefineDynamicModule("PresentationFramework");
+				wpfStandIn = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("PresentationFramework"), AssemblyBuilderAccess.Run);
+				ModuleBuilder module = wpfStandIn.DefineDynamicModule("PresentationFramework");
 				EnumBuilder location = module.DefineEnum("System.Windows.ResourceDictionaryLocation", TypeAttributes.Public, typeof(int));
 				Type locationType = location.CreateType();
 				TypeBuilder attribute = module.DefineType("System.Windows.ThemeInfoAttribute", TypeAttributes.Public, typeof(Attribute));
@@ -78,8 +84,15 @@ namespace Tests
 				il.Emit(OpCodes.Call, typeof(Attribute).GetConstructor(BindingFlags.NonPublic | BindingFlags.Instance, null, Type.EmptyTypes, null));
 				il.Emit(OpCodes.Ret);
 				attribute.CreateType();
+				TypeBuilder command = module.DefineType("System.Windows.Input.RoutedCommand", TypeAttributes.Public);
+				il = command.DefineConstructor(MethodAttributes.Public, CallingConventions.Standard, new[] { typeof(string), typeof(Type) }).GetILGenerator();
+				il.Emit(OpCodes.Ldarg_0);
+				il.Emit(OpCodes.Call, typeof(object).GetConstructor(Type.EmptyTypes));
+				il.Emit(OpCodes.Ret);
+				command.CreateType();
+				module.DefineType("System.Windows.Media.Color", TypeAttributes.Public | TypeAttributes.Sealed, typeof(ValueType)).CreateType();
 			}
-			return themeInfoOnly;
+			return wpfStandIn;
 		}
 
 		[Fact]
@@ -120,6 +133,44 @@ namespace Tests
 			});
 
 			Assert.Equal(new object[] { "PRODUCT SUBSCRIPTION IS OUT OF DATE" }, r);
+		}
+
+		[Fact]
+		public void InAppMessage_GetMessage_AsksTheConfiguredAddressForItsTypeAndReturnsTheReply()
+		{
+			var port = new TcpListener(IPAddress.Loopback, 0);
+			port.Start();
+			string address = "http://127.0.0.1:" + ((IPEndPoint)port.LocalEndpoint).Port + "/";
+			port.Stop();
+			foreach (string file in new[] { "WPFCommon.dll", "WPFData.dll", "InAppMessage.exe", "Tests.dll", "libkernel32.so" })
+				File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, file), Path.Combine(dir, "app", file));
+			File.WriteAllLines(Path.Combine(dir, "app", "Product.cfg"), new[] { "[URL]", "InAppMessaging=" + address + "ad.php" });
+
+			using (var listener = new HttpListener())
+			{
+				listener.Prefixes.Add(address);
+				listener.Start();
+				Task<string> served = listener.GetContextAsync().ContinueWith(t =>
+				{
+					byte[] reply = System.Text.Encoding.UTF8.GetBytes("Renew now|<p>x</p>");
+					t.Result.Response.OutputStream.Write(reply, 0, reply.Length);
+					t.Result.Response.Close();
+					return t.Result.Request.Url.PathAndQuery;
+				});
+				object[] r = RunInAppMessage(() =>
+				{
+					var done = new ManualResetEvent(false);
+					Message message = null;
+					new MessageRetriever().GetMessage(Message.Type.SystemTrayAd, m => { message = m; done.Set(); });
+					done.WaitOne(TimeSpan.FromSeconds(10));
+					var ad = message as AdMessage;
+					return new object[] { ad?.Title, ad?.Html };
+				}, Path.Combine(dir, "app"));
+
+				Assert.Equal(new object[] { "Renew now", "<p>x</p>" }, r);
+				Assert.True(served.Wait(10000));
+				Assert.Matches(@"^/ad\.php\?SN=[^&]*&type=2&version=", served.Result);
+			}
 		}
 
 		private object[] RunInToasterFolder(CrossAppDomainDelegate step)

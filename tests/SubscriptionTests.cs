@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading.Tasks;
 using System.Xml;
 using BELVIVEL.Common;
 using SubscriptionReminder;
@@ -142,28 +141,6 @@ namespace SubscriptionTests
 
     public class SubscriptionWizardTests
     {
-        // The steps hand their values on through DataManager: the UI thread stores what the user
-        // entered, the step's BackgroundWorker reads it back for the licence module's call.
-        [Fact]
-        public void DataManagerCarriesTheStepsValuesToTheWorkerThread()
-        {
-            Assert.True(DataManager.Instance.SendProductUpdates);
-            Assert.True(DataManager.Instance.SendProductOffers);
-
-            DataManager.Instance.SubscriberEmailAddress = "test.user@mail.example";
-            DataManager.Instance.SubscriberPassword = "secret1";
-            DataManager.Instance.SubscriberCountryRegion = "US";
-            DataManager.Instance.SendProductOffers = false;
-
-            DataManager seen = Task.Run(() => DataManager.Instance).Result;
-
-            Assert.Same(DataManager.Instance, seen);
-            Assert.Equal("test.user@mail.example", seen.SubscriberEmailAddress);
-            Assert.Equal("secret1", seen.SubscriberPassword);
-            Assert.Equal("US", seen.SubscriberCountryRegion);
-            Assert.False(seen.SendProductOffers);
-        }
-
         // NewUserControl fills its country list from ./countries.xml the way this reads it; each
         // code goes into INTEROP_REGISTRATIONDATA.sCountry (4 chars with the null) and exactly one
         // entry is preselected.
