@@ -194,7 +194,7 @@ namespace PCAnalyzerTests
             using (ProcessDatabaseSQLiteModel db = FreshDatabase())
             {
                 PCAnalyzerEngine.Classes.PCAnalyzerEngine engine = new PCAnalyzerEngine.Classes.PCAnalyzerEngine();
-                Assert.Null(engine.GetRecentCpuUsage(2));	// empty table gives null, not an empty array
+                Assert.Empty(engine.GetRecentCpuUsage(2));	// empty table gives an empty list, which CpuUsageChart.Load walks
 
                 DateTime now = DateTime.UtcNow;
                 db.ProcessorStats.AddObject(new ProcessorStat { TimeStamp = now.AddSeconds(-10), PercentUserTime = 3, PercentPrivilegedTime = 1 });

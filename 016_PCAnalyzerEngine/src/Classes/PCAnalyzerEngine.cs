@@ -135,8 +135,7 @@ namespace PCAnalyzerEngine.Classes
 
             List<ProcessorStat> lStats = null;
 
-            // With an empty table lStats stays null and the method returns null, not an empty
-            // array.
+            // With an empty table lStats stays null and the method returns an empty array.
             if(m_Model.ProcessorStats.Count() > 0 )
             {
                 
@@ -162,7 +161,7 @@ namespace PCAnalyzerEngine.Classes
             if (lStats == null)
             {
                 Trace.TraceError("lStats is null! Is this OK?");
-                return null;
+                return new ProcessorStat[0];
             }
 
 

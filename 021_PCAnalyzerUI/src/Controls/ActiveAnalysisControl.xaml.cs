@@ -211,11 +211,13 @@ namespace PCAnalyzerUI.Controls
                     // Invoke blocks this thread until the add has run.
                     this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Background, (Action)(() =>
                    {
-					   if(m_SessionItems.Count == 1)
-					   {
-						   ActiveProcessDataGrid.SelectedItem = s;
-					   }
 					   m_SessionItems.Add(s);
+					   // Selected through the DataGrid once the item is in it: its SelectionChanged sets
+					   // m_SelectedItem and the chart before the update thread's first pass reads them.
+					   if(m_SessionItems.Count == 2)
+					   {
+						   ActiveProcessDataGrid.ProcessGrid.SelectedItem = s;
+					   }
 				   }));
                 }
                 else
