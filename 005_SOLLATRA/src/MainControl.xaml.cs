@@ -346,6 +346,15 @@ namespace SOLLATRA
         public void SetWizardBar(BUTTONS buttons)
         {
             this.wizardBar.Show = buttons;
+            // The bar captions HOME_FIX "Fix"; here it returns to the overview start page, as Done
+            // does, so it reads Done.
+            this.wizardBar.ApplyTemplate();
+            Panel panel = this.wizardBar.Template?.FindName("PART_Buttons", this.wizardBar) as Panel;
+            foreach (Button button in panel?.Children.OfType<Button>() ?? Enumerable.Empty<Button>())
+            {
+                if (button.Tag is BUTTONS b && b == BUTTONS.HOME_FIX)
+                    button.Content = SOLLATRA.Properties.Resources.IDS_TEXT_DONE;
+            }
         }
       #endregion Methods
 
@@ -408,6 +417,20 @@ namespace SOLLATRA
                     break;
                 case BUTTONS.OPTIONS:
                     this.ShowSettingsPage();
+                    break;
+                // Rescan, shown alone on the large-files results, is that tab's Back: a new scan
+                // from its start page.
+                case BUTTONS.RE_SCAN:
+                    switch (_selectedTabItem.Tag as string)
+                    {
+                        case "buttonLargeFiles":
+                            this.PressBackBtnInLargeFilesFinder();
+                            break;
+                    }
+                    break;
+                // Only the overview result shows HOME_FIX; it returns to the overview start page.
+                case BUTTONS.HOME_FIX:
+                    this.PressDoneBtnInOverview();
                     break;
                 case BUTTONS.BACK:
                     switch (_selectedTabItem.Tag as string)

@@ -9,6 +9,11 @@ using System.ComponentModel;
 using static BELVIVEL.Common.Commands;
 using SOLLATRA.ViewModel;
 using SOLLATRA.Data;
+using SOLLATRA.Utilities;
+using System;
+using System.Globalization;
+using System.Windows.Data;
+using System.Windows.Markup;
 
 
 namespace SOLLATRA.Controls
@@ -34,5 +39,28 @@ namespace SOLLATRA.Controls
 
         }
 
+    }
+
+    /// <summary>
+    /// Shows a byte count (the saved-space total) as 005 shows sizes, e.g. "15.00 MB".
+    /// </summary>
+    class SpaceSavedTextConverter : MarkupExtension, IValueConverter
+    {
+        private static SpaceSavedTextConverter Instance = new SpaceSavedTextConverter();
+
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return ((ulong)(long)value).FormatBytes();
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            throw new NotSupportedException();
+        }
+
+        public override object ProvideValue(IServiceProvider serviceProvider)
+        {
+            return Instance;
+        }
     }
 }

@@ -56,6 +56,7 @@ namespace SOLLATRA.ViewModel
         private List<ScanOptionsGroup> _scanOptionsGroups;
         private String _headerName;
         private long _spaceSaved;
+        private long _spaceSavedBefore;
         private String _currentTaskName;
         private int _progressPercent;
         private OverviewState _state;
@@ -192,8 +193,8 @@ namespace SOLLATRA.ViewModel
         }
         public void AllInOneScan()
         {
-            // Every section is reset to Waiting before the selection is read, so states left over
-            // from the previous scan are cleared.
+            // Every section is reset to Waiting, with no summary, before the selection is read, so
+            // states left over from the previous scan are cleared.
             InitializeUserTask();
             GetSelectedTask();
 
@@ -399,14 +400,14 @@ namespace SOLLATRA.ViewModel
 
         /// <summary>
         /// Each "SpaceSavedChanged" notification adds the current item to the history collection
-        /// and adds that item's saved space to the running total.
+        /// and sets the total to the space saved before this item plus the item's running total.
         /// </summary>
         private void CurrentHistory_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if (e.PropertyName == "SpaceSavedChanged")
             {
                 HistoryInfoCollection.AddHistoryItem(CurrentHistory);
-                this.SpaceSaved += CurrentHistory.GetSpaceSaved();
+                this.SpaceSaved = _spaceSavedBefore + CurrentHistory.GetSpaceSaved();
             }
         }
 
@@ -613,6 +614,7 @@ namespace SOLLATRA.ViewModel
             foreach (ScanningSection section in LstScanningOption)
             {
                 section.State = UserTaskState.Waiting;
+                section.ScanResultSummary = null;
             }
         }
         /// <summary>
@@ -622,6 +624,7 @@ namespace SOLLATRA.ViewModel
         public void CreateHistoryItem()
         {
             CurrentHistory = new DBHistoryItem(DateTime.Now, 0, 0, 0, 0);
+            _spaceSavedBefore = SpaceSaved;
             CurrentHistory.PropertyChanged += CurrentHistory_PropertyChanged;
         }
         public void SaveHistory()
