@@ -346,15 +346,6 @@ namespace SOLLATRA
         public void SetWizardBar(BUTTONS buttons)
         {
             this.wizardBar.Show = buttons;
-            // The bar captions HOME_FIX "Fix"; here it returns to the overview start page, as Done
-            // does, so it reads Done.
-            this.wizardBar.ApplyTemplate();
-            Panel panel = this.wizardBar.Template?.FindName("PART_Buttons", this.wizardBar) as Panel;
-            foreach (Button button in panel?.Children.OfType<Button>() ?? Enumerable.Empty<Button>())
-            {
-                if (button.Tag is BUTTONS b && b == BUTTONS.HOME_FIX)
-                    button.Content = SOLLATRA.Properties.Resources.IDS_TEXT_DONE;
-            }
         }
       #endregion Methods
 
@@ -418,13 +409,25 @@ namespace SOLLATRA
                 case BUTTONS.OPTIONS:
                     this.ShowSettingsPage();
                     break;
-                // Rescan, shown alone on the large-files results, is that tab's Back: a new scan
+                // Rescan on the large-files and duplicates results is that tab's Back: a new scan
                 // from its start page.
                 case BUTTONS.RE_SCAN:
                     switch (_selectedTabItem.Tag as string)
                     {
                         case "buttonLargeFiles":
                             this.PressBackBtnInLargeFilesFinder();
+                            break;
+                        case "buttonDuplicates":
+                            this.PressBackBtnInDupFilesFinder();
+                            break;
+                    }
+                    break;
+                // Finish ends the web-files cleanup as its Cancel does.
+                case BUTTONS.FINISH:
+                    switch (_selectedTabItem.Tag as string)
+                    {
+                        case "buttonWebFiles":
+                            this.PressDoneBtnInWebFiles();
                             break;
                     }
                     break;

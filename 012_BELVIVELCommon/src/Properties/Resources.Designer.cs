@@ -272,7 +272,7 @@ namespace BELVIVEL.Common.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Fix.
+        ///   Looks up a localized string similar to Home.
         /// </summary>
         public static string IDS_HOME_FIX {
             get {
