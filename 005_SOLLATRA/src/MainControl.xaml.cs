@@ -409,6 +409,32 @@ namespace SOLLATRA
                 case BUTTONS.OPTIONS:
                     this.ShowSettingsPage();
                     break;
+                // Rescan on the large-files and duplicates results is that tab's Back: a new scan
+                // from its start page.
+                case BUTTONS.RE_SCAN:
+                    switch (_selectedTabItem.Tag as string)
+                    {
+                        case "buttonLargeFiles":
+                            this.PressBackBtnInLargeFilesFinder();
+                            break;
+                        case "buttonDuplicates":
+                            this.PressBackBtnInDupFilesFinder();
+                            break;
+                    }
+                    break;
+                // Finish ends the web-files cleanup as its Cancel does.
+                case BUTTONS.FINISH:
+                    switch (_selectedTabItem.Tag as string)
+                    {
+                        case "buttonWebFiles":
+                            this.PressDoneBtnInWebFiles();
+                            break;
+                    }
+                    break;
+                // Only the overview result shows HOME_FIX; it returns to the overview start page.
+                case BUTTONS.HOME_FIX:
+                    this.PressDoneBtnInOverview();
+                    break;
                 case BUTTONS.BACK:
                     switch (_selectedTabItem.Tag as string)
                     {
