@@ -44,6 +44,11 @@ namespace DashboardPageWPFUI.Controls
         private int m_Startup_ItemCount_int;
 
         /// <summary>
+        /// Raised on the UI thread at the start of each load. Queued adds from an earlier load are skipped.
+        /// </summary>
+        private int m_LoadGeneration_int;
+
+        /// <summary>
         /// Per-recommendation counts. DispatchStartupItem raises them one item at a time on the UI
         /// thread, and each load resets them to zero.
         /// </summary>
@@ -156,6 +161,7 @@ namespace DashboardPageWPFUI.Controls
 
             // Clear list before adding any items. This assumes the UpdateData method is called
             // any time the tab is made active - or visible.
+            this.m_LoadGeneration_int++;
             this.m_Startup_SessionItems.Clear();
 
             CancellationToken oCancellationToken = this.oBackgroundTask.Tasks_CancellationToken; // capture inside closure             
@@ -178,7 +184,7 @@ namespace DashboardPageWPFUI.Controls
 
         /// <summary>
         /// Runs on the background thread and queues each item to the UI thread. A cancel stops
-        /// further queueing, but items already queued are still added.
+        /// further queueing, but items already queued are still added unless a newer load has begun.
         /// </summary>
         private void LoadData(CancellationToken oCancellationToken)
         {
@@ -258,8 +264,14 @@ namespace DashboardPageWPFUI.Controls
         /// </summary>
         private void DispatchStartupItem(SessionItem item)
         {
+            int generation_int = this.m_LoadGeneration_int;
             this.Dispatcher.BeginInvoke(DispatcherPriority.Background, (Action)(() =>
             {
+                if (generation_int != this.m_LoadGeneration_int)
+                {
+                    return;
+                }
+
                 // "N", "Y", "X" and "U" each map to a recommendation. Any other code, null
                 // included, counts as Unknown.
                 if (item.ProcessStatus == "N")
