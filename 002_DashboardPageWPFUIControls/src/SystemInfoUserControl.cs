@@ -156,9 +156,9 @@ namespace DashboardPageWPFUI.Controls
 
         private void StartupCommanderHyperlink_Click(object sender, RoutedEventArgs e)
         {
-            // The relative path is resolved against the process working directory, not the
-            // executable's folder.
-            Process.Start(@".\StartupCommander.exe");
+            // The path is resolved against the application's base folder, not the process
+            // working directory.
+            Process.Start(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "StartupCommander.exe"));
         }
 
         /// <summary>
