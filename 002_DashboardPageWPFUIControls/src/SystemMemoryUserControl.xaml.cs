@@ -51,18 +51,21 @@ namespace DashboardPageWPFUI.Controls
 
         public void UpdateData_UsingDispatcher()
         {
-            this.Dispatcher.BeginInvoke(
-                DispatcherPriority.Background,
-                new Action(() =>
-                {//--lambda expression--
-                    Thread.Sleep(2000);
+            Task.Factory.StartNew(() =>
+            {
+                Thread.Sleep(2000);
 
-                    DashboardData.SystemMemoryInfo.DataInstance.UpdateData();
+                this.Dispatcher.BeginInvoke(
+                    DispatcherPriority.Background,
+                    new Action(() =>
+                    {//--lambda expression--
+                        DashboardData.SystemMemoryInfo.DataInstance.UpdateData();
 
-                    CalculateBarSectionPercentages();
-                }
-                )//--lambda expression--
-                );
+                        CalculateBarSectionPercentages();
+                    }
+                    )//--lambda expression--
+                    );
+            });
         }
 
         public void UpdateData()
