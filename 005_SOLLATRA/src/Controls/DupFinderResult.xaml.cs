@@ -83,8 +83,10 @@ namespace SOLLATRA.Controls
 
       MainControl.SollatraMainControl.SetWizardBar(Util.BackRescanClose);
 
-      // These handlers are added on every Loaded and never removed, so each extra load adds
-      // another subscription.
+      // These handlers are removed before being added on every Loaded, so each load keeps a
+      // single subscription.
+      this.searchTargetPanel.RescanEvent -= new SearchTargetPanel.RescanHandler(OnRescan);
+      this.searchTargetPanel.StopScanEvent -= new SearchTargetPanel.RescanHandler(OnStopScan);
       this.searchTargetPanel.RescanEvent += new SearchTargetPanel.RescanHandler(OnRescan);
       this.searchTargetPanel.StopScanEvent += new SearchTargetPanel.RescanHandler(OnStopScan);
     }
@@ -103,8 +105,8 @@ namespace SOLLATRA.Controls
       _vm.Scan();
 
       _vm.DupModelState = DuplicatesFinderViewModel.DupTaskState.Scanning;
-      // Subscribed on every rescan and never removed, so OnTaskEvent runs once for each rescan
-      // already started.
+      // Removed before being subscribed on every rescan, so OnTaskEvent runs once per state change.
+      _vm.DupTaskStateChangeEvent -= new DuplicatesFinderViewModel.DupTaskStateChangeHandler(this.OnTaskEvent);
       _vm.DupTaskStateChangeEvent += new DuplicatesFinderViewModel.DupTaskStateChangeHandler(this.OnTaskEvent);
     }
 
