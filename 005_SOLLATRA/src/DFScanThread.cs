@@ -84,6 +84,13 @@ namespace SOLLATRA
             else
             {
                 _stopFlag = 0;
+                if ((_scanThread.ThreadState & ThreadState.Stopped) != 0)
+                {
+                    _scanThread = new Thread( SacnProc );
+                    _scanThread.IsBackground = true;
+                    _scanThread.Priority = ThreadPriority.BelowNormal;
+                    _stopEvent.Reset();
+                }
                 _scanThread.Start();
             }
         }
@@ -490,11 +497,15 @@ namespace SOLLATRA
 
             // Pops the files, so sgObj empties as hashing proceeds. On suspend or stop, the files
             // not yet popped stay in it.
-            while(sgObj.TryPop(out SmallFileObject sfObj))
+            while(true)
             {
                 if( _suspendFlag == 1 || _stopFlag == 1 )
                 {
                     return;
+                }
+                if (!sgObj.TryPop(out SmallFileObject sfObj))
+                {
+                    break;
                 }
                 System.Numerics.BigInteger hash = _fileUtility.GetHash(sfObj.FullPath);
 
