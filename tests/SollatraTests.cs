@@ -2,9 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Numerics;
 using System.Threading;
 using SOLLATRA;
 using SOLLATRA.Data;
+using SOLLATRA.EventArgsEx;
 using SOLLATRA.Utilities;
 using SOLLATRA.ViewModel;
 using Xunit;
@@ -161,6 +163,56 @@ namespace Tests
 			foreach (SmallGroupObject group in fuzzy.GetDupStacks() ?? new SmallGroupObject[0])
 				groups.Add(group.Select(f => f.Name).OrderBy(n => n).ToArray());
 			return groups;
+		}
+
+		private SmallGroupObject Group(int hash, params string[] names)
+		{
+			var g = new SmallGroupObject(new BigInteger(hash));
+			foreach (string n in names)
+				g.Push(new SmallFileObject(n, files, 5));
+			return g;
+		}
+
+		private static void AssertRowsUnderOwnHeader(DupObjectCollection rows)
+		{
+			DupGroupObject header = null;
+			foreach (IFileObject row in rows)
+			{
+				if (row.IsGroupHeader)
+					header = (DupGroupObject)row;
+				else
+					Assert.Same(header, ((FileObject)row).Parent);
+			}
+		}
+
+		[Fact]
+		public void DupCollection_MergeAfterCollapsedGroup_GoesUnderItsHeader()
+		{
+			var rows = new DupObjectCollection();
+			rows.Add(Group(1, "a1", "a2", "a3"));
+			rows.Add(Group(2, "b1", "b2"));
+			rows.Add(Group(3, "c1", "c2"));
+			((DupGroupObject)rows[0]).IsExpanded = false;
+
+			rows.Add(Group(2, "b3"));
+
+			Assert.Equal(8, rows.Count);
+			AssertRowsUnderOwnHeader(rows);
+		}
+
+		[Fact]
+		public void DupCollection_MoveReplaceOntoListedFile_LeavesGroup()
+		{
+			var rows = new DupObjectCollection();
+			rows.Add(Group(1, "a1", "a2", "a3"));
+			var group = (DupGroupObject)rows[0];
+
+			rows.OnMoveReplaceFileObject(new FileMoveReplaceEventArgs(files, "a2", files, "a1"));
+			group.IsExpanded = false;
+			group.IsExpanded = true;
+
+			Assert.Equal(2, group.Count);
+			Assert.Equal(new[] { "a2", "a3" }, rows.Where(r => !r.IsGroupHeader).Select(r => r.Name).OrderBy(n => n));
 		}
 
 		[Fact]

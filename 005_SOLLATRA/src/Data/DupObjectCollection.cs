@@ -169,6 +169,8 @@ namespace SOLLATRA.Data
                 // the old row is dropped.
                 if(dupPos >= 0 && oldPos >= 0)
                 {
+                    FileObject oldObj = (FileObject)this[oldPos];
+                    oldObj.Parent!.Remove(oldObj);
                     Remove(oldPos, true);
                 }
                 else if(oldPos >= 0)
@@ -277,7 +279,8 @@ namespace SOLLATRA.Data
                         FileInfo file = new FileInfo(eventArgs.FullPath);
                         FileObject newDupFile = new FileObject(file.Name, file.DirectoryName!, file.Length, file.LastWriteTime);
                         group.Add(newDupFile);
-                        Insert(groupIndex + 1, newDupFile, true);
+                        if (group.IsExpanded)
+                            Insert(groupIndex + 1, newDupFile, true);
                     }
                     catch (Exception) { }
                 }
@@ -492,11 +495,11 @@ namespace SOLLATRA.Data
                 }
                 else
                 {
-                    this.Add((IFileObject)group);
+                    this.Insert(Count, (IFileObject)group, false);
                     if (group.IsExpanded)
                     {
                         foreach (FileObject item in group)
-                            this.Add((IFileObject)item);
+                            this.Insert(Count, (IFileObject)item, false);
                     }
                     // The chain is kept in append order so FindGroup's row count follows list
                     // order.
@@ -514,8 +517,9 @@ namespace SOLLATRA.Data
         }
 
         /// <summary>
-        /// Finds the header's row by counting one header row plus Count file rows for each group
-        /// passed. Example: groups of 2 and 3 files before the match give index 0 + 3 + 4 = 7.
+        /// Finds the header's row by counting one header row for each group passed, plus Count file
+        /// rows if that group is expanded. Example: expanded groups of 2 and 3 files before the
+        /// match give index 0 + 3 + 4 = 7.
         /// </summary>
         private bool FindGroup(BigInteger key, out int index, out DupGroupObject? group)
         {
@@ -525,7 +529,7 @@ namespace SOLLATRA.Data
             {
                 if (group.Hash == key)
                     break;
-                index += group.Count + 1;
+                index += (group.IsExpanded ? group.Count : 0) + 1;
                 group = group.NextGroup;
             }
             if (group != null)
