@@ -781,6 +781,10 @@ namespace SOLLATRA.Data
                             ScanTarget diskTarget = new ScanTarget(driveInfo.Name, driveInfo.Name, ScanTargetType.FixedDisk, select);
                             this.UpdateDiskInfo(diskTarget, driveInfo);
                             _diskGroup.Add(diskTarget);
+                            if (!select)
+                            {
+                                diskGroupSelected = false;
+                            }
                             this.AddToDatabase(table, diskTarget);
                         }
                     }
@@ -808,7 +812,7 @@ namespace SOLLATRA.Data
                 this.Add(target);
             }
 
-            // Works out the group's tri-state. It starts true, and only stored disks can set it
+            // Works out the group's tri-state. It starts true, and any unselected disk sets it
             // false. If it is false, any selected disk in the group makes it null. Example: stored
             // disks true and false give null; false and false give false.
             if (diskGroupSelected == false)
