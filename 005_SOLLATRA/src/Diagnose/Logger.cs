@@ -304,7 +304,8 @@ namespace SOLLATRA.Diagnose
         {
             // The file exists only after the first flush, so opening it before then has no log to
             // show.
-            Process.Start(BALogger.LogFileName);
+            if (File.Exists(BALogger.LogFileName))
+                Process.Start(BALogger.LogFileName);
         }
 
         /// <summary>
