@@ -849,13 +849,18 @@ namespace SOLLATRA
         /// <summary>
         /// Stops the status timer and suspends the workers. The 300 ms sleep runs on the calling
         /// thread and gives workers time to reach a pause before shared dictionaries are cleared
-        /// under them. Queued tasks are kept.
+        /// under them. Queued tasks are dropped.
         /// </summary>
         public void StopScan()
         {
             _timer.Stop();
             SuspendThreads();
             System.Threading.Thread.Sleep(300);
+
+            _scanTaskQueue = new ConcurrentQueue<ScanDiskTask>();
+            _calHaskTaskQueue = new ConcurrentQueue<CalculateHashTask>();
+            _makeDupCollectionTaskQueue = new ConcurrentQueue<MakeDupCollectionTask>();
+            _topSizeScanTaskQueue = new ConcurrentQueue<TopSizeScanTask>();
 
             SOLLATRA.ViewModel.DuplicatesFinderViewModel.DuplicatesVM.ClearDictionaryBySize();
             SOLLATRA.ViewModel.DuplicatesFinderViewModel.DuplicatesVM.ClearBuffer();
@@ -915,7 +920,7 @@ namespace SOLLATRA
                     // Files grouped by size are turned into hash tasks on every pass until the
                     // hash stage finishes, so size groups found while the disk scan is still
                     // running are hashed early instead of waiting for the whole scan.
-                    if (_scanStatus <= ScanStatus.DupStartScan)
+                    if (_scanStatus <= ScanStatus.DupFinishScanFiles)
                     {
                         var jobs = SOLLATRA.ViewModel.DuplicatesFinderViewModel.DuplicatesVM.DictionaryBySize.GetDupStacks();
                         foreach (var dup in jobs)
