@@ -1417,15 +1417,29 @@ namespace SOLLATRA.ViewModel
 
         
         /// <summary>
-        /// spaceSaved and the category sizes are reduced from lstFiles before any deletion is
-        /// tried. Failed deletions still count, and type codes outside 1 to 6 reduce no category
+        /// spaceSaved and the category sizes are reduced only for listed files that no longer
+        /// exist once deletion has been tried. Type codes outside 1 to 6 reduce no category
         /// but still add to spaceSaved.
         /// </summary>
         public void DeleteFiles(List<DupGroupObject> lstGroups, List<FileObject> lstFiles, bool bShreded = true)
         {
+            if (bShreded)
+            {
+                DeleteFilesByShredder(lstFiles);
+            }
+            else
+            {
+                DeleteFilesByShellAPI(lstFiles);
+            }
+
             long spaceSaved = 0;
             foreach (FileObject file in lstFiles)
             {
+                if (System.IO.File.Exists(file.FullPath))
+                {
+                    continue;
+                }
+
                 spaceSaved += file.Size;
 
                 switch (FileExtensionUtility.Utility.GetFileType(file.FullPath))
@@ -1451,25 +1465,26 @@ namespace SOLLATRA.ViewModel
                 }
             }
 
-            if (bShreded)
-            {
-                DeleteFilesByShredder(lstFiles);
-            }
-            else
-            {
-                DeleteFilesByShellAPI(lstFiles);
-            }
-
             foreach (FileObject file in lstFiles)
             {
-                // A delete event is raised for every listed file so DFCollection drops them.
+                if (System.IO.File.Exists(file.FullPath))
+                {
+                    continue;
+                }
+
+                // A delete event is raised for every listed file that is gone so DFCollection drops them.
                 // OnDeleteFileObject acts only during duplicate or similar scans.
                 OnDeleteFileObject(new FileSystemEventArgs(WatcherChangeTypes.Deleted, file.Folder, file.Name));
             }
 
             foreach (DupGroupObject group in lstGroups)
             {
-                // Whole groups chosen for removal are taken out after their files are handled.
+                // Whole groups chosen for removal are taken out after their files are handled,
+                // unless a file of the group is still on disk.
+                if (group.Any(file => System.IO.File.Exists(file.FullPath)))
+                {
+                    continue;
+                }
                 DFCollection.Remove(group);
             }
 
