@@ -623,6 +623,11 @@ namespace SOLLATRA.ViewModel
             }
             catch (Exception)
             {
+                _timer.Stop();
+                IsRunning = false;
+                JunkModelState = JunkTaskState.ScanFinish;
+                if (TaskEvent != null)
+                    TaskEvent(this, new TaskEventArgs(UserTaskState.Canceled));
             }
         }
 
@@ -1021,6 +1026,9 @@ namespace SOLLATRA.ViewModel
                 }
             }
 
+            if (JunkModelState == JunkTaskState.Cleaning)
+                return;
+
             Application.Current.Dispatcher.Invoke(new Action(() =>
             {
                 IsRunning = false;
@@ -1030,8 +1038,7 @@ namespace SOLLATRA.ViewModel
             {
                 if (TaskEvent != null)
                 {
-                    // Finish is raised after every completion that is not canceled, including each
-                    // intermediate cleaning category.
+                    // Finish is raised once the scan or the whole clean completes, unless canceled.
                     TaskEvent(this, new TaskEventArgs(UserTaskState.Finish));
                 }
             }
