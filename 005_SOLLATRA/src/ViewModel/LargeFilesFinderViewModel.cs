@@ -217,7 +217,7 @@ namespace SOLLATRA.ViewModel
             ModifyScanningTargetState(UserTaskState.Canceled);
             ScanMgr.StopScan();
 
-            _timer.Close();
+            _timer.Stop();
             if (TaskEvent != null)
             {
                 TaskEvent(this, new TaskEventArgs(UserTaskState.Canceled));
@@ -404,6 +404,18 @@ namespace SOLLATRA.ViewModel
             }
         }
 
+        internal static bool IsCoveredByOtherTarget(IList<ScanProgressItem> targets, ScanProgressItem item, ScanProgressItem other)
+        {
+            string path = item.Target.FullPath.ToUpper().TrimEnd('\\');
+            string otherPath = other.Target.FullPath.ToUpper().TrimEnd('\\');
+            if (path == otherPath)
+            {
+                // Duplicate targets: only the first one in the list accumulates size.
+                return targets.IndexOf(other) < targets.IndexOf(item);
+            }
+            return path.StartsWith(otherPath + "\\");
+        }
+
         //init each scan target that to be scanned calc the scan size or not
         public void InitScanTargetSizeAcumulateStatus()
         {
@@ -419,7 +431,7 @@ namespace SOLLATRA.ViewModel
                     {
                         if (!tempScanProgressItem.IsGroup
                             && scanProgressItem != tempScanProgressItem
-                            && scanProgressItem.Target.FullPath.ToUpper().Contains(tempScanProgressItem.Target.FullPath.ToUpper()))
+                            && IsCoveredByOtherTarget(ScanProgressList, scanProgressItem, tempScanProgressItem))
                         {
                             scanProgressItem.Target.IsCalculateScanSize = false;
                             break;
@@ -1173,7 +1185,7 @@ namespace SOLLATRA.ViewModel
                     // handlers see a finished task.
                     State = UserTaskState.Finish;
                     TaskState = LargeFilesTaskState.ScanFinish;
-                    _timer.Close();
+                    _timer.Stop();
                     if (TaskEvent != null)
                     {
                         TaskEvent(this, new TaskEventArgs(UserTaskState.Finish));
