@@ -281,8 +281,9 @@ namespace SOLLATRA.ViewModel
         {
             foreach (BrowserSection one in browserSec)
             {
-                one.IsInstalled = (_oEngine.IsBrowserInstalled((uint)one.Index) != 0);
-                one.IsRunning = (_oEngine.IsBrowserRunning((uint)one.Index) != 0);
+                // Without the engine (Load failed) no browser counts as installed.
+                one.IsInstalled = _oEngine != null && (_oEngine.IsBrowserInstalled((uint)one.Index) != 0);
+                one.IsRunning = _oEngine != null && (_oEngine.IsBrowserRunning((uint)one.Index) != 0);
 
                 // Firefox and Chrome are unchecked and hidden while they are running; Internet
                 // Explorer is not. A browser that is not installed is always unchecked and hidden.
@@ -473,10 +474,13 @@ namespace SOLLATRA.ViewModel
                 System.Windows.MessageBox.Show(ex.ToString());
             }
 
-            foreach (BrowserSection one in BrowserSections)
+            if (_oEngine != null)
             {
-                one.IsInstalled = (_oEngine.IsBrowserInstalled((uint)one.Index) != 0);
-                one.IsChecked = one.IsInstalled;
+                foreach (BrowserSection one in BrowserSections)
+                {
+                    one.IsInstalled = (_oEngine.IsBrowserInstalled((uint)one.Index) != 0);
+                    one.IsChecked = one.IsInstalled;
+                }
             }
         }
 
@@ -989,9 +993,16 @@ namespace SOLLATRA.ViewModel
                     ((ICENGINELib.IMXRepair)_oEngine).Start();
                 }));
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                
+                Application.Current.Dispatcher.Invoke((System.Action)(() =>
+                {
+                    System.Windows.MessageBox.Show(ex.ToString());
+                    ProgressStatus = WebFilesProgressStatus.Scan_Done;
+                    State = UserTaskState.Canceled;
+                    if (_taskEvent != null)
+                        _taskEvent(this, new TaskEventArgs(UserTaskState.Canceled));
+                }));
             }
         }
 
