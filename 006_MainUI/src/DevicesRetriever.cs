@@ -28,7 +28,7 @@ namespace MainUI
 
            try
            {
-               System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Ssl3;
+               System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12;
                String sUrl_String = Url.GetUrl("GetDeviceState", "https://softwarevendor.example/softwareGetDeviceState");
                sUrl_String += String.Format("?serial={0}", ProgramData.Current.SerialNumber);
                WebRequest request = WebRequest.Create(sUrl_String);
