@@ -103,6 +103,8 @@ namespace MainUI
         private string _FWProgram1Status_string = null;
         private string _BitlockerStatus_string = null;
 
+        private readonly object _UpdateData_lock = new object();
+
         #endregion
 
         /// <summary>
@@ -136,8 +138,8 @@ namespace MainUI
         {
             // UpdateData runs on a thread-pool thread, so property change events are raised off
             // the UI thread and collection rows are added through the dispatcher. Each call starts
-            // a new task, so refreshes can run at the same time.
-            Task.Factory.StartNew(UpdateData);
+            // a new task, and the tasks run UpdateData one at a time.
+            Task.Factory.StartNew(() => { lock (_UpdateData_lock) { UpdateData(); } });
         }
 
         #endregion
@@ -714,6 +716,7 @@ namespace MainUI
             // only if its status ranks above the current best, starting from ProgramStatusUnknown.
             // On a tie the earlier program keeps the place.
             SecurityProgramStatus_enum Antimalware_SecurityProgramStatus_enum = SecurityProgramStatus_enum.ProgramStatusUnknown;
+            mProp_BestAntiMalwareProgram_string = "";
 
             //Firewall program
             mProp_IsBestFirewallProgramDataUnknown_bool = true;
