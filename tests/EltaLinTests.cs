@@ -196,7 +196,6 @@ namespace EltaLinTests
                 Directory.Delete(m_strDir, true);
         }
 
-        // The monitor's stop flag is static: one monitor per test process.
         [Fact]
         public void ReportsMediaAppearingAndDisappearing()
         {
@@ -215,6 +214,21 @@ namespace EltaLinTests
             monitor.Dispose();
 
             Assert.Equal(new[] { MediaMonitorEventArgs.MediaMonitorEventTypes.MMET_MEDIA_INSERTED, MediaMonitorEventArgs.MediaMonitorEventTypes.MMET_MEDIA_REMOVED }, events.ToArray());
+        }
+
+        // Each monitor has its own stop flag: one disposed earlier does not stop the next.
+        [Fact]
+        public void MonitorStartedAfterAnotherWasDisposedStillReports()
+        {
+            Directory.CreateDirectory(m_strDir);
+            new MediaMonitor(m_strDir, 50).Dispose();
+
+            var changed = new AutoResetEvent(false);
+            MediaMonitor monitor = new MediaMonitor(m_strDir, 50);
+            monitor.MediaMonitorEvent += (s, e) => changed.Set();
+
+            Assert.True(changed.WaitOne(5000));
+            monitor.Dispose();
         }
     }
 }

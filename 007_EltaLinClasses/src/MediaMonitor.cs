@@ -20,27 +20,27 @@ namespace EltaLin.Classes
         /// <summary>
         /// The mutex object
         /// </summary>
-        private static volatile object _oMutex = new object();
+        private volatile object _oMutex = new object();
 
         /// <summary>
         /// Whether or not to stop the monitor thread
         /// </summary>
-        private static volatile bool _bStopThread = false;
+        private volatile bool _bStopThread = false;
         
         /// <summary>
         /// The path we are monitoring
         /// </summary>
-        private static volatile string _sPathToMonitor = "";
+        private volatile string _sPathToMonitor = "";
 
         /// <summary>
         /// Check interval
         /// </summary>
-        private static volatile int _nCheckInterval = 0;
+        private volatile int _nCheckInterval = 0;
 
         /// <summary>
         /// Last known media state
         /// </summary>
-        private static volatile MediaMonitorEventArgs.MediaMonitorEventTypes _LastMediaState = 
+        private volatile MediaMonitorEventArgs.MediaMonitorEventTypes _LastMediaState = 
             MediaMonitorEventArgs.MediaMonitorEventTypes.MMET_INVALID;
 
         /// <summary>
@@ -152,10 +152,12 @@ namespace EltaLin.Classes
                 //Wait for the check interval
                 Thread.Sleep(_nCheckInterval);
 
+                MediaMonitorEventArgs oEventArgs = null;
+
                 lock (_oMutex)
                 {
-                    // The stop flag is shared and never reset, so once any monitor stops, every
-                    // later thread exits after its first sleep.
+                    // The stop flag belongs to this monitor, so stopping it does not affect
+                    // other monitors.
                     if (_bStopThread == true)
                     {
                         return;
@@ -172,11 +174,9 @@ namespace EltaLin.Classes
 
                             if (MediaMonitorEvent != null)
                             {
-                                // Handlers run on the monitor thread while the lock is held; a
-                                // handler that blocks on a thread waiting for this lock will
-                                // deadlock.
-                                MediaMonitorEvent(this, new MediaMonitorEventArgs(
-                                    MediaMonitorEventArgs.MediaMonitorEventTypes.MMET_MEDIA_REMOVED));
+                                // Handlers run on the monitor thread after the lock is released.
+                                oEventArgs = new MediaMonitorEventArgs(
+                                    MediaMonitorEventArgs.MediaMonitorEventTypes.MMET_MEDIA_REMOVED);
                             }
                         }
                     }
@@ -190,11 +190,17 @@ namespace EltaLin.Classes
 
                             if (MediaMonitorEvent != null)
                             {
-                                MediaMonitorEvent(this, new MediaMonitorEventArgs(
-                                    MediaMonitorEventArgs.MediaMonitorEventTypes.MMET_MEDIA_INSERTED));
+                                oEventArgs = new MediaMonitorEventArgs(
+                                    MediaMonitorEventArgs.MediaMonitorEventTypes.MMET_MEDIA_INSERTED);
                             }
                         }
                     }
+                }
+
+                MediaMonitorEventHandler oHandler = MediaMonitorEvent;
+                if (oEventArgs != null && oHandler != null)
+                {
+                    oHandler(this, oEventArgs);
                 }
             }
         }
@@ -224,7 +230,8 @@ namespace EltaLin.Classes
                 _bStopThread = true;
             }
 
-            _MonitorThread.Join();
+            if (Thread.CurrentThread != _MonitorThread)
+                _MonitorThread.Join();
 
             GC.SuppressFinalize(this);
         }
