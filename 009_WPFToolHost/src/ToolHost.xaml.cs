@@ -295,9 +295,9 @@ namespace WPFToolHost
 				0										// pvParam
 			);
 
-			// At this point ToolLoaded only reports that the window was created. No tool command
-			// has been sent yet.
-			ToolLoaded = IntPtr.Zero != hwndToolCtrl;
+			// At this point no tool is loaded in the new window. No tool command has been sent
+			// yet.
+			ToolLoaded = false;
 			return new HandleRef(this, hwndToolCtrl);
 		}
 
