@@ -13,11 +13,17 @@ namespace WPFToolHost
 	{
 		#region Constructors
         /// <summary>
-        /// Forced unload so the tool control cannot refuse it during teardown.
+        /// Touches no managed objects; the tool is unloaded only through Dispose.
         /// </summary>
         ~ToolHostEx()
         {
-            UnloadTool(true);
+            Dispose(false);
+        }
+
+        private void Dispose(bool bDisposing)
+        {
+            if (bDisposing)
+                UnloadTool(true);
         }
 
 		public ToolHostEx()
@@ -126,12 +132,13 @@ namespace WPFToolHost
         #region IDisposable Members
 
         /// <summary>
-        /// Forced, like the finalizer, so disposal never leaves a tool loaded by the tool's own
+        /// Forced, so disposal never leaves a tool loaded by the tool's own
         /// choice.
         /// </summary>
         public void Dispose()
         {
-            UnloadTool(true);
+            Dispose(true);
+            GC.SuppressFinalize(this);
         }
 
         #endregion
