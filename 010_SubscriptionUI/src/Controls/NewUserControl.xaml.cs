@@ -54,9 +54,9 @@ namespace SubscriptionUI.Controls
             // With no resolver, external DTDs and entities referenced by the file are not fetched.
             doc.XmlResolver = null;
             
-            // The relative path resolves against the process's current directory, not the
-            // executable's folder.
-            doc.Load("./countries.xml");
+            // The path resolves against the application's base folder, not the process's
+            // current directory.
+            doc.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "countries.xml"));
             // The query matches every country element at any depth, in document order, so the
             // combo order follows the file.
             XmlNodeList Nodes = doc.SelectNodes("//country");
