@@ -49,8 +49,8 @@ namespace BELVIVEL.Common
 
         /// <summary>
         /// ImageSourceType picks the disk decoder (Bitmap or Icon), and ImageReturnType picks the
-        /// result type. Sizes of 0 leave a BitmapImage at its native size. For a Bitmap result they
-        /// make the resize throw, which is swallowed.
+        /// result type. Sizes of 0 leave a BitmapImage at its native size, and keep that dimension
+        /// of a Bitmap result unscaled.
         /// </summary>
         public ImageReturnType Load<ImageSourceType, ImageReturnType>(string i_strImageName, int i_nWidth = 0, int i_nHeight = 0, int i_nResolution = 0)
         {
@@ -70,6 +70,7 @@ namespace BELVIVEL.Common
                         if (typeof(ImageReturnType) == typeof(System.Windows.Media.Imaging.BitmapImage))
                         {
                             oLoadedBitmap.Save(oMemoryStream, System.Drawing.Imaging.ImageFormat.Png);
+                            oMemoryStream.Position = 0;
                             System.Windows.Media.Imaging.BitmapImage retVal = new System.Windows.Media.Imaging.BitmapImage();
                             retVal.BeginInit();
                             retVal.DecodePixelHeight = i_nHeight;
@@ -80,7 +81,7 @@ namespace BELVIVEL.Common
                         }
                         else if (typeof(ImageReturnType) == typeof(System.Drawing.Bitmap))
                         {
-                            System.Drawing.Bitmap oResizedImage = new System.Drawing.Bitmap(oLoadedBitmap, i_nWidth, i_nHeight);
+                            System.Drawing.Bitmap oResizedImage = new System.Drawing.Bitmap(oLoadedBitmap, i_nWidth > 0 ? i_nWidth : oLoadedBitmap.Width, i_nHeight > 0 ? i_nHeight : oLoadedBitmap.Height);
                             oRetVal = (ImageReturnType)(object)oResizedImage;
                         }
                         else if (typeof(ImageReturnType) == typeof(System.Windows.Media.Imaging.BitmapFrame))
@@ -120,6 +121,7 @@ namespace BELVIVEL.Common
                         {
                             System.Drawing.Bitmap bitmap = oLoadedIcon.ToBitmap();
                             bitmap.Save(oMemoryStream, System.Drawing.Imaging.ImageFormat.Png);
+                            oMemoryStream.Position = 0;
                             System.Windows.Media.Imaging.BitmapImage retVal = new System.Windows.Media.Imaging.BitmapImage();
                             retVal.BeginInit();
                             retVal.DecodePixelHeight = i_nHeight;
