@@ -138,6 +138,20 @@ namespace Tests
 			Assert.Equal(new[] { "de", "0", "3", "3" }, r);
 		}
 
+		[Fact]
+		public void ProductSettingsProvider_SavesUserSettings_WhenTheUserFolderIsMissing()
+		{
+			string[] r = RunInstalled(() =>
+			{
+				var settings = new ToolSettings();
+				settings.Runs = 3;
+				settings.Save();
+				Result(new ToolSettings().Runs);
+			}, "[Config]", "AppDataPath=" + Path.Combine(dir, "user"));
+
+			Assert.Equal(new[] { "3" }, r);
+		}
+
 		[Theory]
 		[InlineData(0ul, 2, "0 Bytes")]
 		[InlineData(1023ul, 2, "1,023 Bytes")]

@@ -16,6 +16,7 @@ namespace BELVIVEL.Common
 		private string Section;
 		private IniFile AppFile;
 		private IniFile UserFile;
+		private string UserDataFolder;
 
 		public ProductSettingsProvider(string strSection)
 		{
@@ -28,6 +29,7 @@ namespace BELVIVEL.Common
 			string strCompany = AppFile.Read("Config", "Company", "Telranix");
 			string strAppDataPath = AppFile.Read("Config", "AppDataPath", Path.Combine(strCompany, strProduct));
 			string strUserDataFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), strAppDataPath);
+			UserDataFolder = strUserDataFolder;
 			UserFile = new IniFile(Path.Combine(strUserDataFolder, "Product.cfg"));
 		}
 
@@ -98,7 +100,10 @@ namespace BELVIVEL.Common
 					if (attribUser == null)
 						AppFile.Write(strSection, propval.Name, strValue);
 					else
+					{
+						Directory.CreateDirectory(UserDataFolder);
 						UserFile.Write(strSection, propval.Name, strValue);
+					}
 				}
 			}
 		}
