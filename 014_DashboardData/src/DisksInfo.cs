@@ -371,6 +371,7 @@ namespace DashboardData
                             NotifyPropertyChanged("mProp_ShowDefragNowLink_bool");
                         }
                         mProp_DiskFragmentationPercent_int = (int)FragmentationRatingPercentage_uint;
+                        NotifyPropertyChanged("mProp_DiskFragmentationPercent_int");
                     }
                 }
             }
@@ -386,6 +387,8 @@ namespace DashboardData
                 NotifyPropertyChanged("mProp_DiskSpaceUsedFragmentedBytes_UInt64");
                 mProp_DiskSpaceUsedContiguousBytes_UInt64 = 0;
                 NotifyPropertyChanged("mProp_DiskSpaceUsedContiguousBytes_UInt64");
+                mProp_DiskFragmentationPercent_int = 0;
+                NotifyPropertyChanged("mProp_DiskFragmentationPercent_int");
 
                 // All six strings receive the same unknown text through a chained assignment.
                 mProp_DiskSpaceUsedCombinedDisplay_string = mProp_DiskSpaceUsedCombinedTooltip_string = mProp_DiskSpaceFreeDisplay_string = mProp_DiskSpaceFreeTooltip_string = mProp_DiskSpaceUsedFragmentedTooltip_string = mProp_DiskFragmentationStatusDisplay_string = oResourceManager.GetString("IDS_UNKNOWN_VALUE");
