@@ -179,13 +179,14 @@ namespace BELVIVEL.Controls
                     oCurLineSingleArrangement_Size = desired;
                     alignment = savedAlignment;
 
+                    oCurStartItemIndex = i;
                     if (desired.Width > ArrangeBounds_Size.Width || isSpecialElement) //element wider than a line
                     {
-                        ArrangeLine(oCurLineYCoordinate_double, desired, ArrangeBounds_Size.Width, i, ++i, alignment);
+                        ArrangeLine(oCurLineYCoordinate_double, desired, ArrangeBounds_Size.Width, i, i + 1, alignment);
                         oCurLineYCoordinate_double += desired.Height;
                         oCurLineSingleArrangement_Size = new Size();
+                        oCurStartItemIndex = i + 1;
                     }
-                    oCurStartItemIndex = i;
                 }
                 else //keep adding to line
                 {
@@ -198,11 +199,11 @@ namespace BELVIVEL.Controls
                         int splitIndex = i;
                         // The named child fits on the current line: the children before it go from
                         // the left edge and it is placed against the right edge.
-                        ArrangeLineSplit(oCurLineYCoordinate_double, desired, ArrangeBounds_Size.Width, oCurStartItemIndex, splitIndex, i + 1, alignment, savedAlignment);
+                        ArrangeLineSplit(oCurLineYCoordinate_double, new Size(desired.Width, oCurLineSingleArrangement_Size.Height), ArrangeBounds_Size.Width, oCurStartItemIndex, splitIndex, i + 1, alignment, savedAlignment);
                         oCurLineYCoordinate_double += oCurLineSingleArrangement_Size.Height;
                         alignment = savedAlignment;
                         oCurLineSingleArrangement_Size = new Size();
-                        oCurStartItemIndex = ++i;
+                        oCurStartItemIndex = i + 1;
                     }
                 }
             }
