@@ -70,7 +70,16 @@ namespace BELVIVEL.Controls
         /// Icon for the mProp_LightningBolt
         /// Visibility = Visible
         /// </summary>
-        public Visibility mProp_LightningBolt_Visibility { get; private set; }
+        public Visibility mProp_LightningBolt_Visibility
+        {
+            get { return (Visibility)GetValue(mProp_LightningBolt_VisibilityProperty); }
+            private set { SetValue(mProp_LightningBolt_VisibilityPropertyKey, value); }
+        }
+
+        private static readonly DependencyPropertyKey mProp_LightningBolt_VisibilityPropertyKey = DependencyProperty.RegisterReadOnly("mProp_LightningBolt_Visibility", typeof(Visibility), typeof(Battery),
+            new FrameworkPropertyMetadata(Visibility.Visible));
+
+        public static readonly DependencyProperty mProp_LightningBolt_VisibilityProperty = mProp_LightningBolt_VisibilityPropertyKey.DependencyProperty;
 
         /// <summary>
         /// Defaults to true. The change callback does not fire for the default value.
