@@ -37,7 +37,7 @@ namespace BELVIVEL.Controls
 		private static void OnTextChanged(DependencyObject source, DependencyPropertyChangedEventArgs e)
 		{
 			var control = source as TextBlockEx;
-			var newValue = e.NewValue as string;
+			var newValue = e.NewValue as string ?? string.Empty;
 			// Escaping has to run before the tag replacements, otherwise the XAML tags they
 			// produce would be escaped as well.
 			newValue = newValue.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;");
