@@ -125,19 +125,21 @@ namespace PCAnalyzerEngine.Classes
 
 
         /// <summary>
-        /// Despite its name, this kills the process, ignores any failure, and then shows the
-        /// not-implemented message anyway.
+        /// Shows the name and id of the process. Any failure is reported to the user by its
+        /// message only.
         /// </summary>
         public void ProcessDetails(string i_sPid)
         {
             try
             {
-                Process killProcess = Process.GetProcessById(Convert.ToInt32(i_sPid));
-                killProcess.Kill();
+                Process detailsProcess = Process.GetProcessById(Convert.ToInt32(i_sPid));
+                MessageBox.Show(String.Format("{0} ({1})", detailsProcess.ProcessName, detailsProcess.Id),
+                                BELVIVEL.Common.Config.ProductName);
             }
-            catch (System.Exception) {}
-
-            MessageBox.Show("Not Implemented Yet!");
+            catch (System.Exception ex)
+            {
+                MessageBox.Show(ex.Message, BELVIVEL.Common.Config.ProductName);
+            }
         }
 
         public void EndProcess(string i_sPid)
