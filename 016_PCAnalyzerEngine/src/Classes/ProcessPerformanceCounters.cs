@@ -23,8 +23,11 @@ namespace PCAnalyzerEngine.Classes
         
         private ProcessPerformanceCounters()
         {
-            PerformanceCounter perfCounter = new System.Diagnostics.PerformanceCounter("Memory", "Available Bytes");
-            m_dMemAvailableBytes = perfCounter.NextValue();
+            ManagementObjectSearcher memSearcher = new ManagementObjectSearcher("root\\CIMV2", "SELECT TotalPhysicalMemory FROM Win32_ComputerSystem");
+            foreach (ManagementObject memInfo in memSearcher.Get())
+            {
+                m_dMemAvailableBytes = Convert.ToDouble(memInfo["TotalPhysicalMemory"]);
+            }
 
             Process[] aProcesses = Process.GetProcesses();
             foreach(Process p in aProcesses)
@@ -153,14 +156,25 @@ namespace PCAnalyzerEngine.Classes
                         Process p = aProcesses.Where(x => x.ProcessName == c.InstanceName).FirstOrDefault();
                         if (p == null)
                         {
-                            // Only the processor counter is dropped for a vanished name; the
-                            // memory and disk counters for that name stay in their lists.
-                            m_aPercentCpuTimeCounters.Remove(c);
+                            // All four counters for a vanished name are dropped and disposed.
+                            string sName = c.InstanceName;
+                            RemoveCounters(m_aPercentCpuTimeCounters, sName);
+                            RemoveCounters(m_aPercentMemUsageCounters, sName);
+                            RemoveCounters(m_aPercentIOReadUsageCounters, sName);
+                            RemoveCounters(m_aPercentIOWriteUsageCounters, sName);
                         }
                     }
                 }
                 // Counters are brought in line with running processes about once a second.
                 Thread.Sleep(1000);
+            }
+        }
+        private static void RemoveCounters(List<PerformanceCounter> i_aCounters, string i_sName)
+        {
+            foreach (PerformanceCounter pc in i_aCounters.Where(x => x.InstanceName == i_sName).ToArray())
+            {
+                i_aCounters.Remove(pc);
+                pc.Dispose();
             }
         }
         public double PercentCPUUsage(int i_nPid)
@@ -202,9 +216,9 @@ namespace PCAnalyzerEngine.Classes
                     return 0.0;
 
                 double dPerc = pc.NextValue();
-                // The divisor is the free memory sampled once when the instance was built and
-                // never refreshed, so the result is working set as a percent of that figure, e.g.
-                // 50 MB against 2000 MB free gives 2.5.
+                // The divisor is the total physical memory read when the instance was built, so
+                // the result is working set as a percent of that figure, e.g.
+                // 50 MB against 2000 MB total gives 2.5.
                 dPerc = dPerc * 100 / m_dMemAvailableBytes;
                 return dPerc;
             }
