@@ -21,6 +21,7 @@ namespace WPFDataRecoveryWrapper
 			CHiddenFileDataPump* pump = m_pHiddenFileDataPump;
 			if (pump != null)
 			{
+				m_pHiddenFileDataPump = null;
 				Module1.ws(pump, 1u);
 			}
 		}
