@@ -51,9 +51,9 @@ namespace WPFToaster.Classes
 
                 }
        
-                if (arg.ToLower().Contains("/args"))
+                if (arg.ToLower().Contains("/args:"))
                 {
-                    string sArgs = arg.Substring(arg.IndexOf("/args:") + 6, arg.Length - arg.IndexOf("/args:") - 6);                    
+                    string sArgs = arg.Substring(arg.IndexOf("/args:", StringComparison.OrdinalIgnoreCase) + 6, arg.Length - arg.IndexOf("/args:", StringComparison.OrdinalIgnoreCase) - 6);                    
                     string[] args = sArgs.Split(new char[] { ';' });
                     for (int i = 0; i < args.Length; i++)
                     {
