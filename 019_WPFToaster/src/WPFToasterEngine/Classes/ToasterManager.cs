@@ -431,6 +431,7 @@ namespace WPFToasterEngine.Classes
                            MemoryStream ms = new MemoryStream();
                            System.Drawing.Bitmap b = new System.Drawing.Bitmap(filepath);
                            b.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
+                           ms.Position = 0;
 
                            BitmapImage bitmapImage = new BitmapImage();
                            bitmapImage.BeginInit();
