@@ -43,7 +43,7 @@ namespace UpdaterUI
 
             try
             {
-                using (var stream = new FileStream(stylesDictionaryPath, FileMode.Open))
+                using (var stream = new FileStream(stylesDictionaryPath, FileMode.Open, FileAccess.Read))
                 {
                     //Parse the contents of the selected xaml dictionary file
                     var obj = XamlReader.Load(stream);
