@@ -86,7 +86,7 @@ namespace UpdaterUI
                         }
                         else if (typeof(ImageReturnType) == typeof(System.Drawing.Bitmap))
                         {
-                            Bitmap BConversion = new Bitmap(bitmap, i_nWidth, i_nHeight);
+                            Bitmap BConversion = new Bitmap(bitmap, i_nWidth > 0 ? i_nWidth : bitmap.Width, i_nHeight > 0 ? i_nHeight : bitmap.Height);
                             returnImage = (ImageReturnType)(Object)BConversion;
                         }
                         else if (typeof(ImageReturnType) == typeof(System.Windows.Media.Imaging.BitmapFrame))
