@@ -75,6 +75,11 @@ namespace PCAnalyzerUI.Controls
         protected void BackgroundWorkCompleted(object sender, RunWorkerCompletedEventArgs oRunWorkerCompletedEventArgs )
         {
             InactiveProcessDataGrid.GridDataSource = m_SessionItems;
+            foreach (SessionItem item in m_SessionItems)
+            {
+                item.SortType = m_SortType;
+                item.NotifyPropertyChanged( "ValueColumnHeader" );
+            }
             SortGrid();
         }
 
