@@ -281,15 +281,25 @@ DependencyProperty.Register("IsWindowDisabled", typeof(bool), typeof(BasicSettin
         /// </summary>
         void EnableServiceStartup(bool bEnable)
         {
-            RegistryKey regKey = Registry.LocalMachine.OpenSubKey("SYSTEM\\CurrentControlSet\\Services\\.QUASATORWindowsMonitorService", true);
+            try
+            {
+                RegistryKey regKey = Registry.LocalMachine.OpenSubKey("SYSTEM\\CurrentControlSet\\Services\\.QUASATORWindowsMonitorService", true);
+                if (regKey == null)
+                {
+                    return;
+                }
 
-            if (bEnable)
-            {
-                regKey.SetValue("Start", 2);
+                if (bEnable)
+                {
+                    regKey.SetValue("Start", 2);
+                }
+                else
+                {
+                    regKey.SetValue("Start", 4);
+                }
             }
-            else
+            catch (Exception)
             {
-                regKey.SetValue("Start", 4);
             }
         }
     }
