@@ -42,9 +42,6 @@ namespace PCAnalyzerUI
         public MainAnalysisControl()
         {
             InitializeComponent();
-            // Raises the whole process to real-time priority for as long as it runs, not just
-            // during loading.
-            Process.GetCurrentProcess().PriorityClass = ProcessPriorityClass.RealTime;
             buttonGeneral.IsEnabled = false;
             buttonStartup.IsEnabled = false;
             buttonActive.IsEnabled = false;
