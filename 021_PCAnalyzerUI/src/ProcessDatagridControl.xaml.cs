@@ -689,10 +689,10 @@ namespace PCAnalyzerUI {
 				String strMemoryType = "";
 
 				/* Average Memory is displayed as KB in the Database */
-				double dMB = g_sSessionInfo.dwAverageMem/1048576;
+				double dMB = g_sSessionInfo.dwAverageMem/1024.0;
 				if (dMB >= 1)
 				{
-					double dGB = dMB / 1048576;
+					double dGB = dMB / 1024;
 
 					if (dGB >= 1)
 					{
