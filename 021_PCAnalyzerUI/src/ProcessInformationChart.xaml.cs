@@ -202,12 +202,18 @@ namespace PCAnalyzerUI
                 }
 		}
 
+		private Timer m_timerUpdate;
+
 		private void chartMain_Loaded( object sender, RoutedEventArgs e)
 		{
 			// trigger event every second and update graph if visible
-			Timer timerUpdate = new Timer( 1000);
-			timerUpdate.Elapsed += new ElapsedEventHandler( OnUpdateTimer);
-			timerUpdate.Enabled = true;
+			if( m_timerUpdate == null)
+			{
+				m_timerUpdate = new Timer( 1000);
+				m_timerUpdate.Elapsed += new ElapsedEventHandler( OnUpdateTimer);
+				this.chartMain.Unloaded += ( s, a) => m_timerUpdate.Stop();
+			}
+			m_timerUpdate.Enabled = true;
 		}
 
 		private void OnUpdateTimer( object sender, ElapsedEventArgs e)
