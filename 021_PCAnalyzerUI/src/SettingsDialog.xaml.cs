@@ -47,6 +47,7 @@ namespace PCAnalyzerUI
 
             this.CpuPercentSlider.Value = sValue;
 
+            sValue = 0;
             cpmp.GetDWORD("CpuThresholdSeconds", ref sValue);
             // Values below 5 are raised to 5, so the slider never opens under 5 seconds.
             if (sValue < 5)
