@@ -45,8 +45,8 @@ namespace InAppMessage
 					messageUrl += String.Format("&dl={0}", overrideDaysLeft);
 				}
 
-				// Allow SSLv3, which is required to hit our secure advertisement URL if we're hosted by host1plus.
-				ServicePointManager.SecurityProtocol = SecurityProtocolType.Ssl3;
+				// Use TLS 1.2, which is required to hit our secure advertisement URL.
+				ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
 
 				// Get the request's response and read the contents into a string.
 				var request = (HttpWebRequest)WebRequest.Create(messageUrl);
