@@ -24,22 +24,22 @@ namespace InAppMessage
         public override void ParseMessageInfo(string messageInfo)
         {
             var contents = messageInfo.Split(new[] { '|' });
-            if (contents[0] != null)
+            if (contents.Length > 0)
                 Text = contents[0];
 
-            if (contents[1] != null)
+            if (contents.Length > 1 && !string.IsNullOrEmpty(contents[1]))
                 TextColor = (Color)ColorConverter.ConvertFromString("#" + contents[1]);
 
-            if (contents[2] != null)
+            if (contents.Length > 2)
                 ButtonText = contents[2];
 
-            if (contents[3] != null)
+            if (contents.Length > 3 && !string.IsNullOrEmpty(contents[3]))
                 ButtonTextColor = (Color)ColorConverter.ConvertFromString("#" + contents[3]);
 
-            if (contents[4] != null)
+            if (contents.Length > 4 && !string.IsNullOrEmpty(contents[4]))
                 ButtonGradientTop = (Color)ColorConverter.ConvertFromString("#" + contents[4]);
 
-            if (contents[5] != null)
+            if (contents.Length > 5 && !string.IsNullOrEmpty(contents[5]))
                 ButtonGradientBottom = (Color)ColorConverter.ConvertFromString("#" + contents[5]);
         }
     }
