@@ -459,9 +459,10 @@ namespace SystemTweakUI.Controls
 
         private void SaveToRTF()
         {
-            if (tweakGroups != null)
+            List<TweakGroup> resultGroups = this.ExpanderHeaderResults.DataContext as List<TweakGroup>;
+            if (resultGroups != null)
             {
-                ReportSaveToRTF.SaveReportFile(tweakGroups);
+                ReportSaveToRTF.SaveReportFile(resultGroups);
             }
         }
 
