@@ -9,6 +9,7 @@ public class CMarshaledDword : IDisposable
         // Four bytes hold one 32-bit value; the block stays valid until Dispose frees it.
         IntPtr abc = Marshal.AllocHGlobal(4);
         m_BasePointer = abc;
+        Marshal.WriteInt32(m_BasePointer, unchecked((int)m_pPtr));
     }
     void FreeBuffer()
     {
