@@ -37,7 +37,7 @@ namespace SubscriptionReminder {
                 return;
             };
             try {
-                using (System.IO.FileStream fs = new System.IO.FileStream(assemblyLocation, System.IO.FileMode.Open)) {
+                using (System.IO.FileStream fs = new System.IO.FileStream(assemblyLocation, System.IO.FileMode.Open, System.IO.FileAccess.Read)) {
                     global::System.Windows.ResourceDictionary track = System.Windows.Markup.XamlReader.Load(fs) as global::System.Windows.ResourceDictionary;
                     this.Resources.MergedDictionaries.Add(track);
                 }
