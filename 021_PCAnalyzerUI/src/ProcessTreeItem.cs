@@ -171,6 +171,7 @@ namespace PCAnalyzerUI
                         Bitmap appAsBitmap = appIcon.ToBitmap();
 
                         appAsBitmap.Save(imageStream, ImageFormat.Png);
+                        imageStream.Position = 0;
 
                         return (BitmapFrame.Create(imageStream));
                     }

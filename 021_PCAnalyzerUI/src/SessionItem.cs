@@ -599,6 +599,7 @@ namespace PCAnalyzerUI
                             MemoryStream strmBmp = new MemoryStream();
                             System.Drawing.Bitmap bmp = sysIcon.ToBitmap();
                             bmp.Save(strmBmp, System.Drawing.Imaging.ImageFormat.Png);
+                            strmBmp.Position = 0;
                             m_ProcessIcon = BitmapFrame.Create(strmBmp);
                             return m_ProcessIcon;
                         }
