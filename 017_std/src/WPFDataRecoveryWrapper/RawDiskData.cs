@@ -24,11 +24,13 @@ namespace WPFDataRecoveryWrapper
 			std.NativeVolumeList* volumeList = m_pVolumeList;
 			if (volumeList != null)
 			{
+				m_pVolumeList = null;
 				Module1.za(volumeList, 1u);
 			}
 			std.NativeFileList* fileList = m_pFileList;
 			if (fileList != null)
 			{
+				m_pFileList = null;
 				Module1.zb(fileList, 1u);
 			}
 		}

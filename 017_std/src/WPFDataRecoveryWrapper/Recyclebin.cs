@@ -18,11 +18,13 @@ namespace WPFDataRecoveryWrapper
 			CRecyclebin* recycleBin = m_pRecycleBin;
 			if (recycleBin != null)
 			{
+				m_pRecycleBin = null;
 				Module1.ahk(recycleBin, 1u);
 			}
 			std.NativeFileList* fileHandleVec = m_pFileHandleVec;
 			if (fileHandleVec != null)
 			{
+				m_pFileHandleVec = null;
 				Module1.zb(fileHandleVec, 1u);
 			}
 		}
