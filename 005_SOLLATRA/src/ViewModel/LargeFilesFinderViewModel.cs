@@ -646,8 +646,8 @@ namespace SOLLATRA.ViewModel
         }
 
         /// <summary>
-        /// Deletion happens first; then the summed Size of every listed file is recorded as freed
-        /// space and the result lists are refreshed.
+        /// Deletion happens first; then the summed Size of every listed file that is gone is
+        /// recorded as freed space and those files leave the result lists.
         /// </summary>
         public void DeleteFiles(List<FileObject> lstFiles, bool bShreded = true)
         {
@@ -660,14 +660,15 @@ namespace SOLLATRA.ViewModel
                 DeleteFilesByShellAPI(lstFiles);
             }
 
+            List<FileObject> deletedFiles = lstFiles.FindAll(file => !File.Exists(file.FullPath));
             long deletedSize = 0;
-            foreach (FileObject file in lstFiles)
+            foreach (FileObject file in deletedFiles)
             {
                 deletedSize += file.Size;
             }
 
             MainViewModel.MainVM.CurrentHistory.AddSpaceSavedByLargeFiles(deletedSize);
-            RefreshResultsList(lstFiles);
+            RefreshResultsList(deletedFiles);
         }
 
         /// <summary>
