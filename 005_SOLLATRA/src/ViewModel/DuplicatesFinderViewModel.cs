@@ -1611,8 +1611,7 @@ namespace SOLLATRA.ViewModel
                     // "C:\Documents and Setting" will not cal scan size.
                     foreach (ScanProgressItem judgeItem in ScanProgressList)
                     {
-                        // Nested targets are detected by substring on the upper-cased paths.
-                        if (judgeItem.IsGroup == false  && !Object.ReferenceEquals(progressItem, judgeItem) && progressItem.Target.FullPath.ToUpper().Contains(judgeItem.Target.FullPath.ToUpper()))
+                        if (judgeItem.IsGroup == false  && !Object.ReferenceEquals(progressItem, judgeItem) && LargeFilesFinderViewModel.IsCoveredByOtherTarget(ScanProgressList, progressItem, judgeItem))
                         {
                             progressItem.Target.IsCalculateScanSize = false;
                             break;
