@@ -236,7 +236,8 @@ namespace SOLLATRA.Controls
 
 			_vm.InitScanProgressList();
 			_vm.IsRescan = true;
-			// The handler is added on every rescan and never removed in this class.
+			// Removed before being added, so repeated rescans keep a single subscription.
+			_vm.TaskEvent -= OnTaskEvent;
 			_vm.TaskEvent += OnTaskEvent;
 			_vm.InitScan();
 
