@@ -183,6 +183,8 @@ namespace SOLLATRA.Data
                 {
                     // Only the destination is listed, and its content was overwritten by a file
                     // not in the list, so that row goes.
+                    FileObject dupObj = (FileObject)this[dupPos];
+                    dupObj.Parent!.Remove(dupObj);
                     Remove(dupPos, true);
                 }
             }
@@ -239,7 +241,8 @@ namespace SOLLATRA.Data
                         FileInfo file = new FileInfo(eventArgs.FullPath);
                         fileObj = new FileObject(file.Name, file.DirectoryName!, file.Length, file.LastWriteTime);
                         groupObj!.Add(fileObj);
-                        Insert(groupIndex + 1, fileObj, true);
+                        if (groupObj.IsExpanded)
+                            Insert(groupIndex + 1, fileObj, true);
                     }
                     catch (Exception) { }
                     return;
@@ -335,7 +338,8 @@ namespace SOLLATRA.Data
                         FileInfo file = new FileInfo(eventArgs.FullPath);
                         fileObj = new FileObject(file.Name, file.DirectoryName!, file.Length, file.LastWriteTime);
                         groupObj!.Add(fileObj);
-                        Insert(groupIndex + 1, fileObj, true);
+                        if (groupObj.IsExpanded)
+                            Insert(groupIndex + 1, fileObj, true);
                     }
                     catch (Exception) { }
                     return;
