@@ -168,6 +168,11 @@ namespace DashboardPageWPFUI.Controls
         }
 
         private int m_Running_ItemCount_int;
+
+        /// <summary>
+        /// Raised on the UI thread at the start of each load. Queued adds from an earlier load are skipped.
+        /// </summary>
+        private int m_LoadGeneration_int;
         
         private BackgroundTask oBackgroundTask;
 
@@ -251,6 +256,7 @@ namespace DashboardPageWPFUI.Controls
 
             // The list is cleared on the UI thread before the worker starts. Clearing it later
             // would race the items being dispatched.
+            m_LoadGeneration_int++;
             m_CollectionOf_RunningProgramInfo_class.Clear();
 
             CancellationToken oCancellationToken = oBackgroundTask.Tasks_CancellationToken;
@@ -493,8 +499,14 @@ namespace DashboardPageWPFUI.Controls
             // call at Background priority. The category counts are incremented on the worker
             // before queuing, so when this runs they may already include items still waiting in
             // the queue.
+            int generation_int = m_LoadGeneration_int;
             this.Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() =>
             {
+                if (generation_int != m_LoadGeneration_int)
+                {
+                    return;
+                }
+
                 m_CollectionOf_RunningProgramInfo_class.Add(item);
                 m_Running_ItemCount_int += 1;
 
