@@ -295,7 +295,7 @@ namespace PCAnalyzerUI.Controls
 
         private void StartupCommanderHyperlink_Click(object sender, RoutedEventArgs e)
         {
-            Process.Start(".\\StartupCommander.exe");
+            Process.Start(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "StartupCommander.exe"));
         }
 
         private void ComboBoxSortType_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
