@@ -75,12 +75,12 @@ namespace BrokenShortcutCleanerUI.Windows
             {
                 case BUTTONS.wbHelp:
                     const int HelpContent = 529;
-                    IInputElement commandTarget = this as IInputElement;
+                    IInputElement commandTarget = this;
                     Commands.Help.Execute(HelpContent, commandTarget);
                     break;
 
                 case BUTTONS.wbCancel:
-                    Commands.Done.Execute(null, this as IInputElement);
+                    Commands.Done.Execute(null, this);
                     break;
             }
         }

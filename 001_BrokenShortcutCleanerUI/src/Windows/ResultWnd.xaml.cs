@@ -142,14 +142,14 @@ namespace BrokenShortcutCleanerUI.Windows
             {
                 case BUTTONS.wbHelp:
                     const int HelpContent = 529;
-                    IInputElement commandTarget = this as IInputElement;
+                    IInputElement commandTarget = this;
                     Commands.Help.Execute(HelpContent, commandTarget);
                     break;
 
                 case BUTTONS.wbCancel:
                 // Back and Cancel both end the wizard; neither returns to the scanning page.
                 case BUTTONS.wbBack:
-                    Commands.Done.Execute(null, this as IInputElement);
+                    Commands.Done.Execute(null, this);
                     break;
             }
         }

@@ -134,7 +134,7 @@ namespace BrokenShortcutCleanerUI.Windows
             {
                 case BUTTONS.wbHelp:
                     const int HelpContent = 529;
-                    IInputElement commandTarget = this as IInputElement;
+                    IInputElement commandTarget = this;
                     Commands.Help.Execute(HelpContent, commandTarget);
                     break;
             }
