@@ -308,7 +308,7 @@ namespace DashboardPageWPFUI.Controls
         {
             // With no items yet, nothing is recalculated or notified, so the segments keep their
             // previous widths. A resize before any item arrives changes nothing.
-            double total = (double)m_Running_ItemCount_int;
+            double total = m_Running_ItemCount_int;
             if (total > 0)
             {
                 // Calculate the percentages of each.
