@@ -341,18 +341,15 @@ namespace DashboardPageWPFUI.Controls
                     {
                         // Star widths share the space in proportion. With Name (2), Recommendation
                         // (1.15) and one other column (1) visible, Name gets 2/4.15, about 48%.
-                        DataGridLength newWidth = new DataGridLength(2, DataGridLengthUnitType.Star);
-                        my_DataGridColumn.Width = newWidth;
+                        my_DataGridColumn.Width = new DataGridLength(2, DataGridLengthUnitType.Star);
                     }
                     else if (sColumnHeader == DashboardPageWPFUI.Properties.Resources.IDS_COLUMN_HEADING_RECOMMENDATION)
                     {
-                        DataGridLength newWidth = new DataGridLength(1.15, DataGridLengthUnitType.Star);
-                        my_DataGridColumn.Width = newWidth;
+                        my_DataGridColumn.Width = new DataGridLength(1.15, DataGridLengthUnitType.Star);
                     }
                     else
                     {
-                        DataGridLength newWidth = new DataGridLength(1, DataGridLengthUnitType.Star);
-                        my_DataGridColumn.Width = newWidth;
+                        my_DataGridColumn.Width = new DataGridLength(1, DataGridLengthUnitType.Star);
                     }
                 }
                 else
