@@ -879,13 +879,13 @@ namespace RegistryFixerUI
                 {
                     // One bit per section index. In normal mode every section is requested, in
                     // advanced mode only checked ones. For example, sections 0 and 2 give 0x5.
-                    dwFlags |= (uint)(1u << (int)rs.SectionIndex);
+                    dwFlags |= 1u << (int)rs.SectionIndex;
                 }
             }
             if (!_vm.bCurrentToolModeIsNormal)
             {
                 // Bit 31 marks advanced mode to the engine, so section indexes must stay below 31.
-                dwFlags |= (uint)(1u << 31);
+                dwFlags |= 1u << 31;
             }
             // Preferences are saved before Start so the scan uses them.
             _oEngine.SetPreference(dwFlags, (uint)HOISTCONTROLBITS1.HC1_WININPLACEUPGRADE);
