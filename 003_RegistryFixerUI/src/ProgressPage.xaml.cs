@@ -987,8 +987,7 @@ namespace RegistryFixerUI
                             {
                                 if (ri.SubItems == null)
                                 {
-                                    ObservableCollection<RegistryItem> subItems = new ObservableCollection<RegistryItem>();
-                                    ri.SubItems = subItems;
+                                    ri.SubItems = new ObservableCollection<RegistryItem>();
                                 }
                                 ri.SubItems.Add(cri);
                                 cri.SetUIParent(ri, ri.IsSelected);
