@@ -175,22 +175,22 @@ namespace RegistryFixerUI
 
         private void OnScan(object sender, RoutedEventArgs e)
         {
-            ProgressPage apage = new ProgressPage();
-            apage.Return += apage_Return;           
+            ProgressPage progressPage = new ProgressPage();
+            progressPage.Return += ProgressPage_Return;           
             // The progress page gets this same view model, so the chosen sections carry into the
             // scan.
-            apage._vm = _vm;
-            NavigationService.Navigate(apage);
+            progressPage._vm = _vm;
+            NavigationService.Navigate(progressPage);
         }
 
-        void apage_Return(object sender, ReturnEventArgs<object> e)
+        void ProgressPage_Return(object sender, ReturnEventArgs<object> e)
         {
         }
 
         void OnWizardButton(object sender, RoutedEventArgs e)
         {
-            var about = e as WizardButtonEventArgs;
-            switch (about.Button)
+            var args = e as WizardButtonEventArgs;
+            switch (args.Button)
             {
                 case BUTTONS.HELP:
                     System.Int32 helpContext = 500;
