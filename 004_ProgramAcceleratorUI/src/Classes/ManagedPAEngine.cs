@@ -405,7 +405,7 @@ namespace ProgramAcceleratorUI.Classes
         {
             // Each finished item adds 100 and the current item adds its own percent. For example,
             // 4 done, current at 50, total 10: (400+50)/10 = 45.
-            var progress = (int)(((double)analyzeCountCompleted * 100.0 + i64PercentComplete) / analyzeTotalCount);
+            var progress = (int)((analyzeCountCompleted * 100.0 + i64PercentComplete) / analyzeTotalCount);
             var paitem = dictPAItems[dwItemHandle];
             // Headers have IsSubItem false, so they never take Scanning here. Categories are
             // refreshed only when the state changes.
