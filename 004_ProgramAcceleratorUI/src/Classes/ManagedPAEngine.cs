@@ -601,7 +601,7 @@ namespace ProgramAcceleratorUI.Classes
             }
         }
 
-        public void ResumeEnginge()
+        public void ResumeEngine()
         {
             if (m_oPgmAcceleratorMgr != null)
             {

@@ -135,7 +135,7 @@ namespace ProgramAcceleratorUI.Controls
 
                 case BUTTONS.CUSTOM_CONTROL5:
                     {
-                        ManagedPAEngine.Instance.ResumeEnginge();
+                        ManagedPAEngine.Instance.ResumeEngine();
                         break;
                     }
 
