@@ -31,7 +31,7 @@ namespace MainUI
                     {
                         // Recurses into every child, matching or not, so a T nested inside a non-T
                         // is still found.
-                        foreach (T oGrandChild in FindVisualChildren<T>(oChild as DependencyObject))
+                        foreach (T oGrandChild in FindVisualChildren<T>(oChild))
                         {
                             yield return oGrandChild;
                         }
