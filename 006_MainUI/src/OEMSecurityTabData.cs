@@ -731,17 +731,17 @@ namespace MainUI
             int ic_int = 0;
 
             //percentage bar setup
-            double xxasPercentageComplete = 0.41;
+            double antiMalwareWeight = 0.41;
             // Weights of the four checks. They sum to 1.00 (0.41 + 0.19 + 0.21 + 0.19), and that
             // sum is the denominator of SecurityPercentage unless UAC is skipped.
-            double xxfwPercentageComplete = 0.19;
-            double xxuacPercentageComplete = 0.21;
-            double xxwuPercentageComplete = 0.19;
-            double xxtotalPercentageComplete = xxasPercentageComplete + xxfwPercentageComplete + xxuacPercentageComplete + xxwuPercentageComplete;
-            double xxaspercentage = 0;
-            double xxfwpercentage = 0;
-            double xxuacpercentage = 0;
-            double xxwupercentage = 0;
+            double firewallWeight = 0.19;
+            double uacWeight = 0.21;
+            double windowsUpdateWeight = 0.19;
+            double totalWeight = antiMalwareWeight + firewallWeight + uacWeight + windowsUpdateWeight;
+            double antiMalwareScore = 0;
+            double firewallScore = 0;
+            double uacScore = 0;
+            double windowsUpdateScore = 0;
 
 
             SecurityProgramCount_struct avInstalledProgramCount_str = new SecurityProgramCount_struct();
@@ -798,7 +798,7 @@ namespace MainUI
                             {
                                 mProp_IsBestAntiMalwareProgramUpToDate_bool = true;
                                 mProp_AntiMalware_SecurityTabItemState_enum = SecurityTabItemState_enum.GoodState;
-                                xxaspercentage = xxasPercentageComplete;
+                                antiMalwareScore = antiMalwareWeight;
                             }
                         }
                     }
@@ -895,7 +895,7 @@ namespace MainUI
                                 mProp_IsBestFirewallProgramUpToDate_bool = true;
                                 mProp_IsFirewallStateGood_bool = true;
                                 mProp_Firewall_SecurityTabItemState_enum = SecurityTabItemState_enum.GoodState;
-                                xxfwpercentage = xxfwPercentageComplete;
+                                firewallScore = firewallWeight;
                             }
                         }
                     }
@@ -936,7 +936,7 @@ namespace MainUI
                     mProp_IsBestFirewallProgramUpToDate_bool = true;
                     mProp_IsFirewallStateGood_bool = true;
                     mProp_Firewall_SecurityTabItemState_enum = SecurityTabItemState_enum.GoodState;
-                    xxfwpercentage = xxfwPercentageComplete;
+                    firewallScore = firewallWeight;
                     mProp_BestFirewallProgram_string = "";
                 }
                 else
@@ -1030,7 +1030,7 @@ namespace MainUI
                 mProp_WindowsUpdateStateLine2_string = Global.LoadString("IDS_SECURITY_WINDOWS_UPDATE_ENABLED_LINE2");
                 mProp_IsWindowsUpdateStateGood_bool = true;
                 // A good Windows Update state adds 0.21 to the numerator.
-                xxwupercentage = xxuacPercentageComplete;
+                windowsUpdateScore = uacWeight;
             }
 
             if (String.IsNullOrEmpty(WU_Settings_Str.Detect_LastSuccessTime_string))
@@ -1071,7 +1071,7 @@ namespace MainUI
                         mProp_UAC_SecurityTabItemState_enum = SecurityTabItemState_enum.GoodState;
                         // An enabled UAC adds 0.19, equal to what is subtracted from the total
                         // when UAC is skipped.
-                        xxuacpercentage = xxwuPercentageComplete;
+                        uacScore = windowsUpdateWeight;
                     }
                     else
                     {
@@ -1092,7 +1092,7 @@ namespace MainUI
                 mProp_UAC_SecurityTabItemState_enum = SecurityTabItemState_enum.UnknownState;
                 // The total shrinks by 0.19, the same amount an enabled UAC adds, so all-good
                 // still reaches 1: (0.41 + 0.19 + 0.21) / 0.81 = 1.0.
-                xxtotalPercentageComplete -=  xxwuPercentageComplete;
+                totalWeight -=  windowsUpdateWeight;
             }
 
             //setting for Online Backup Program Button
@@ -1146,7 +1146,7 @@ namespace MainUI
                 // SecurityPercentage is a fraction from 0 to 1, not 0 to 100. With UAC checked and
                 // on, anti-malware and firewall good and the update scan overdue: (0.41 + 0.19 + 0
                 // + 0.19) / 1.00 = 0.79.
-                SecurityPercentage = (xxaspercentage + xxfwpercentage + xxwupercentage + xxuacpercentage) / xxtotalPercentageComplete;
+                SecurityPercentage = (antiMalwareScore + firewallScore + windowsUpdateScore + uacScore) / totalWeight;
             }
 
             //Logic to build the structured text for the center column of Security Status
