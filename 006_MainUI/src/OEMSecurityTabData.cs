@@ -724,7 +724,7 @@ namespace MainUI
             mProp_IsBestFirewallProgramUpToDate_bool = false;
             // Both hold interop result codes; 0 means success in every check below.
             int hr_int = 0;
-            int cw = 0;
+            int hr2_int = 0;
             SecurityProgramStatus_enum Firewall_SecurityProgramStatus_enum = SecurityProgramStatus_enum.ProgramStatusUnknown;
 
             //Install program
@@ -808,8 +808,8 @@ namespace MainUI
             SecurityProgramCount_struct ASInstalledProgramCount_str = new SecurityProgramCount_struct();
             // Anti-spyware results only add rows and fill the AS properties. They do not count
             // toward the installed flag, the best program or the percentage.
-            cw = AQSCInterop.GetInstalledASProgramsCount(out ASInstalledProgramCount_str, -1, true);
-            if (cw == 0)
+            hr2_int = AQSCInterop.GetInstalledASProgramsCount(out ASInstalledProgramCount_str, -1, true);
+            if (hr2_int == 0)
             {
                 for (int i = 1; i <= ASInstalledProgramCount_str.NumSecurityPrograms_int; i++)
                 {
@@ -914,17 +914,17 @@ namespace MainUI
 
             //check for Windows FW status here
             mProp_IsWindowsFirewEnabled_bool = false;
-            bool wfe = false;
+            bool isFirewallEnabled = false;
             // A failed Windows Firewall query is treated as disabled.
-            cw = AQSCInterop.GetWindowsFirewallState(out wfe);
-            if (cw == 0)
+            hr2_int = AQSCInterop.GetWindowsFirewallState(out isFirewallEnabled);
+            if (hr2_int == 0)
             {
-                mProp_IsWindowsFirewEnabled_bool = wfe;
+                mProp_IsWindowsFirewEnabled_bool = isFirewallEnabled;
             }
             else
             {
-                wfe = false;
-                mProp_IsWindowsFirewEnabled_bool = wfe;
+                isFirewallEnabled = false;
+                mProp_IsWindowsFirewEnabled_bool = isFirewallEnabled;
 
             }
 
@@ -1110,8 +1110,8 @@ namespace MainUI
                 {
                     // Integer division truncates to whole days: 90000 seconds gives 1 day, and
                     // 86399 gives 0 days old. An age of zero shows Unknown.
-                    uint agIdays = aUserInfo.PasswordAgeInSeconds_UInt32 / 60 / 60 / 24;
-                    mProp_PasswordAge_string = agIdays.ToString() + " days old";
+                    uint passwordAgeDays = aUserInfo.PasswordAgeInSeconds_UInt32 / 60 / 60 / 24;
+                    mProp_PasswordAge_string = passwordAgeDays.ToString() + " days old";
                 }
                 else
                 {
