@@ -134,7 +134,7 @@ namespace EltaLin.Classes
             //Load parameters
             foreach (Object startParam in aParameters)
             {
-                this._OperationParameters.Add(startParam as Object);
+                this._OperationParameters.Add(startParam);
             }
         }
 
