@@ -887,7 +887,7 @@ namespace EltaLin.Classes
             // underlying value.
             using (CPropMgrProxy propMgr = new CPropMgrProxy())
             {
-                propMgr.Open("GlobalProperties", 1u);
+                propMgr.Open("GlobalProperties", (uint)PMKEYS.PMKEY_LOCAL_MACHINE);
                 propMgr.SetDWORD("AppExecutionState", (uint)appState);
             }
 
@@ -896,7 +896,7 @@ namespace EltaLin.Classes
         {
             using (CPropMgrProxy propMgr = new CPropMgrProxy())
             {
-                propMgr.Open("GlobalProperties", 1u);
+                propMgr.Open("GlobalProperties", (uint)PMKEYS.PMKEY_LOCAL_MACHINE);
                 uint uExecutionState = 0;
                 // If the value cannot be read, it stays 0 and is cast to whichever
                 // AppExecutionState member has the value 0.
