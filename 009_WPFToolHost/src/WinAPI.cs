@@ -68,15 +68,13 @@ namespace WPFToolHost
 		/// </summary>
 		public static Int32 LOWORD(Int32 n)
 		{
-			Int32 l = n & 0xFFFF;
-			return l;
+			return n & 0xFFFF;
 		}
 
 		public static Int32 HIWORD(Int32 n)
 		{
 			// Shifts as unsigned so the sign bit is not carried down; 0x80010002 gives 0x8001.
-			Int32 h = unchecked((Int32)((UInt32)n >> 16)) & 0xFFFF;
-			return h;
+			return unchecked((Int32)((UInt32)n >> 16)) & 0xFFFF;
 		}
 		#endregion
 	}
