@@ -285,7 +285,7 @@ namespace ProblemsPageWPFUI.Dialogs
             if ((this.iCurrentToolCurrentProgressValue < iProgress) &&
                 !FixProgressContext.Instance.ShowWaitBar)
             {
-                double dCurrentStatus = ((double)iProgress / (double)this.iCurrentToolMaxProgressValue) * (double)100;
+                double dCurrentStatus = ((double)iProgress / this.iCurrentToolMaxProgressValue) * 100;
                 this.ProgressCtrl.IndividualProgress_ProgressBar.Value = iProgress;
                 this.ProgressCtrl.ProgressStatusItem_TextBlock.Text =
                     string.Format(Properties.Resources.IDS_PROGRESS, dCurrentStatus);
