@@ -247,8 +247,7 @@ namespace ProblemsPageWPFUI.Classes
             GetProblemTotalCount getProblemCount =
                 (GetProblemTotalCount)Marshal.GetDelegateForFunctionPointer(
                 intPtr, typeof(GetProblemTotalCount));
-            int count = getProblemCount(foundProblemHandle);
-            return count; 
+            return getProblemCount(foundProblemHandle);
         }
 
         /// <summary>

@@ -26,8 +26,7 @@ namespace ProblemsPageWPFUI.Controls
 
             if (this.DataContext != null)
             {
-                Problem problem = this.DataContext as Problem;
-                detail.DataContext = problem;
+                detail.DataContext = this.DataContext as Problem;
 
             }
 
