@@ -166,8 +166,7 @@ namespace BELVIVEL.Common
 
 			// Dropping the last \0 and splitting gives the names; for example, "a\0b\0" with
 			// length 4 gives [a, b]. An empty section gives one empty string, not an empty array.
-			string[] strRetVal = (new string(chs, 0, Math.Max(0, nLength - 1))).Split('\0');
-			return strRetVal;
+			return (new string(chs, 0, Math.Max(0, nLength - 1))).Split('\0');
 		}
 
 		// Get sections
@@ -184,8 +183,7 @@ namespace BELVIVEL.Common
 			while (chs.Length - 0x3 < (nLength = WinAPI.GetPrivateProfileString(null, null, null, chs, chs.Length, strFile)))
 				chs = new char[chs.Length * 2]; // Double buffer size
 
-			string[] strRetVal = (new string(chs, 0, Math.Max(0, nLength - 1))).Split('\0');
-			return strRetVal;
+			return (new string(chs, 0, Math.Max(0, nLength - 1))).Split('\0');
 		}
 
 		// Delete section
