@@ -264,12 +264,12 @@ namespace DashboardData
                     if (DiskDisplay_string == mProp_CurrentDiskLabel_string)
                     {
                         ValidCurrentDiskFound_bool = true;
-                        // TotalSize is cast to long so that the subtraction is signed and a free
+                        // TotalSize is a long, so the subtraction is signed and a free
                         // space larger than the total clamps to zero. Example: 500 GB total and
                         // 150 GB free give 350 GB used.
-                        if ((long)DriveInfoHardDisk_object.TotalSize - DriveInfoHardDisk_object.TotalFreeSpace > 0)
+                        if (DriveInfoHardDisk_object.TotalSize - DriveInfoHardDisk_object.TotalFreeSpace > 0)
                         {
-                            mProp_DiskSpaceUsedCombinedBytes_UInt64 = (ulong)((long)DriveInfoHardDisk_object.TotalSize - DriveInfoHardDisk_object.TotalFreeSpace);
+                            mProp_DiskSpaceUsedCombinedBytes_UInt64 = (ulong)(DriveInfoHardDisk_object.TotalSize - DriveInfoHardDisk_object.TotalFreeSpace);
                         }
                         else
                         {
@@ -294,7 +294,7 @@ namespace DashboardData
                         NotifyPropertyChanged("mProp_DiskSpaceFreeDisplay_string");
                         // Derived from the rounded used figure, so the two tooltips always add up
                         // to 100, e.g. 70% used gives 30% free.
-                        uint PercentageDisk_free_uint32 = (uint)100 - CollectivePercentageUsedOfDisk_uint;
+                        uint PercentageDisk_free_uint32 = 100u - CollectivePercentageUsedOfDisk_uint;
                         mProp_DiskSpaceFreeTooltip_string = string.Format("{0}%", PercentageDisk_free_uint32);
                         NotifyPropertyChanged("mProp_DiskSpaceFreeTooltip_string");
 
