@@ -179,8 +179,7 @@ namespace WPFDialog
             this._waitHandle = waitHanle;
 
             // GetDelegateForFunctionPointer throws if callback is zero.
-            OnClosingHandler onClosing = Marshal.GetDelegateForFunctionPointer(callback, typeof(OnClosingHandler)) as OnClosingHandler;
-            OnClosing = onClosing;
+            OnClosing = Marshal.GetDelegateForFunctionPointer(callback, typeof(OnClosingHandler)) as OnClosingHandler;
         }
 
         private void DoneButton_Click(object sender, RoutedEventArgs e)
