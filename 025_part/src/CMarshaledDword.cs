@@ -7,8 +7,7 @@ public class CMarshaledDword : IDisposable
     public CMarshaledDword(uint m_pPtr)
     {
         // Four bytes hold one 32-bit value; the block stays valid until Dispose frees it.
-        IntPtr abc = Marshal.AllocHGlobal(4);
-        m_BasePointer = abc;
+        m_BasePointer = Marshal.AllocHGlobal(4);
         Marshal.WriteInt32(m_BasePointer, unchecked((int)m_pPtr));
     }
     void FreeBuffer()
@@ -25,8 +24,7 @@ public class CMarshaledDword : IDisposable
 
     public static implicit operator uint(CMarshaledDword m_pPtr)
     {
-        uint o = 0;
-        return (uint)Marshal.PtrToStructure(m_pPtr.m_BasePointer, o.GetType());
+        return (uint)Marshal.PtrToStructure(m_pPtr.m_BasePointer, typeof(uint));
     }
 
     protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool IsDispose)

@@ -8,8 +8,7 @@ class CMarshaledString : IDisposable
     {
         // Copies the text as a null-terminated ANSI string in unmanaged memory; characters outside
         // the system code page may change.
-        IntPtr abc = Marshal.StringToHGlobalAnsi(i_pString);
-        m_pMarshaledString = abc;
+        m_pMarshaledString = Marshal.StringToHGlobalAnsi(i_pString);
     }
     void FreeString()
     {
