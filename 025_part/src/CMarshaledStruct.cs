@@ -18,6 +18,6 @@ class CMarshaledStruct<T>
 		T o = default(T);
 		o = (T)Marshal.PtrToStructure(m_pPtr.m_BasePointer, o.GetType());
 		
-		return (T)o;
+		return o;
 	}
 }
