@@ -4,11 +4,11 @@ using System.Runtime.InteropServices;
 public class CMarshaledDword : IDisposable
 {
     IntPtr m_BasePointer;
-    public CMarshaledDword(uint m_pPtr)
+    public CMarshaledDword(uint dwValue)
     {
         // Four bytes hold one 32-bit value; the block stays valid until Dispose frees it.
         m_BasePointer = Marshal.AllocHGlobal(4);
-        Marshal.WriteInt32(m_BasePointer, unchecked((int)m_pPtr));
+        Marshal.WriteInt32(m_BasePointer, unchecked((int)dwValue));
     }
     void FreeBuffer()
     {
@@ -17,14 +17,14 @@ public class CMarshaledDword : IDisposable
     /// <summary>
     /// Native code writes through this address; it must not be used after Dispose.
     /// </summary>
-    unsafe public static implicit operator uint*(CMarshaledDword m_pPtr)
+    unsafe public static implicit operator uint*(CMarshaledDword marshaled)
     {
-        return (uint*)m_pPtr.m_BasePointer.ToPointer();
+        return (uint*)marshaled.m_BasePointer.ToPointer();
     }
 
-    public static implicit operator uint(CMarshaledDword m_pPtr)
+    public static implicit operator uint(CMarshaledDword marshaled)
     {
-        return (uint)Marshal.PtrToStructure(m_pPtr.m_BasePointer, typeof(uint));
+        return (uint)Marshal.PtrToStructure(marshaled.m_BasePointer, typeof(uint));
     }
 
     protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool IsDispose)
