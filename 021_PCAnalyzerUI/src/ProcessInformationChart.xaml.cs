@@ -195,7 +195,7 @@ namespace PCAnalyzerUI
 
                             // Points are sorted by timestamp so the columns appear oldest to
                             // newest, whatever order the records came back in.
-                            this.SetItemsSource(lNewDataSource.OrderBy(xx => xx.TimeStamp).ToArray());
+                            this.SetItemsSource(lNewDataSource.OrderBy(p => p.TimeStamp).ToArray());
                             
                         }
                     }

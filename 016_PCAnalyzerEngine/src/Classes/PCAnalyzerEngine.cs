@@ -61,7 +61,7 @@ namespace PCAnalyzerEngine.Classes
             
 
             // Sort by TimeStamp.
-            MonitoredProcess[] arrProcesses = lProcesses.OrderBy<MonitoredProcess, DateTime>(xx => xx.TimeStamp).ToArray();
+            MonitoredProcess[] arrProcesses = lProcesses.OrderBy<MonitoredProcess, DateTime>(p => p.TimeStamp).ToArray();
 
             return arrProcesses;
         }
@@ -118,7 +118,7 @@ namespace PCAnalyzerEngine.Classes
 
             lStats = from p in m_Model.ProcessorStats 
                      select p;
-            lStats = lStats.OrderBy(x_ => x_.TimeStamp);
+            lStats = lStats.OrderBy(s => s.TimeStamp);
             // Last throws when the table is empty.
             return lStats.Last();
         }
@@ -267,12 +267,12 @@ namespace PCAnalyzerEngine.Classes
            
             // A string that is not a number throws here, before the try, and the caller receives
             // the exception.
-            long lrocessId = Convert.ToInt64(i_sProcessId);
+            long lProcessId = Convert.ToInt64(i_sProcessId);
 
             try
             {
                 // When no problem entry has this id, nothing changes, but SaveChanges still runs.
-                ProblemProcess problem = m_Model.ProblemProcesses.Where(proc => proc.ProcessId == lrocessId).FirstOrDefault();
+                ProblemProcess problem = m_Model.ProblemProcesses.Where(proc => proc.ProcessId == lProcessId).FirstOrDefault();
                 if (problem != null)
                 {
                     problem.Ignore = true;
