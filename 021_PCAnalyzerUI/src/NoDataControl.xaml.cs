@@ -19,9 +19,9 @@ namespace PCAnalyzerUI
         private void btnReboot_Click(object sender, RoutedEventArgs e)
         {
             string msg = Globals.GetString("IDS_REBOOT_CONFIRM");
-            string mn = Globals.GetString("IDS_MODULE_NAME");
+            string caption = Globals.GetString("IDS_MODULE_NAME");
             // Windows is rebooted only after a Yes answer.
-            if (MessageBox.Show(msg, mn, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+            if (MessageBox.Show(msg, caption, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
             {
                 BELVIVEL.Common.Interop.System.ExitWindows(ShutdownType.ST_REBOOT);
             }

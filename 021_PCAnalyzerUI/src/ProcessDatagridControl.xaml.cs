@@ -756,14 +756,14 @@ namespace PCAnalyzerUI {
 
 					if (mps.Length > 0)
 					{
-						Int64? dwPrevUserTime   = mps[0].KernelModeTime;
+						Int64? dwPrevKernelTime = mps[0].KernelModeTime;
 						Int64? dwPrevDiskRead   = mps[0].ReadTransferCount;
 						Int64? dwPrevDiskWrite  = mps[0].WriteTransferCount;
 
 						//Convert MonitoredProcess object to MonitoredProcessDataPoint object
 						for (UInt32 j = 0; j < mps.Length; ++j)
 						{
-							Int64? dwUserTime   = mps[j].KernelModeTime;
+							Int64? dwKernelTime = mps[j].KernelModeTime;
 							Int64? dwWorkingSet = mps[j].WorkingSetSize;
 							Int64? dwDiskRead   = mps[j].ReadTransferCount;
 							Int64? dwDiskWrite  = mps[j].WriteTransferCount;
@@ -772,7 +772,7 @@ namespace PCAnalyzerUI {
 											new ProcessInformationDataPoint
 											{
 												TimeStamp = mps[j].TimeStamp,
-												UserModeTime = dwUserTime - dwPrevUserTime
+												UserModeTime = dwKernelTime - dwPrevKernelTime
 											};
 
 							// Null or negative deltas and any delta under 1000000 become 0: a
@@ -781,7 +781,7 @@ namespace PCAnalyzerUI {
 							mpdp.UserModeTime = (mpdp.UserModeTime/1000000 > 0) ? 
 																mpdp.UserModeTime/1000000 : 0;
 							
-							dwPrevUserTime = dwUserTime;
+							dwPrevKernelTime = dwKernelTime;
 							
 							mpdp.WorkingSetSize = dwWorkingSet;
 							mpdp.WorkingSetSize = (mpdp.WorkingSetSize/1048576 > 0) ? 

@@ -50,13 +50,13 @@ namespace PCAnalyzerUI
 			// foreach throws.
 			foreach( ProcessInformationDataPoint pPoint in i_oaSource)
 			{
-				DataPoint dat = new DataPoint();
-				dat.YValue = Convert.ToDouble( pPoint.UserModeTime);		
-				this.dataSeriesUserModeCpuMs.DataPoints.Add( dat);
+				DataPoint userPoint = new DataPoint();
+				userPoint.YValue = Convert.ToDouble( pPoint.UserModeTime);		
+				this.dataSeriesUserModeCpuMs.DataPoints.Add( userPoint);
 
-				DataPoint dat2 = new DataPoint();
-				dat2.YValue = Convert.ToDouble( pPoint.KernelModeTime);		
-				this.dataSeriesKernelModeCpuMs.DataPoints.Add( dat2);
+				DataPoint kernelPoint = new DataPoint();
+				kernelPoint.YValue = Convert.ToDouble( pPoint.KernelModeTime);		
+				this.dataSeriesKernelModeCpuMs.DataPoints.Add( kernelPoint);
 			}
 		}
 

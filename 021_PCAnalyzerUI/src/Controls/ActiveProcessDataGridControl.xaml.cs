@@ -79,8 +79,8 @@ namespace PCAnalyzerUI.Controls
 
         void RaiseDataGridSelectionChangedEvent()
         {
-            RoutedEventArgs nnCaseChangedEventArgs = new RoutedEventArgs(ActiveProcessDataGridControl.DataGridSelectionChangedEvent);
-            RaiseEvent(nnCaseChangedEventArgs);
+            RoutedEventArgs eventArgs = new RoutedEventArgs(ActiveProcessDataGridControl.DataGridSelectionChangedEvent);
+            RaiseEvent(eventArgs);
         }
 
         void RaiseDataGridScrollStartEvent()
