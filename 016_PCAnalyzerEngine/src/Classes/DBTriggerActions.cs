@@ -395,26 +395,26 @@ namespace PCAnalyzerEngine.Classes
             CPropMgrProxy ppMgr = new CPropMgrProxy();
             ppMgr.OpenEx("PCAnalyzer.stg", "PCAnalyzerUI", 1);
             // A category that matches nothing leaves this at 0, so it reports as enabled.
-            uint threshHoldPropValue = 0;
+            uint alertsEnabledValue = 0;
             const int disablePropValue = 2;
 
             if (sCategory.Contains("cpu"))
             {
-                ppMgr.GetDWORD("CpuAlertsEnabled", ref threshHoldPropValue);                
+                ppMgr.GetDWORD("CpuAlertsEnabled", ref alertsEnabledValue);                
             }
             if (sCategory.Contains("memory"))
             {
-                ppMgr.GetDWORD("MemoryAlertsEnabled", ref threshHoldPropValue);
+                ppMgr.GetDWORD("MemoryAlertsEnabled", ref alertsEnabledValue);
             }
             // When several categories match, the last one read decides the result.
             if (sCategory.Contains("disk"))
             {
-                ppMgr.GetDWORD("IoAlertsEnabled", ref threshHoldPropValue);
+                ppMgr.GetDWORD("IoAlertsEnabled", ref alertsEnabledValue);
             }
 
             ppMgr.Dispose();
 
-            if (disablePropValue == threshHoldPropValue)
+            if (disablePropValue == alertsEnabledValue)
                 return false;
 
             return true;

@@ -139,8 +139,8 @@ namespace PCAnalyzerEngine.Classes
                         // Only the processor list is searched; the other three lists get a new
                         // counter together with it, so they grow in step as long as a name is
                         // missing here.
-                        PerformanceCounter p1 = m_aPercentCpuTimeCounters.Where(x => x.InstanceName == p.ProcessName).FirstOrDefault();
-                        if (p1 == null)
+                        PerformanceCounter cpuCounter = m_aPercentCpuTimeCounters.Where(x => x.InstanceName == p.ProcessName).FirstOrDefault();
+                        if (cpuCounter == null)
                         {
                             m_aPercentCpuTimeCounters.Add(new PerformanceCounter("Process", "% Processor Time", p.ProcessName));
                             m_aPercentMemUsageCounters.Add(new PerformanceCounter("Process", "Working Set", p.ProcessName));
