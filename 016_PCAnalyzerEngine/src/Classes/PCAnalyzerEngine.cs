@@ -61,9 +61,7 @@ namespace PCAnalyzerEngine.Classes
             
 
             // Sort by TimeStamp.
-            MonitoredProcess[] arrProcesses = lProcesses.OrderBy<MonitoredProcess, DateTime>(p => p.TimeStamp).ToArray();
-
-            return arrProcesses;
+            return lProcesses.OrderBy<MonitoredProcess, DateTime>(p => p.TimeStamp).ToArray();
         }
 
 
@@ -166,8 +164,7 @@ namespace PCAnalyzerEngine.Classes
 
 
             // Sort by TimeStamp
-            ProcessorStat[] arrStats = lStats.OrderBy(x => x.TimeStamp).ToArray();
-            return arrStats;     
+            return lStats.OrderBy(x => x.TimeStamp).ToArray();
         }
 
         /// <summary>

@@ -237,8 +237,7 @@ namespace PCAnalyzerEngine.Classes
                 if (pc == null)
                     return 0.0;
 
-                double dPerc = pc.NextValue();
-                return dPerc;
+                return pc.NextValue();
             }
             catch (Exception)
             {
@@ -255,8 +254,7 @@ namespace PCAnalyzerEngine.Classes
                 if (pc == null)
                     return 0.0;
 
-                double dPerc = pc.NextValue();
-                return dPerc;
+                return pc.NextValue();
             }
             catch (Exception)
             {
