@@ -69,10 +69,9 @@ namespace WPFToaster.Classes
 
         private void OnLoaded(object sender, EventArgs e)
         {
-            DynamicTextBlock control = this as DynamicTextBlock;
             // The text is read once here. A later change in the add-on result does not show unless
             // TextValue is read again.
-            control.Text = this.TextValue;
+            this.Text = this.TextValue;
         }
 
         /// <summary>
