@@ -40,26 +40,26 @@ namespace UpdaterUI
             // 1099511627776 is 1024^4.
             if (1099511627776 <= bytes) // TeraByte
             {
-                fSize = (double)(bytes / 1099511627776.0);
+                fSize = bytes / 1099511627776.0;
             }
             else if (1073741824 <= bytes) // GigaByte
             {
-                fSize = (double)(bytes / 1073741824.0);
+                fSize = bytes / 1073741824.0;
                 strSizeIn = "IDS_SIZE_IN_GIGABYTES";
             }
             else if (1048576 <= bytes) // MegaByte
             {
-                fSize = (double)bytes / 1048576.0;
+                fSize = bytes / 1048576.0;
                 strSizeIn = "IDS_SIZE_IN_MEGABYTES";
             }
             else if (1024 <= bytes) // KiloByte
             {
-                fSize = (double)bytes / 1024.0;
+                fSize = bytes / 1024.0;
                 strSizeIn = "IDS_SIZE_IN_KILOBYTES";
             }
             else // Byte
             {
-                fSize = (double)bytes * 1.0;
+                fSize = bytes;
                 strSizeFormat = "N0";
                 strSizeIn = "IDS_SIZE_IN_BYTES";
             }
