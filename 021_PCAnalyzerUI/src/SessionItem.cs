@@ -277,7 +277,7 @@ namespace PCAnalyzerUI
 					if (dTemp2 >= 1)
 					{
 						sUnitType = "Bytes";
-                        dValue = (double)dTemp2;
+                        dValue = dTemp2;
 					}
 					else
 					{

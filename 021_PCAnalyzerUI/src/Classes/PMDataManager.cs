@@ -40,7 +40,7 @@ namespace PCAnalyzerUI.Classes
 		/// </summary>
 		private void Initialize()
 		{
-            uint uCounted = (uint) PMInterop.pmGetFieldCount();
+            uint uCounted = PMInterop.pmGetFieldCount();
             uint[] puFieldID = new uint[ uCounted ];
             uint uFieldCnt = 0;
 

@@ -114,7 +114,7 @@ namespace PCAnalyzerUI.Controls
                 // stay in the same order as the enum values.
                 case (int)SORT_VALUE_TYPE.SVT_CPU:
                     {
-                        ((DataGridColumn)ActiveProcessDataGrid.ProcessGrid.Columns.ElementAt(3)).Header = "CPU";
+                        ActiveProcessDataGrid.ProcessGrid.Columns.ElementAt(3).Header = "CPU";
                         ChartUsage.chartMain.AxesY[0].AxisMaximum = 100;
                         ChartUsage.chartMain.AxesY[0].Interval = 10;
                         ChartUsage.dataSeriesA.RenderAs = RenderAs.Area;
@@ -124,7 +124,7 @@ namespace PCAnalyzerUI.Controls
                     }
                 case (int)SORT_VALUE_TYPE.SVT_MEMORY:
                     {
-                        ((DataGridColumn)ActiveProcessDataGrid.ProcessGrid.Columns.ElementAt(3)).Header = "MEM";
+                        ActiveProcessDataGrid.ProcessGrid.Columns.ElementAt(3).Header = "MEM";
                         ChartUsage.chartMain.AxesY[0].AxisMaximum = 100;
                         ChartUsage.chartMain.AxesY[0].Interval = 10;
                         ChartUsage.dataSeriesA.RenderAs = RenderAs.Area;
@@ -134,7 +134,7 @@ namespace PCAnalyzerUI.Controls
                     }
                 case (int)SORT_VALUE_TYPE.SVT_DISK:
                     {
-                        ((DataGridColumn)ActiveProcessDataGrid.ProcessGrid.Columns.ElementAt(3)).Header = "DIO";
+                        ActiveProcessDataGrid.ProcessGrid.Columns.ElementAt(3).Header = "DIO";
                         // The disk axis runs to 1024 with a step of 102, which gives about ten
                         // gridlines, the same count as the 0 to 100 step 10 scale used for CPU and
                         // memory.
@@ -310,8 +310,8 @@ namespace PCAnalyzerUI.Controls
             // CreationDate.Value throws InvalidOperationException when no creation date is set.
             // The base is 1970-01-01 01:00 taken as UTC and converted to local time, so a process
             // created at 02:00 UTC that day gives 3600.
-            TimeSpan t = (TimeSpan)(p.CreationDate.Value.Subtract(new System.DateTime(1970, 1, 1, 1, 0, 0).ToLocalTime()));
-            r.dwStartTime = (uint)Convert.ToUInt32(t.TotalSeconds);
+            TimeSpan t = p.CreationDate.Value.Subtract(new System.DateTime(1970, 1, 1, 1, 0, 0).ToLocalTime());
+            r.dwStartTime = Convert.ToUInt32(t.TotalSeconds);
 
             // The first token of the command line is replaced by the process name. For example,
             // the command line "C:\app.exe -x y" with the name "app.exe" becomes "app.exe -x y".

@@ -67,11 +67,11 @@ namespace PCAnalyzerUI.Controls
 
             if (this.IsChecked.Value == true)
             {
-                img.Source = (ImageSource)imageUtil.Load<BitmapFrame, BitmapImage>(ContractImage, 18, 18, 32);
+                img.Source = imageUtil.Load<BitmapFrame, BitmapImage>(ContractImage, 18, 18, 32);
             }
             else
             {
-                img.Source = (ImageSource)imageUtil.Load<BitmapFrame, BitmapImage>(ExpandImage, 18, 18, 32);
+                img.Source = imageUtil.Load<BitmapFrame, BitmapImage>(ExpandImage, 18, 18, 32);
             }
 
             this.Content = img;

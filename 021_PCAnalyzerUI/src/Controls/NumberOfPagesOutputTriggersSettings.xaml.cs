@@ -73,7 +73,7 @@ namespace PCAnalyzerUI.Controls
 
             // Written as 1 for off and 2 for on, never 0, so LoadSettings does not treat a saved
             // value as unset.
-            pmp.SetDWORD("PageFileOutputPerSecondEnabled", switchEnable.IsChecked.Value == false ? (uint)1 : (uint)2);
+            pmp.SetDWORD("PageFileOutputPerSecondEnabled", switchEnable.IsChecked.Value == false ? 1u : 2u);
 
             pmp.Dispose();
         }

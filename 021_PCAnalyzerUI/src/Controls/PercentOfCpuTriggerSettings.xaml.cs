@@ -68,7 +68,7 @@ namespace PCAnalyzerUI.Controls
                 Value = Convert.ToUInt32(secondsSlider.Value);
                 PropMgrBag.SetDWORD("CpuThresholdSeconds", Value);
                 // 0 is never written, so a saved flag never reads as unset.
-                PropMgrBag.SetDWORD("PercentOfCpuEnabled", (switchEnable.IsChecked.Value ? (uint)2 : (uint)1));
+                PropMgrBag.SetDWORD("PercentOfCpuEnabled", (switchEnable.IsChecked.Value ? 2u : 1u));
             }
         }
         bool ISettingsPage.IsEnabled()

@@ -60,7 +60,7 @@ namespace PCAnalyzerUI.Controls
             var Value = Convert.ToUInt32(percentSlider.Value);
             PropMgrBag.SetDWORD("PageFileThresholdPercent", Value);
             // Writes 2 for on and 1 for off, never 0, so the next load does not treat it as unset.
-            PropMgrBag.SetDWORD("PercentOfPageFileEnabled", (switchEnable.IsChecked.Value ? (uint)2 : (uint)1));
+            PropMgrBag.SetDWORD("PercentOfPageFileEnabled", (switchEnable.IsChecked.Value ? 2u : 1u));
             PropMgrBag.Dispose();
         }
         bool ISettingsPage.IsEnabled()
