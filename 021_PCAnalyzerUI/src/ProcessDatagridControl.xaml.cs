@@ -259,9 +259,7 @@ namespace PCAnalyzerUI {
 				xSoftwareInfo.Add(new XElement("description", strUnknown));
 				xSoftwareInfo.Add(new XElement("source", strUnknown));
 			}
-			SessionItem si = new SessionItem(sr, xSoftwareInfo);
-
-			return si;
+			return new SessionItem(sr, xSoftwareInfo);
 
 		}
 
@@ -660,13 +658,11 @@ namespace PCAnalyzerUI {
 
 			// average utilization header
 			strFormat = Globals.GetString("IDS_AVG_UTILIZATION_HEADER");
-			String str = String.Format(strFormat, strUtilizationType);
-			textAvgUtilizationHeader.Text = str;
+			textAvgUtilizationHeader.Text = String.Format(strFormat, strUtilizationType);
 
 			// utilization colum header
 			strFormat = Globals.GetString("IDS_UTILIZATION_COL_HEADER");
-			String str1 = String.Format(strFormat, strUtilizationType );
-			colUtilization.Header = str1;
+			colUtilization.Header = String.Format(strFormat, strUtilizationType );
 
 			// total
 			strFormat = Globals.GetString("IDS_AVG_UTILIZATION");

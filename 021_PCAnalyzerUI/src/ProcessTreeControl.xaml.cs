@@ -175,8 +175,7 @@ namespace PCAnalyzerUI
             TreeListViewItem tlvi = new TreeListViewItem();
 
             tlvi.Tag = i_Item;
-            Style sTreeItemStyle = this.TryFindResource("treeItemStyle") as Style;
-            tlvi.Style = sTreeItemStyle;
+            tlvi.Style = this.TryFindResource("treeItemStyle") as Style;
 
             if (i_Parent == null)
             {

@@ -179,9 +179,7 @@ namespace PCAnalyzerUI
 
                 // Used when the executable is missing or has no associated icon.
                 ImageUtilities iu = new ImageUtilities(Assembly.GetExecutingAssembly(), true);
-                object defaultIcon = iu.Load<Icon, BitmapFrame>("Resources/ShellDefault.ico", 16, 16, 32);
-
-                return (defaultIcon);
+                return iu.Load<Icon, BitmapFrame>("Resources/ShellDefault.ico", 16, 16, 32);
             }
         }
 

@@ -21,9 +21,7 @@ namespace PCAnalyzerUI.Classes
             // Note: The resource string holds a format specifier that is replaced
             //  by the localized module name (for example, "About {0}").
             //
-            string formatedName = string.Format(originalValue, Properties.Resources.IDS_MODULE_NAME);
-
-            return formatedName;
+            return string.Format(originalValue, Properties.Resources.IDS_MODULE_NAME);
         }
 
         /// <summary>
