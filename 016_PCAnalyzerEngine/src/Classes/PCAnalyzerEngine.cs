@@ -61,9 +61,7 @@ namespace PCAnalyzerEngine.Classes
             
 
             // Sort by TimeStamp.
-            MonitoredProcess[] arrProcesses = lProcesses.OrderBy<MonitoredProcess, DateTime>(xx => xx.TimeStamp).ToArray();
-
-            return arrProcesses;
+            return lProcesses.OrderBy<MonitoredProcess, DateTime>(p => p.TimeStamp).ToArray();
         }
 
 
@@ -118,7 +116,7 @@ namespace PCAnalyzerEngine.Classes
 
             lStats = from p in m_Model.ProcessorStats 
                      select p;
-            lStats = lStats.OrderBy(x_ => x_.TimeStamp);
+            lStats = lStats.OrderBy(s => s.TimeStamp);
             // Last throws when the table is empty.
             return lStats.Last();
         }
@@ -166,8 +164,7 @@ namespace PCAnalyzerEngine.Classes
 
 
             // Sort by TimeStamp
-            ProcessorStat[] arrStats = lStats.OrderBy(x => x.TimeStamp).ToArray();
-            return arrStats;     
+            return lStats.OrderBy(x => x.TimeStamp).ToArray();
         }
 
         /// <summary>
@@ -267,12 +264,12 @@ namespace PCAnalyzerEngine.Classes
            
             // A string that is not a number throws here, before the try, and the caller receives
             // the exception.
-            long lrocessId = Convert.ToInt64(i_sProcessId);
+            long lProcessId = Convert.ToInt64(i_sProcessId);
 
             try
             {
                 // When no problem entry has this id, nothing changes, but SaveChanges still runs.
-                ProblemProcess problem = m_Model.ProblemProcesses.Where(proc => proc.ProcessId == lrocessId).FirstOrDefault();
+                ProblemProcess problem = m_Model.ProblemProcesses.Where(proc => proc.ProcessId == lProcessId).FirstOrDefault();
                 if (problem != null)
                 {
                     problem.Ignore = true;
