@@ -27,22 +27,22 @@ namespace SOLLATRA.Diagnose
 
             long cur = 0;
             long end = 0;
-            object o2 = null;
+            object measured = null;
             // GetTotalMemory(true) collects first, so the difference approximates the bytes
             // allocated in between. KeepAlive holds the object until after the second reading.
             cur = System.GC.GetTotalMemory(true);
-            o2 = new Data.SmallGroupObject();
+            measured = new Data.SmallGroupObject();
             end = System.GC.GetTotalMemory(true);
             System.Diagnostics.Trace.WriteLine("SamllGroupObject:"+(end-cur).ToString());
-            System.GC.KeepAlive(o2);
+            System.GC.KeepAlive(measured);
 
             //-----------------------------------------
             cur = System.GC.GetTotalMemory(true);
-            o2 = new Data.SmallFileObject("afdasfasfasfasf", "asfafsdfasgasgasdg", 1289);
+            measured = new Data.SmallFileObject("afdasfasfasfasf", "asfafsdfasgasgasdg", 1289);
 
             end = System.GC.GetTotalMemory(true);
             System.Diagnostics.Trace.WriteLine("SmallFileObject:" + (end - cur).ToString());
-            System.GC.KeepAlive(o2);
+            System.GC.KeepAlive(measured);
 
             //-----------------------------------------
             byte[] data = new byte[] { 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255 };
@@ -73,20 +73,20 @@ namespace SOLLATRA.Diagnose
 
             //-----------------------------------------
             cur = System.GC.GetTotalMemory(true);
-            // o2 still holds the SmallFileObject built above, so the FileObject is made from it.
-            o2 = new Data.FileObject(o2 as Data.SmallFileObject);
+            // measured still holds the SmallFileObject built above, so the FileObject is made from it.
+            measured = new Data.FileObject(measured as Data.SmallFileObject);
 
             end = System.GC.GetTotalMemory(true);
             System.Diagnostics.Trace.WriteLine("FileObject:" + (end - cur).ToString());
-            System.GC.KeepAlive(o2);
+            System.GC.KeepAlive(measured);
 
 
             //----------------------------------------
             cur = System.GC.GetTotalMemory(true);
-            o2 = new object();
+            measured = new object();
             end = System.GC.GetTotalMemory(true);
             System.Diagnostics.Trace.WriteLine("object:" + (end - cur).ToString());
-            System.GC.KeepAlive(o2);
+            System.GC.KeepAlive(measured);
 
             System.Diagnostics.Trace.WriteLine("int:" + (4).ToString());
             System.Diagnostics.Trace.WriteLine("long:" + (8).ToString());
@@ -103,21 +103,21 @@ namespace SOLLATRA.Diagnose
             string mark = "GB";
             string desc;
 
-            var df = size / (float)GBSize;
+            var sizeInUnit = size / (float)GBSize;
 
-            if (df < 1)
+            if (sizeInUnit < 1)
             {
                 mark = "MB";
-                df = size / (float)MBSize;
-                if (df < 1)
+                sizeInUnit = size / (float)MBSize;
+                if (sizeInUnit < 1)
                 {
                     mark = "KB";
-                    df = size / (float)KBSize;
+                    sizeInUnit = size / (float)KBSize;
                 }
             }
 
             string strFormat = "{0:F" + decimalNum + "} {1}";
-            desc = string.Format(strFormat, df, mark);
+            desc = string.Format(strFormat, sizeInUnit, mark);
 
             return desc;
         }
@@ -128,11 +128,11 @@ namespace SOLLATRA.Diagnose
             string str2 = "abbcksjdskxxb";
             for (int i = 0; i < (1024 * 1024); i++)
             {
-                string a1 = str1 + i.ToString();
-                string a2 = str2 + (i+1).ToString();
+                string left = str1 + i.ToString();
+                string right = str2 + (i+1).ToString();
 
                 // A culture-sensitive compare; the result is discarded.
-                string.Compare(a1, a2);
+                string.Compare(left, right);
             }
         }
 
