@@ -270,8 +270,8 @@ namespace SOLLATRA.Diagnose
         {
             StringBuilder str = new StringBuilder();
             // 10,000 ticks make one millisecond, so this is a millisecond timestamp.
-            var sss = DateTime.Now.Ticks / 10000;
-            str.AppendFormat("{0}", sss.ToString());
+            var milliseconds = DateTime.Now.Ticks / 10000;
+            str.AppendFormat("{0}", milliseconds.ToString());
             if (bStackTraceInfo)
             {
                 StackTrace st = new StackTrace(true);
