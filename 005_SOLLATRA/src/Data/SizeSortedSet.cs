@@ -137,7 +137,7 @@ namespace SOLLATRA.Data
 
         public bool AddFileObject(IFileObject item)
         {
-            bool brst = false;
+            bool added = false;
 
             try
             {
@@ -147,17 +147,17 @@ namespace SOLLATRA.Data
 
                 if(item.Size > _maxSize)
                 {
-                    brst = this.Add(item);
+                    added = this.Add(item);
 
                     _maxSize = this.Max.Size;
                 }
                 else if(item.Size > _minSize)
                 {
-                    brst = this.Add(item);
+                    added = this.Add(item);
                 }
                 else if(this.Count < _amount)
                 {
-                    brst = this.Add(item);
+                    added = this.Add(item);
 
                     _minSize = item.Size;
                 }
@@ -176,7 +176,7 @@ namespace SOLLATRA.Data
                 _rwLock.ExitUpgradeableReadLock();
             }
 
-            return brst;
+            return added;
         }
 
         protected bool Remove(IFileObject item)
