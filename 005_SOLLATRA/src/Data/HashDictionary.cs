@@ -45,7 +45,7 @@ namespace SOLLATRA.Data
 
         public IEnumerable<SmallGroupObject>? GetDupStacks()
         {
-            Collection<SmallGroupObject> tstack = new Collection<SmallGroupObject>();
+            Collection<SmallGroupObject> dupGroups = new Collection<SmallGroupObject>();
             lock(pendingStackLock)
             {
                 foreach (SmallGroupObject item in pendingStack.Values)
@@ -56,13 +56,13 @@ namespace SOLLATRA.Data
                         {
                             // Cloning and then clearing means each call hands out only files added
                             // since the last call. Returns an empty collection, never null.
-                            tstack.Add(item.Clone());
+                            dupGroups.Add(item.Clone());
                             item.Clear();
                         }
                     }
                 }
             }
-            return tstack;
+            return dupGroups;
         }
     }
 }
