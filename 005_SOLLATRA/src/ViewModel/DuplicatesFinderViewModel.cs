@@ -314,29 +314,29 @@ namespace SOLLATRA.ViewModel
         public List<CategoryItem> GetCategoryList()
         {
             List<CategoryItem> list = new List<CategoryItem>();
-            CategoryItem item1 = new CategoryItem(SOLLATRA.Properties.Resources.IDS_CATEGORYBAR_MUSIC, MusicSize,
+            CategoryItem musicCategory = new CategoryItem(SOLLATRA.Properties.Resources.IDS_CATEGORYBAR_MUSIC, MusicSize,
                 new Uri(@"pack://application:,,,/SOLLATRA;component/Resources/Images/HorizontalBarMusic.png", UriKind.Absolute));
-            list.Add(item1);
+            list.Add(musicCategory);
 
-            CategoryItem item2 = new CategoryItem(SOLLATRA.Properties.Resources.IDS_CATEGORYBAR_VIDEO, VideoSize,
+            CategoryItem videoCategory = new CategoryItem(SOLLATRA.Properties.Resources.IDS_CATEGORYBAR_VIDEO, VideoSize,
                 new Uri(@"pack://application:,,,/SOLLATRA;component/Resources/Images/HorizontalBarVideo.png", UriKind.Absolute));
-            list.Add(item2);
+            list.Add(videoCategory);
 
-            CategoryItem item3 = new CategoryItem(SOLLATRA.Properties.Resources.IDS_CATEGORYBAR_IMAGE, ImageSize,
+            CategoryItem imageCategory = new CategoryItem(SOLLATRA.Properties.Resources.IDS_CATEGORYBAR_IMAGE, ImageSize,
                 new Uri(@"pack://application:,,,/SOLLATRA;component/Resources/Images/HorizontalBarImage.png", UriKind.Absolute));
-            list.Add(item3);
+            list.Add(imageCategory);
 
-            CategoryItem item4 = new CategoryItem(SOLLATRA.Properties.Resources.IDS_CATEGORYBAR_APP, AppSize,
+            CategoryItem appCategory = new CategoryItem(SOLLATRA.Properties.Resources.IDS_CATEGORYBAR_APP, AppSize,
                 new Uri(@"pack://application:,,,/SOLLATRA;component/Resources/Images/HorizontalBarApp.png", UriKind.Absolute));
-            list.Add(item4);
+            list.Add(appCategory);
 
-            CategoryItem item5 = new CategoryItem(SOLLATRA.Properties.Resources.IDS_CATEGORYBAR_DOCUMENT, DocSize,
+            CategoryItem documentCategory = new CategoryItem(SOLLATRA.Properties.Resources.IDS_CATEGORYBAR_DOCUMENT, DocSize,
                 new Uri(@"pack://application:,,,/SOLLATRA;component/Resources/Images/HorizontalBarDocument.png", UriKind.Absolute));
-            list.Add(item5);
+            list.Add(documentCategory);
 
-            CategoryItem item6 = new CategoryItem(SOLLATRA.Properties.Resources.IDS_CATEGORYBAR_OTHER, OthersSize,
+            CategoryItem otherCategory = new CategoryItem(SOLLATRA.Properties.Resources.IDS_CATEGORYBAR_OTHER, OthersSize,
                 new Uri(@"pack://application:,,,/SOLLATRA;component/Resources/Images/HorizontalBarOther.png", UriKind.Absolute));
-            list.Add(item6);
+            list.Add(otherCategory);
 
             // The total is the sum of the six category sizes.
             long totalSizeScanned = 0;
