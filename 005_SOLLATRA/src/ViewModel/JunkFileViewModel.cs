@@ -154,12 +154,12 @@ namespace SOLLATRA.ViewModel
             for (int i = 0; i < JunkActions.Count; i++)
             {
                 JunkActions[i].ClearData();
-                if (JunkActions[i].Catigorite == JunkFileViewModel.CleanCategories.CleanWinTempFiles ||
-                    JunkActions[i].Catigorite == JunkFileViewModel.CleanCategories.CleanUserTempFiles ||
-                    JunkActions[i].Catigorite == JunkFileViewModel.CleanCategories.CleanThumbnails ||
-                    JunkActions[i].Catigorite == JunkFileViewModel.CleanCategories.CleanLostcluster ||
-                    JunkActions[i].Catigorite == JunkFileViewModel.CleanCategories.CleanGids ||
-                    JunkActions[i].Catigorite == JunkFileViewModel.CleanCategories.CleanUpdates)
+                if (JunkActions[i].Category == JunkFileViewModel.CleanCategories.CleanWinTempFiles ||
+                    JunkActions[i].Category == JunkFileViewModel.CleanCategories.CleanUserTempFiles ||
+                    JunkActions[i].Category == JunkFileViewModel.CleanCategories.CleanThumbnails ||
+                    JunkActions[i].Category == JunkFileViewModel.CleanCategories.CleanLostcluster ||
+                    JunkActions[i].Category == JunkFileViewModel.CleanCategories.CleanGids ||
+                    JunkActions[i].Category == JunkFileViewModel.CleanCategories.CleanUpdates)
                 {
                     JunkActions[i].IsSelected = true;
                     SelectedActions.Add(JunkActions[i]);
@@ -326,11 +326,11 @@ namespace SOLLATRA.ViewModel
                 // later ones are left as they are.
                 foreach (var action in SelectedActions)
                 {
-                    if (action.Catigorite != _currentTask)
+                    if (action.Category != _currentTask)
                     {
                         action.State = ActionState.Done;
                     }
-                    else if (action.Catigorite == _currentTask)
+                    else if (action.Category == _currentTask)
                     {
                         action.State = ActionState.Waiting;
                         break;
@@ -675,7 +675,7 @@ namespace SOLLATRA.ViewModel
             {
                 // The flag values are all positive, so a nonzero AND with the saved mask means the
                 // category was saved as selected.
-                action.IsSelected = (action.Catigorite & (CleanCategories)(SettingsVM.VM.SavedCleanCategories)) > 0;
+                action.IsSelected = (action.Category & (CleanCategories)(SettingsVM.VM.SavedCleanCategories)) > 0;
             }
         }
 
@@ -755,7 +755,7 @@ namespace SOLLATRA.ViewModel
             {
                 if (action.IsSelected)
                 {
-                    result |= action.Catigorite;
+                    result |= action.Category;
                     SelectedActions.Add(action);
                     i++;
                 }
@@ -789,7 +789,7 @@ namespace SOLLATRA.ViewModel
             {
                 foreach (var action in SelectedActions)
                 {
-                    if (item == action.Catigorite)
+                    if (item == action.Category)
                     {
                         action.State = ActionState.Working;
                         action.CleanedSummary = action.ScanSummary;
@@ -865,7 +865,7 @@ namespace SOLLATRA.ViewModel
 
                     if (dwData == 0)
                     {
-                        foreach (var action in SelectedActions.Where(action => action.Catigorite == CurrentTask))
+                        foreach (var action in SelectedActions.Where(action => action.Category == CurrentTask))
                         {
                             action.State = ActionState.Working;
                             action.ScanSummary = "Scanning...";
@@ -886,7 +886,7 @@ namespace SOLLATRA.ViewModel
                             _fClean.GetQuickCleanResult((uint)CurrentTask, out uiFoundCount, out ulFoundSize, out uiCleanedCount,
                                                         out ulCleanedSize);
                         }));
-                        foreach (var action in SelectedActions.Where(action => CurrentTask == action.Catigorite))
+                        foreach (var action in SelectedActions.Where(action => CurrentTask == action.Category))
                         {
                             action.State = ActionState.Done;
                             action.FoundCount = uiFoundCount;
@@ -914,7 +914,7 @@ namespace SOLLATRA.ViewModel
 
                     if (dwData == 0)
                     {
-                        foreach (var action in SelectedActions.Where(action => action.Catigorite == CurrentTask))
+                        foreach (var action in SelectedActions.Where(action => action.Category == CurrentTask))
                         {
                             action.State = ActionState.Working;
                             action.CleanedSummary = "Cleaning...";
@@ -944,7 +944,7 @@ namespace SOLLATRA.ViewModel
 
 
 
-                        foreach (var action in SelectedActions.Where(action => CurrentTask == action.Catigorite))
+                        foreach (var action in SelectedActions.Where(action => CurrentTask == action.Category))
                         {
                             action.State = ActionState.Done;
                             action.CleanedCount = uiCleanedCount;
@@ -1089,15 +1089,15 @@ namespace SOLLATRA.ViewModel
             /// <summary>
             /// Initial selection comes from the saved category mask in the settings.
             /// </summary>
-            public JunkAction(CleanCategories catigorite, string description)
+            public JunkAction(CleanCategories category, string description)
             {
-                Catigorite = catigorite;
+                Category = category;
                 Description = description;
-                IsSelected = (catigorite & (CleanCategories)(SettingsVM.VM.SavedCleanCategories)) > 0;
+                IsSelected = (category & (CleanCategories)(SettingsVM.VM.SavedCleanCategories)) > 0;
                 State = ActionState.Waiting;
             }
 
-            public CleanCategories Catigorite { get; private set; }
+            public CleanCategories Category { get; private set; }
 
             public string Description { get; private set; }
 
