@@ -827,21 +827,21 @@ namespace SOLLATRA.ViewModel
             if (JunkModelState == JunkTaskState.Scanning)
             {
                 ProcessMessage = bsPrimaryTitle;
-                foreach (var continer in SelectedActions)
+                foreach (var action in SelectedActions)
                 {
-                    continer.FoundCount = 0;
-                    continer.FoundSize = 0;
-                    continer.AdjustActionStatusFlagOnOverview(System.Windows.Visibility.Visible, System.Windows.Visibility.Collapsed);
+                    action.FoundCount = 0;
+                    action.FoundSize = 0;
+                    action.AdjustActionStatusFlagOnOverview(System.Windows.Visibility.Visible, System.Windows.Visibility.Collapsed);
                 }
                 FoundCount = 0;
             }
             else if (JunkModelState == JunkTaskState.Cleaning)
             {
                 ProcessMessage = bsPrimaryTitle;
-                foreach (var continer in SelectedActions)
+                foreach (var action in SelectedActions)
                 {
-                    continer.CleanedCount = 0;
-                    continer.CleanedSize = 0;
+                    action.CleanedCount = 0;
+                    action.CleanedSize = 0;
                 }
                 CleanedCount = 0;
             }
