@@ -207,28 +207,28 @@ namespace SOLLATRA.Controls
         /// </summary>
         private void GetSectionsVisibility()
         {
-            Visibility visibitity;
+            Visibility visibility;
             foreach (var section in MainViewModel.MainVM.LstScanningOption)
             {
-                visibitity = section.IsChecked ? Visibility.Visible : Visibility.Collapsed;
+                visibility = section.IsChecked ? Visibility.Visible : Visibility.Collapsed;
                 if (section.SectionName.Equals(Properties.Resources.IDS_Task_Name_LargeFile))
                 {
-                    MainViewModel.MainVM.SectionVisibilityLargeFiles = visibitity;
+                    MainViewModel.MainVM.SectionVisibilityLargeFiles = visibility;
                 }
                 else if (section.SectionName.Equals(Properties.Resources.IDS_Task_Name_Duplicate))
                 {
-                    MainViewModel.MainVM.SectionVisibilityDuplicateFiles = visibitity;
+                    MainViewModel.MainVM.SectionVisibilityDuplicateFiles = visibility;
                 }
                 else if (section.SectionName.Equals(Properties.Resources.IDS_Task_Name_JunkFile))
                 {
-                    MainViewModel.MainVM.SectionVisibilityJunkFiles = visibitity;
+                    MainViewModel.MainVM.SectionVisibilityJunkFiles = visibility;
                     // Only the junk box is seeded here; the other boxes are set later by
                     // SelectAll.
                     OverViewResultBody.OverViewJunkFilesResultItem.CheckBoxJunkFile.IsChecked = section.IsChecked;
                 }
                 else if (section.SectionName.Equals(Properties.Resources.IDS_Task_Name_InternetFile))
                 {
-                    MainViewModel.MainVM.SectionVisibilityWebFiles = visibitity;
+                    MainViewModel.MainVM.SectionVisibilityWebFiles = visibility;
                 }
             }
         }
