@@ -205,7 +205,7 @@ namespace SOLLATRA.Controls
         /// option names equalling these resource strings exactly; an unmatched name leaves its
         /// visibility unchanged.
         /// </summary>
-        private void GetSectionsVisibility()
+        private void ApplySectionsVisibility()
         {
             Visibility visibility;
             foreach (var section in MainViewModel.MainVM.LstScanningOption)
@@ -244,7 +244,7 @@ namespace SOLLATRA.Controls
             // visibilities.
             MainControl.SollatraMainControl.SetWizardBar(BELVIVEL.Controls.BUTTONS.HOME_FIX | BELVIVEL.Controls.BUTTONS.SETTINGS);
 
-            this.GetSectionsVisibility();
+            this.ApplySectionsVisibility();
             this.textGuideTitle.Text = SOLLATRA.Properties.Resources.IDS_OVERVIEW_SCAN_RESULT;
             // NaN clears any progress left from an earlier clean so the circles start without a
             // stale value.
