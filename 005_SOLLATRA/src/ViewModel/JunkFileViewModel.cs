@@ -23,10 +23,10 @@ namespace SOLLATRA.ViewModel
     /// </summary>
     public class JunkFileViewModel : IUserTask,INotifyPropertyChanged, IMXPSink
     {
-        private const double OneSecond = 500;
+        private const double HalfSecond = 500;
         private const double ThreeSecond = 3000;
         private const double FiveSecond = 5000;
-        private const double TenSecond = 100000;
+        private const double HundredSeconds = 100000;
         private const string MethodClean = "Clean All Junk Files";
         private const string MethodExplore = "Choose Categories";
 
@@ -565,7 +565,7 @@ namespace SOLLATRA.ViewModel
             State = UserTaskState.Waiting;
             _thisVM = this;
             // Starts at the fastest interval, and OnTimer changes it as progress grows.
-            _timer = new Timer(OneSecond);
+            _timer = new Timer(HalfSecond);
             _timer.Elapsed += OnTimer;
         }
 
@@ -710,8 +710,8 @@ namespace SOLLATRA.ViewModel
         {
             if (ProgressPercent < 50)
             {
-                if (_timer.Interval != OneSecond)
-                    _timer.Interval = OneSecond;
+                if (_timer.Interval != HalfSecond)
+                    _timer.Interval = HalfSecond;
             }
             else if (ProgressPercent < 75)
             {
@@ -725,8 +725,8 @@ namespace SOLLATRA.ViewModel
             }
             else if (ProgressPercent < 98)
             {
-                if (_timer.Interval != TenSecond)
-                    _timer.Interval = TenSecond;
+                if (_timer.Interval != HundredSeconds)
+                    _timer.Interval = HundredSeconds;
             }
             else
                 _timer.Stop();
