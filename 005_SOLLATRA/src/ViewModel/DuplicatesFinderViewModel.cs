@@ -1289,7 +1289,7 @@ namespace SOLLATRA.ViewModel
 
         private const double FiveSecond = 5000;
 
-        private const double TenSecond = 100000.0;
+        private const double HundredSeconds = 100000.0;
 
         private System.Timers.Timer _timer;
         #endregion //scan timer operation
