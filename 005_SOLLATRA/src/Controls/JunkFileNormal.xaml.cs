@@ -46,7 +46,7 @@ namespace SOLLATRA.Controls
 			MainControl.SollatraMainControl.SetTabToggleButtonStatus("JunkFilesCleaner", true);
 			_vm.SetOverViewMode(true);
 			_vm.InitActions();
-			GetTitleCheckValue();
+			UpdateTitleCheckBox();
 			 // Scan is enabled when all or some categories are selected (null is the partial,
 			 // three-state value).
 			 txtScanNow.IsEnabled = (chkTitle.IsChecked == true || chkTitle.IsChecked == null);
@@ -112,7 +112,7 @@ namespace SOLLATRA.Controls
 		/// Derives the title box state from the rows: all selected gives true, none gives false, a
 		/// mix gives null. An empty action list leaves both flags true and ends as true.
 		/// </summary>
-		private void GetTitleCheckValue()
+		private void UpdateTitleCheckBox()
 		{
 			bool allSelected = true;
 			bool noSelection = true;
@@ -146,7 +146,7 @@ namespace SOLLATRA.Controls
 
 		private void OnCellCheckBoxClicked(object sender, RoutedEventArgs e)
 		{
-			GetTitleCheckValue();
+			UpdateTitleCheckBox();
 		}
 	}
 	

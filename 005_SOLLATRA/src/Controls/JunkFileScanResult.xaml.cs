@@ -27,7 +27,7 @@ namespace SOLLATRA.Controls
             this.lstResult.ItemsSource = _vm.SelectedActions;
             MainControl.SollatraMainControl.SetWizardBar(BELVIVEL.Controls.BUTTONS.BUTTON_BACK_END | BELVIVEL.Controls.BUTTONS.BUTTON_FAQ);
 
-            GetTitleCheckValue();
+            UpdateTitleCheckBox();
 
             // When nothing is found, the congratulation text is shown and cleaning is disabled.
             if (_vm.FoundCount == 0)
@@ -53,7 +53,7 @@ namespace SOLLATRA.Controls
         private void OnTitleCheckBoxClicked(object sender, RoutedEventArgs e)
         {
             // Clicking cycles the title box to true or false. The null state only comes from
-            // GetTitleCheckValue.
+            // UpdateTitleCheckBox.
             if(sender is CheckBox)
             {
                 var cb = sender as CheckBox;
@@ -81,7 +81,7 @@ namespace SOLLATRA.Controls
         /// All selected gives checked, none selected gives unchecked, and a mix gives the
         /// indeterminate state. An empty list counts as all selected, so the title box is checked.
         /// </summary>
-        void GetTitleCheckValue()
+        void UpdateTitleCheckBox()
         {
              var isCheckAll = true;
              var isUncheckAll = true;
@@ -111,7 +111,7 @@ namespace SOLLATRA.Controls
         /// </summary>
         void OnCellCheckBoxClicked(object sender, RoutedEventArgs e)
         {
-            GetTitleCheckValue();
+            UpdateTitleCheckBox();
         }
 
         private void OnSizeChanged(object sender, SizeChangedEventArgs e)
