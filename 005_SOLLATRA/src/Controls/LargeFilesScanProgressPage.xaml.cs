@@ -81,7 +81,7 @@ namespace SOLLATRA.Controls
 
 				// update info viewmodel
 				_vm.GetScanResults();
-				_vm.GetCategoryList();
+				_vm.FillCategoryList();
 
 
 				LargeFilesTabItem.LargeFilesContainer.SwitchPage();
@@ -96,7 +96,7 @@ namespace SOLLATRA.Controls
 		{
 			// update info viewmodel
 			_vm.GetScanResults();
-			_vm.GetCategoryList();
+			_vm.FillCategoryList();
 
 
 			LargeFilesTabItem.LargeFilesContainer.SwitchPage();

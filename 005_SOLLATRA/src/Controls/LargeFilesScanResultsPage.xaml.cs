@@ -42,7 +42,7 @@ namespace SOLLATRA.Controls
 			searchTargetPanel.stackRescan.Visibility = System.Windows.Visibility.Visible;
 			searchTargetPanel.btnRescan.IsEnabled = false;
 
-			_vm.GetCategoryList();
+			_vm.FillCategoryList();
 
 			// need a force refresh
 			categoryBar.DataContext = null;
@@ -284,7 +284,7 @@ namespace SOLLATRA.Controls
 		/// </summary>
 		private void RefreshCategoryBar()
 		{
-			_vm.GetCategoryList();
+			_vm.FillCategoryList();
 
 			// need a force refresh
 			categoryBar.DataContext = null;

@@ -757,7 +757,7 @@ namespace SOLLATRA.ViewModel
         /// Reads the sets' sizeScaned, so it reflects final totals only after IsScanOver has been
         /// set true.
         /// </summary>
-        public void GetCategoryList()
+        public void FillCategoryList()
         {
             CategoryList.Clear();
             CategoryItem musicCategory = new CategoryItem(Resources.IDS_CATEGORYBAR_MUSIC,
@@ -1199,7 +1199,7 @@ namespace SOLLATRA.ViewModel
 
         /// <summary>
         /// The first read builds the list from the current totals; later reads return it unchanged
-        /// until GetCategoryList is called again.
+        /// until FillCategoryList is called again.
         /// </summary>
         public List<CategoryItem> CategoryList
         {
@@ -1208,7 +1208,7 @@ namespace SOLLATRA.ViewModel
                 if (_categoryList == null)
                 {
                     _categoryList = new List<CategoryItem>();
-                    GetCategoryList();
+                    FillCategoryList();
                 }
                 return _categoryList;
             }
