@@ -1116,7 +1116,7 @@ namespace SOLLATRA
                     _timer.Start();
                     break;
                 case ScanStatus.TopSizeFinishScan:
-                    LargeFilesFinderController.LargeFilesFinderVM.GetScanResults();
+                    LargeFilesFinderController.LargeFilesFinderVM.FillScanResults();
                     LargeFilesFinderController.LargeFilesFinderVM.SizeSortedFileSet.NotifyChanges();
                     _timer.Stop();
                     LargeFilesFinderController.LargeFilesFinderVM.IsScanOver = true;

@@ -80,7 +80,7 @@ namespace SOLLATRA.Controls
 				_vm.IsScanOver = true;
 
 				// update info viewmodel
-				_vm.GetScanResults();
+				_vm.FillScanResults();
 				_vm.FillCategoryList();
 
 
@@ -95,7 +95,7 @@ namespace SOLLATRA.Controls
 		private void btnInfo_Click(object sender, RoutedEventArgs e)
 		{
 			// update info viewmodel
-			_vm.GetScanResults();
+			_vm.FillScanResults();
 			_vm.FillCategoryList();
 
 

@@ -641,7 +641,7 @@ namespace SOLLATRA.ViewModel
             }
 
             // Display lists are rebuilt from the sets, so the deleted files vanish from every tab.
-            GetScanResults();
+            FillScanResults();
             ProgressInfo = "Total " + DiagnoseUtility.GetSizeDescription(SizeSortedFileSet.sizeScaned, 2) + " Scanned";
         }
 
@@ -796,7 +796,7 @@ namespace SOLLATRA.ViewModel
         /// themselves keep up to KeepAmount, so rows removed by deletion are backfilled from the
         /// kept surplus.
         /// </summary>
-        public void GetScanResults()
+        public void FillScanResults()
         {
             int filterCount = 0;
             //LargeFilesList Tab
