@@ -30,7 +30,7 @@ namespace SOLLATRA.Controls
 		public SearchTargetPanel()
 		{
 			InitializeComponent();
-			// GetEnable asserts on the DataContext type, so it must not run in the designer.
+			// HasSelectedTarget asserts on the DataContext type, so it must not run in the designer.
 			if (!DesignerProperties.GetIsInDesignMode(this))
 				Loaded += OnLoad;
 		}
@@ -38,7 +38,7 @@ namespace SOLLATRA.Controls
 		private void OnLoad(object sender, RoutedEventArgs e)
 		{
 			// Computed on load, because the DataContext is set by then.
-			HasSelectedItem = GetEnable();
+			HasSelectedItem = HasSelectedTarget();
 		}
 
 		private void OnAddCustomFolder(object sender, RoutedEventArgs e)
@@ -139,7 +139,7 @@ namespace SOLLATRA.Controls
 		/// True if any target has IsSelected set to true; null counts as unselected, and an empty
 		/// table gives false.
 		/// </summary>
-		private bool GetEnable()
+		private bool HasSelectedTarget()
 		{
 			ScanTargetTable table;
 			if (DataContext is LargeFilesFinderViewModel)
@@ -181,7 +181,7 @@ namespace SOLLATRA.Controls
 		/// </summary>
 		public void EnableRescanButtonBySelectedItem()
 		{
-			HasSelectedItem = GetEnable();
+			HasSelectedItem = HasSelectedTarget();
 
 			// The button is set directly as well as through the property change.
 			btnRescan.IsEnabled = HasSelectedItem;
