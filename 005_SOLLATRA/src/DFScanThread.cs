@@ -55,7 +55,7 @@ namespace SOLLATRA
         public DFScanThread(ScanThreadType type)
         {
             this.ScanType = type;
-            _scanThread = new Thread( SacnProc );
+            _scanThread = new Thread( ScanProc );
             // A background thread does not keep the process alive on exit.
             _scanThread.IsBackground = true;
             _scanThread.Priority = ThreadPriority.BelowNormal;
@@ -86,7 +86,7 @@ namespace SOLLATRA
                 _stopFlag = 0;
                 if ((_scanThread.ThreadState & ThreadState.Stopped) != 0)
                 {
-                    _scanThread = new Thread( SacnProc );
+                    _scanThread = new Thread( ScanProc );
                     _scanThread.IsBackground = true;
                     _scanThread.Priority = ThreadPriority.BelowNormal;
                     _stopEvent.Reset();
@@ -108,18 +108,18 @@ namespace SOLLATRA
         public void Suspend()
         {
             // Only sets the flag. A running task notices it between folders or files and returns
-            // early, and the worker then waits in SacnProc.
+            // early, and the worker then waits in ScanProc.
             Interlocked.Exchange( ref _suspendFlag, 1 );
         }
 
         public void Resume()
         {
             Interlocked.Exchange( ref _suspendFlag, 0 );
-            // Wakes a worker waiting in SacnProc, whether it is suspended or idle with no task.
+            // Wakes a worker waiting in ScanProc, whether it is suspended or idle with no task.
             _resumeEvent.Set();
         }
 
-        private void SacnProc()
+        private void ScanProc()
         {
             // The flags are read without a lock; a newly set flag is seen at the next check.
             while (_stopFlag == 0)
