@@ -102,7 +102,7 @@ namespace SOLLATRA
         /// InitThreadStatus for similar-name scans indexes threads 0 and 1, so it needs at least 2
         /// threads, which this count always provides.
         /// </summary>
-        static int SacnThreadCount = Environment.ProcessorCount + 2;
+        static int ScanThreadCount = Environment.ProcessorCount + 2;
         static object _syncObj = new object();
 
         public double NameSimilarPercent
@@ -128,8 +128,8 @@ namespace SOLLATRA
                 _makeDupCollectionTaskQueue = new ConcurrentQueue<MakeDupCollectionTask>();
                 _topSizeScanTaskQueue = new ConcurrentQueue<TopSizeScanTask>();
 
-                _scanThreads = new List<DFScanThread>(SacnThreadCount);
-                for (int i = 0; i < SacnThreadCount; i++)
+                _scanThreads = new List<DFScanThread>(ScanThreadCount);
+                for (int i = 0; i < ScanThreadCount; i++)
                 {
                     _scanThreads.Add(new DFScanThread(ScanThreadType.ScanDiskThread));
                 }
