@@ -230,10 +230,10 @@ namespace SOLLATRA
                 return;
             }
 
-            ScanDriectory4TopSize(scanPath, sortedSet, musicSet, videoSet, imageSet, appSet, documentSet, otherSet, targetTask);
+            ScanDirectory4TopSize(scanPath, sortedSet, musicSet, videoSet, imageSet, appSet, documentSet, otherSet, targetTask);
         }
 
-        private void ScanDriectory4TopSize(string scanPath, SizeSortedSet sortedSet, SizeSortedSet musicSet, SizeSortedSet videoSet, SizeSortedSet imageSet, SizeSortedSet appSet, SizeSortedSet documentSet, SizeSortedSet otherSet, ScanTarget targetTask)
+        private void ScanDirectory4TopSize(string scanPath, SizeSortedSet sortedSet, SizeSortedSet musicSet, SizeSortedSet videoSet, SizeSortedSet imageSet, SizeSortedSet appSet, SizeSortedSet documentSet, SizeSortedSet otherSet, ScanTarget targetTask)
         {
             // Stays true only when no subfolder task was queued. Only such leaf tasks test whether
             // the whole target is done.
@@ -405,10 +405,10 @@ namespace SOLLATRA
                 return;
             }
 
-            ScanDriectory(scanPath, sizeDict, task.IsCalculateScanSize);
+            ScanDirectory(scanPath, sizeDict, task.IsCalculateScanSize);
         }
 
-        private void ScanDriectory(string scanPath, SizeDictionary sizeDict, bool isCalculateScanSize)
+        private void ScanDirectory(string scanPath, SizeDictionary sizeDict, bool isCalculateScanSize)
         {
             try
             {
@@ -546,10 +546,10 @@ namespace SOLLATRA
                 return;
             }
 
-            this.FuzzyScanDriectory(scanPath, nameDict);
+            this.FuzzyScanDirectory(scanPath, nameDict);
         }
 
-        private void FuzzyScanDriectory(string scanPath, NameDictionary nameDict)
+        private void FuzzyScanDirectory(string scanPath, NameDictionary nameDict)
         {
             try
             {
@@ -568,7 +568,7 @@ namespace SOLLATRA
                         {
                             if (!SettingsVM.VM.HideSystemFolder || !DuplicatesFinderViewModel.DuplicatesVM.FilteredFolders.Contains(path.ToUpper()))
                             {
-                                // Unlike ScanDriectory, only the full path is checked against
+                                // Unlike ScanDirectory, only the full path is checked against
                                 // FilteredSpecialFolders, not the folder name alone.
                                 if (!DuplicatesFinderViewModel.DuplicatesVM.FilteredSpecialFolders.Contains(path.ToUpper()))
                                 {
