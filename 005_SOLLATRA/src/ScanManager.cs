@@ -108,7 +108,7 @@ namespace SOLLATRA
         public double NameSimilarPercent
         { get; set; }
 
-        public ScanType CurrenScanType
+        public ScanType CurrentScanType
         {
             get;
             private set;
@@ -630,7 +630,7 @@ namespace SOLLATRA
 
                 SOLLATRA.ViewModel.DuplicatesFinderViewModel.DuplicatesVM.ClearResult4FuzzyScan();
 
-                CurrenScanType = ScanType.ScanSimiliar;
+                CurrentScanType = ScanType.ScanSimiliar;
 
                 InitThreadStatus(ScanType.ScanSimiliar);
 
@@ -692,7 +692,7 @@ namespace SOLLATRA
             {
                 SOLLATRA.ViewModel.DuplicatesFinderViewModel.DuplicatesVM.ClearResult4DupScan();
 
-                CurrenScanType = ScanType.ScanDuplicate;
+                CurrentScanType = ScanType.ScanDuplicate;
                 InitThreadStatus(ScanType.ScanDuplicate);
 
                 this.StartThreads();
@@ -770,7 +770,7 @@ namespace SOLLATRA
             try
             {
                 InitThreadStatus(ScanType.ScanTopSize);
-                CurrenScanType = ScanType.ScanTopSize;
+                CurrentScanType = ScanType.ScanTopSize;
                 StartThreads();
 
                 bool haveTasks = false;
@@ -821,7 +821,7 @@ namespace SOLLATRA
             try
             {
                 InitThreadStatus(ScanType.ScanTopSize);
-                CurrenScanType = ScanType.ScanTopSize;
+                CurrentScanType = ScanType.ScanTopSize;
                 StartThreads();
 
                 bool haveTasks = false;
@@ -911,7 +911,7 @@ namespace SOLLATRA
             _timer.Stop();
             _timerCount++;
             
-            if (this.CurrenScanType == ScanType.ScanDuplicate)
+            if (this.CurrentScanType == ScanType.ScanDuplicate)
             {
                 // Stage work runs only on every fourth tick (counts 2, 6, 10, ...), which is about
                 // every 400 ms at the 100 ms interval.
@@ -976,7 +976,7 @@ namespace SOLLATRA
                     }
                 }
             }
-            else if (this.CurrenScanType == ScanType.ScanTopSize)
+            else if (this.CurrentScanType == ScanType.ScanTopSize)
             {
                 if (_timerCount % 4 == 2)
                 {
@@ -993,7 +993,7 @@ namespace SOLLATRA
                 }
 
             }
-            else if (this.CurrenScanType == ScanType.ScanSimiliar)
+            else if (this.CurrentScanType == ScanType.ScanSimiliar)
             {
                 if (_timerCount % 4 == 2)
                 {

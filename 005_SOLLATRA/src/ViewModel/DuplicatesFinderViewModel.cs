@@ -1221,7 +1221,7 @@ namespace SOLLATRA.ViewModel
                 }
             }
 
-            if (ScanMgr.CurrenScanType == ScanType.ScanDuplicate)
+            if (ScanMgr.CurrentScanType == ScanType.ScanDuplicate)
             {
                 int scanDiskTotal = 0, calculateHashTotal = 0, makeDupCollectionTotal = 0;
                 int scanDiskRemian = ScanMgr.GetTaskCount(ScanThreadType.ScanDiskThread, out scanDiskTotal);
@@ -1629,7 +1629,7 @@ namespace SOLLATRA.ViewModel
         {
             // Rename, move, copy and change events are forwarded only during duplicate scans.
             // Delete events are also forwarded during similar scans.
-            if (ScanMgr.CurrenScanType == ScanType.ScanDuplicate)
+            if (ScanMgr.CurrentScanType == ScanType.ScanDuplicate)
             {
                 DFCollection.OnRenameFileObject(eventArgs);
             }
@@ -1637,7 +1637,7 @@ namespace SOLLATRA.ViewModel
 
         public void OnMoveFileObject(FileMoveEventArgs eventArgs)
         {
-            if (ScanMgr.CurrenScanType == ScanType.ScanDuplicate)
+            if (ScanMgr.CurrentScanType == ScanType.ScanDuplicate)
             {
                 DFCollection.OnMoveFileObject(eventArgs);
             }
@@ -1645,7 +1645,7 @@ namespace SOLLATRA.ViewModel
 
         public void OnMoveReplaceFileObject(FileMoveReplaceEventArgs eventArgs)
         {
-            if (ScanMgr.CurrenScanType == ScanType.ScanDuplicate)
+            if (ScanMgr.CurrentScanType == ScanType.ScanDuplicate)
             {
                 DFCollection.OnMoveReplaceFileObject(eventArgs);
             }
@@ -1653,7 +1653,7 @@ namespace SOLLATRA.ViewModel
 
         public void OnCopyReplaceFileObject(FileCopyReplaceEventArgs eventArgs)
         {
-            if (ScanMgr.CurrenScanType == ScanType.ScanDuplicate)
+            if (ScanMgr.CurrentScanType == ScanType.ScanDuplicate)
             {
                 DFCollection.OnCopyReplaceFileObject(eventArgs);
             }
@@ -1661,7 +1661,7 @@ namespace SOLLATRA.ViewModel
 
         public void OnCopyFileObject(FileCopyEventArgs eventArgs)
         {
-            if (ScanMgr.CurrenScanType == ScanType.ScanDuplicate)
+            if (ScanMgr.CurrentScanType == ScanType.ScanDuplicate)
             {
                 DFCollection.OnCopyFileObject(eventArgs);
             }
@@ -1669,8 +1669,8 @@ namespace SOLLATRA.ViewModel
 
         public void OnDeleteFileObject(FileSystemEventArgs eventArgs)
         {
-            if (ScanMgr.CurrenScanType == ScanType.ScanDuplicate ||
-                ScanMgr.CurrenScanType == ScanType.ScanSimiliar)
+            if (ScanMgr.CurrentScanType == ScanType.ScanDuplicate ||
+                ScanMgr.CurrentScanType == ScanType.ScanSimiliar)
             {
                 DFCollection.OnDeleteFileObject(eventArgs);
             }
@@ -1678,7 +1678,7 @@ namespace SOLLATRA.ViewModel
 
         public void OnChangedFileObject(FileChangedEventArgs eventArgs)
         {
-            if (ScanMgr.CurrenScanType == ScanType.ScanDuplicate)
+            if (ScanMgr.CurrentScanType == ScanType.ScanDuplicate)
             {
                 DFCollection.OnChangedFileObject(eventArgs);
             }
