@@ -40,7 +40,7 @@ namespace SOLLATRA.Controls
 				var border = new Border();
 				// A total of zero gives a NaN width here. Rounding each part separately means the
 				// parts can sum to a pixel off the full width.
-				border.Width = Math.Round(categoryContainer.ActualWidth * ((double)item.Size / (double)totleSize));
+				border.Width = Math.Round(categoryContainer.ActualWidth * ((double)item.Size / totleSize));
 				var backGround = new BitmapImage(item.BackGround);
                 border.Background = new ImageBrush(backGround);
 				categoryContainer.Children.Add(border);

@@ -19,7 +19,7 @@ namespace SOLLATRA.Controls
         /// </summary>
         void SpaceSavedHistoryDataGrid_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            var hittedElement = VisualTreeHelper.HitTest(this, e.GetPosition((IInputElement)this));
+            var hittedElement = VisualTreeHelper.HitTest(this, e.GetPosition(this));
             if (hittedElement == null)
             {
                 return;
