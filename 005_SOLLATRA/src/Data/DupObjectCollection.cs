@@ -499,11 +499,11 @@ namespace SOLLATRA.Data
                 }
                 else
                 {
-                    this.Insert(Count, (IFileObject)group, false);
+                    this.Insert(Count, group, false);
                     if (group.IsExpanded)
                     {
                         foreach (FileObject item in group)
-                            this.Insert(Count, (IFileObject)item, false);
+                            this.Insert(Count, item, false);
                     }
                     // The chain is kept in append order so FindGroup's row count follows list
                     // order.

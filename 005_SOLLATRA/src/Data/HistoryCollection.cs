@@ -95,7 +95,7 @@ namespace SOLLATRA.Data
         return null;
 
       HistoryGroupItemObject hGroup = new HistoryGroupItemObject(historyGroup.Header, this);
-      this.Add(hGroup as IHistoryItem);
+      this.Add(hGroup);
 
       HistoryItemObject hObj;
       foreach(string s in historyGroup)
@@ -107,7 +107,7 @@ namespace SOLLATRA.Data
       if (historyGroup.IsExpanded)
       {
         foreach(HistoryItemObject h in hGroup)
-          this.Add(h as IHistoryItem);
+          this.Add(h);
       }
 
       return hGroup;
