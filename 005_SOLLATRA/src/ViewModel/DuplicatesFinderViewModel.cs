@@ -785,7 +785,7 @@ namespace SOLLATRA.ViewModel
         {
             Collection<FileObject> temp = new Collection<FileObject>();
 
-            for (int i = 0; i < (int)group.Count; i++)
+            for (int i = 0; i < group.Count; i++)
             {
                 bool isValid = true;
 
