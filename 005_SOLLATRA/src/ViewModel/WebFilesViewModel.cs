@@ -313,22 +313,22 @@ namespace SOLLATRA.ViewModel
 
         public void Clean()
         {
-            Application.Current.Dispatcher.Invoke((System.Action)(() =>
+            Application.Current.Dispatcher.Invoke(() =>
             {
                 // OnCleanStart has to run before Apply. It pushes the clean options to the engine
                 // and sets Fix_Fixing, and without that status the engine's progress callbacks
                 // would not be routed to the cleaning handler.
                 OnCleanStart();
                 ((ICENGINELib.IMXRepair)_oEngine).Apply(0);
-            }));
+            });
         }
 
         public void Stop()
         {
-            Application.Current.Dispatcher.Invoke((System.Action)(() =>
+            Application.Current.Dispatcher.Invoke(() =>
             {
                 ((ICENGINELib.IMXRepair)_oEngine).Cancel();
-            }));
+            });
         }
 
         /// <summary>
@@ -395,7 +395,7 @@ namespace SOLLATRA.ViewModel
         /// </summary>
         public void SetForOverView()
         {
-            Application.Current.Dispatcher.Invoke((System.Action)(() =>
+            Application.Current.Dispatcher.Invoke(() =>
             {
                 foreach (BrowserSection one in BrowserSections)
                 {
@@ -415,7 +415,7 @@ namespace SOLLATRA.ViewModel
                         option.NameFontWeight = System.Windows.FontWeights.Normal;
                     }
                 }
-            }));
+            });
         }
 
         /// <summary>
@@ -520,7 +520,7 @@ namespace SOLLATRA.ViewModel
             // and the constructor.
             _progressPos += progressAdd;
 
-            Application.Current.Dispatcher.Invoke((System.Action)(() =>
+            Application.Current.Dispatcher.Invoke(() =>
             {
                 if (done)
                 {
@@ -537,12 +537,12 @@ namespace SOLLATRA.ViewModel
                     // 100 appears only when done is passed.
                     ProgressPercent = _progressPos * 100 / _progressMax;
                 }
-            }));
+            });
         }
 
         private void UpdateScanningWhat(BrowserSection section, BrowserOption option, string detail)
         {
-            Application.Current.Dispatcher.Invoke((System.Action)(() =>
+            Application.Current.Dispatcher.Invoke(() =>
             {
                 ScanningSection = section.SectionName + " " + option.OptionName;
                 ScanningDetail = detail;
@@ -564,7 +564,7 @@ namespace SOLLATRA.ViewModel
                     _currentScanningOption.ProgressStatus = WebFilesProgressStatus.Scan_Done;
                     _currentScanningOption = option;
                 }
-            }));
+            });
         }
 
         /// <summary>
@@ -971,38 +971,38 @@ namespace SOLLATRA.ViewModel
 
         public void SetDefaultScanSetting()
         {
-            Application.Current.Dispatcher.Invoke((System.Action)(() =>
+            Application.Current.Dispatcher.Invoke(() =>
             {
                 ResetWebWM(true);
-            }));
+            });
         }
 
         public void Scan()
         {
-            Application.Current.Dispatcher.Invoke((System.Action)(() =>
+            Application.Current.Dispatcher.Invoke(() =>
             {
                 // OnScanStart initialises the engine, pushes the per-browser scan flags and sets
                 // Scan_Scanning. All of this must happen before Start.
                 OnScanStart();
-            }));
+            });
 
             try
             {
-                Application.Current.Dispatcher.Invoke((System.Action)(() =>
+                Application.Current.Dispatcher.Invoke(() =>
                 {
                     ((ICENGINELib.IMXRepair)_oEngine).Start();
-                }));
+                });
             }
             catch (Exception ex)
             {
-                Application.Current.Dispatcher.Invoke((System.Action)(() =>
+                Application.Current.Dispatcher.Invoke(() =>
                 {
                     System.Windows.MessageBox.Show(ex.ToString());
                     ProgressStatus = WebFilesProgressStatus.Scan_Done;
                     State = UserTaskState.Canceled;
                     if (_taskEvent != null)
                         _taskEvent(this, new TaskEventArgs(UserTaskState.Canceled));
-                }));
+                });
             }
         }
 
@@ -1057,7 +1057,7 @@ namespace SOLLATRA.ViewModel
 
         void ICENGINELib.IMXPSink.ProgressComplete(uint dwData)
         {
-            Application.Current.Dispatcher.Invoke((System.Action)(() =>
+            Application.Current.Dispatcher.Invoke(() =>
             {
                 // The current ProgressStatus decides which phase has finished. Both completion
                 // handlers move it out of Scan_Scanning and Fix_Fixing, so a repeated completion
@@ -1070,7 +1070,7 @@ namespace SOLLATRA.ViewModel
                 {
                     this.OnCleanCompleted();
                 }
-            }));
+            });
         }
 
         void ICENGINELib.IMXPSink.ProgressReset(int iMaxProgress, uint dwFlags,
@@ -1154,7 +1154,7 @@ namespace SOLLATRA.ViewModel
         {
             this.UpdateScanningWhat(section, option, bsSubTitle);
 
-            Application.Current.Dispatcher.Invoke((System.Action)(() =>
+            Application.Current.Dispatcher.Invoke(() =>
             {
                 option.FoundItemCount += count;
                 option.FoundItemSize += size;
@@ -1171,12 +1171,12 @@ namespace SOLLATRA.ViewModel
                 section.SectionProblemFoundNumber = GetSectionItemCount(section);
                 // The format receives the formatted size first and the count second.
                 ScanResultSummary = string.Format(Properties.Resources.IDS_TEXT_SCANRESULTSUMMARY_WEBFORMAT, SOLLATRAUtilities.FormatBytes(FoundSize), FoundCount);
-            }));
+            });
         }
 
         private void OnCleaningProgressUpdate(string bsSubTitle, BrowserSection section, BrowserOption option, ulong count, ulong size)
         {
-            Application.Current.Dispatcher.Invoke((System.Action)(() =>
+            Application.Current.Dispatcher.Invoke(() =>
             {
                 // The option is marked done before the section check, so the update for the last
                 // option also completes its section.
@@ -1206,7 +1206,7 @@ namespace SOLLATRA.ViewModel
                 {
                     MainViewModel.MainVM.CurrentHistory.AddSpaceSavedByWebFiles((long)size);
                 }
-            }));
+            });
         }
 
         private bool IsAllOptionFixed(BrowserSection section)
