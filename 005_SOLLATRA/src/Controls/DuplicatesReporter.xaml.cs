@@ -217,8 +217,7 @@ namespace SOLLATRA.Controls
       // _dupFileList exists.
       if (_dupFileList != null)
       {
-        var type = GetFilterFileType();
-        _dupFileList.ResultFilterType = type;
+        _dupFileList.ResultFilterType = GetFilterFileType();
       }
     }
 

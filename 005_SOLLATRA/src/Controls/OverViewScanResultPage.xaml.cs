@@ -263,8 +263,7 @@ namespace SOLLATRA.Controls
                 // visible section is cleaned from this page.
                 UInt64 dFoundedSize = JunkFileViewModel.JunkFileVM.FoundSize + WebFilesViewModel.WebFilesVM.FoundSize;
                 UInt64 iFoundedCount = JunkFileViewModel.JunkFileVM.FoundCount + WebFilesViewModel.WebFilesVM.FoundCount;
-                String msg = String.Format(SOLLATRA.Properties.Resources.IDS_TEXT_SCANRESULTSUMMARY_JUNKFORMAT, SOLLATRAUtilities.FormatBytes(dFoundedSize), iFoundedCount);
-                this.calloutText.Text = msg;
+                this.calloutText.Text = String.Format(SOLLATRA.Properties.Resources.IDS_TEXT_SCANRESULTSUMMARY_JUNKFORMAT, SOLLATRAUtilities.FormatBytes(dFoundedSize), iFoundedCount);
             }
             else
             {

@@ -26,8 +26,7 @@ namespace SOLLATRA.Controls
             }
 
             MainControl.SollatraMainControl.SetTabToggleButtonStatus("WebFilesCleaner", true);
-            var msg = CheckBrowserIsRunning();
-            textPrompt.Text = msg;
+            textPrompt.Text = CheckBrowserIsRunning();
             MainControl.SollatraMainControl.SetWizardBar(BUTTONS.ALLBACK_NEXT_CANCEL);
 
 
