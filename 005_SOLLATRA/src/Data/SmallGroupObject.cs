@@ -50,8 +50,7 @@ namespace SOLLATRA.Data
 
         public SmallGroupObject Clone()
         {
-            SmallGroupObject sgObj = new SmallGroupObject(this);
-            return sgObj;
+            return new SmallGroupObject(this);
         }
 
         public SmallGroupObject(System.Numerics.BigInteger hash)

@@ -1050,8 +1050,7 @@ namespace SOLLATRA.ViewModel
             // range, reusing DisplayAmount as that 100. The multiplication runs before the integer
             // division, so 1 task with 4 threads gives 100 - 1*100/4 = 75, where 100 - 1/4*100
             // would give 100. If threadNum is 0, percent is 0.
-            int temp = threadNum == 0 ? 0 : (DisplayAmount - targetNumber * DisplayAmount / threadNum);
-            int percent = temp;
+            int percent = threadNum == 0 ? 0 : (DisplayAmount - targetNumber * DisplayAmount / threadNum);
             // ProgressPercent never goes down here and rises by at most 1 per tick. At the 100 ms
             // interval it needs at least 10 seconds to climb from 0 to 100 by this path alone.
             // IsScanOver jumps it straight to 100.
