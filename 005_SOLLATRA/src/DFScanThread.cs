@@ -55,7 +55,7 @@ namespace SOLLATRA
         public DFScanThread(ScanThreadType type)
         {
             this.ScanType = type;
-            _scanThread = new Thread( SacnProc );
+            _scanThread = new Thread( ScanProc );
             // A background thread does not keep the process alive on exit.
             _scanThread.IsBackground = true;
             _scanThread.Priority = ThreadPriority.BelowNormal;
@@ -86,7 +86,7 @@ namespace SOLLATRA
                 _stopFlag = 0;
                 if ((_scanThread.ThreadState & ThreadState.Stopped) != 0)
                 {
-                    _scanThread = new Thread( SacnProc );
+                    _scanThread = new Thread( ScanProc );
                     _scanThread.IsBackground = true;
                     _scanThread.Priority = ThreadPriority.BelowNormal;
                     _stopEvent.Reset();
@@ -108,18 +108,18 @@ namespace SOLLATRA
         public void Suspend()
         {
             // Only sets the flag. A running task notices it between folders or files and returns
-            // early, and the worker then waits in SacnProc.
+            // early, and the worker then waits in ScanProc.
             Interlocked.Exchange( ref _suspendFlag, 1 );
         }
 
         public void Resume()
         {
             Interlocked.Exchange( ref _suspendFlag, 0 );
-            // Wakes a worker waiting in SacnProc, whether it is suspended or idle with no task.
+            // Wakes a worker waiting in ScanProc, whether it is suspended or idle with no task.
             _resumeEvent.Set();
         }
 
-        private void SacnProc()
+        private void ScanProc()
         {
             // The flags are read without a lock; a newly set flag is seen at the next check.
             while (_stopFlag == 0)
@@ -230,10 +230,10 @@ namespace SOLLATRA
                 return;
             }
 
-            ScanDriectory4TopSize(scanPath, sortedSet, musicSet, videoSet, imageSet, appSet, documentSet, otherSet, targetTask);
+            ScanDirectory4TopSize(scanPath, sortedSet, musicSet, videoSet, imageSet, appSet, documentSet, otherSet, targetTask);
         }
 
-        private void ScanDriectory4TopSize(string scanPath, SizeSortedSet sortedSet, SizeSortedSet musicSet, SizeSortedSet videoSet, SizeSortedSet imageSet, SizeSortedSet appSet, SizeSortedSet documentSet, SizeSortedSet otherSet, ScanTarget targetTask)
+        private void ScanDirectory4TopSize(string scanPath, SizeSortedSet sortedSet, SizeSortedSet musicSet, SizeSortedSet videoSet, SizeSortedSet imageSet, SizeSortedSet appSet, SizeSortedSet documentSet, SizeSortedSet otherSet, ScanTarget targetTask)
         {
             // Stays true only when no subfolder task was queued. Only such leaf tasks test whether
             // the whole target is done.
@@ -405,10 +405,10 @@ namespace SOLLATRA
                 return;
             }
 
-            ScanDriectory(scanPath, sizeDict, task.IsCalculateScanSize);
+            ScanDirectory(scanPath, sizeDict, task.IsCalculateScanSize);
         }
 
-        private void ScanDriectory(string scanPath, SizeDictionary sizeDict, bool isCalculateScanSize)
+        private void ScanDirectory(string scanPath, SizeDictionary sizeDict, bool isCalculateScanSize)
         {
             try
             {
@@ -546,10 +546,10 @@ namespace SOLLATRA
                 return;
             }
 
-            this.FuzzyScanDriectory(scanPath, nameDict);
+            this.FuzzyScanDirectory(scanPath, nameDict);
         }
 
-        private void FuzzyScanDriectory(string scanPath, NameDictionary nameDict)
+        private void FuzzyScanDirectory(string scanPath, NameDictionary nameDict)
         {
             try
             {
@@ -568,7 +568,7 @@ namespace SOLLATRA
                         {
                             if (!SettingsVM.VM.HideSystemFolder || !DuplicatesFinderViewModel.DuplicatesVM.FilteredFolders.Contains(path.ToUpper()))
                             {
-                                // Unlike ScanDriectory, only the full path is checked against
+                                // Unlike ScanDirectory, only the full path is checked against
                                 // FilteredSpecialFolders, not the folder name alone.
                                 if (!DuplicatesFinderViewModel.DuplicatesVM.FilteredSpecialFolders.Contains(path.ToUpper()))
                                 {

@@ -80,8 +80,8 @@ namespace SOLLATRA.Controls
 				_vm.IsScanOver = true;
 
 				// update info viewmodel
-				_vm.GetScanResults();
-				_vm.GetCategoryList();
+				_vm.FillScanResults();
+				_vm.FillCategoryList();
 
 
 				LargeFilesTabItem.LargeFilesContainer.SwitchPage();
@@ -95,8 +95,8 @@ namespace SOLLATRA.Controls
 		private void btnInfo_Click(object sender, RoutedEventArgs e)
 		{
 			// update info viewmodel
-			_vm.GetScanResults();
-			_vm.GetCategoryList();
+			_vm.FillScanResults();
+			_vm.FillCategoryList();
 
 
 			LargeFilesTabItem.LargeFilesContainer.SwitchPage();

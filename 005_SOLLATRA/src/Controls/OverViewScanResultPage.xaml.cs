@@ -205,30 +205,30 @@ namespace SOLLATRA.Controls
         /// option names equalling these resource strings exactly; an unmatched name leaves its
         /// visibility unchanged.
         /// </summary>
-        private void GetSectionsVisibility()
+        private void ApplySectionsVisibility()
         {
-            Visibility visibitity;
+            Visibility visibility;
             foreach (var section in MainViewModel.MainVM.LstScanningOption)
             {
-                visibitity = section.IsChecked ? Visibility.Visible : Visibility.Collapsed;
+                visibility = section.IsChecked ? Visibility.Visible : Visibility.Collapsed;
                 if (section.SectionName.Equals(Properties.Resources.IDS_Task_Name_LargeFile))
                 {
-                    MainViewModel.MainVM.SectionVisibilityLargeFiles = visibitity;
+                    MainViewModel.MainVM.SectionVisibilityLargeFiles = visibility;
                 }
                 else if (section.SectionName.Equals(Properties.Resources.IDS_Task_Name_Duplicate))
                 {
-                    MainViewModel.MainVM.SectionVisibilityDuplicateFiles = visibitity;
+                    MainViewModel.MainVM.SectionVisibilityDuplicateFiles = visibility;
                 }
                 else if (section.SectionName.Equals(Properties.Resources.IDS_Task_Name_JunkFile))
                 {
-                    MainViewModel.MainVM.SectionVisibilityJunkFiles = visibitity;
+                    MainViewModel.MainVM.SectionVisibilityJunkFiles = visibility;
                     // Only the junk box is seeded here; the other boxes are set later by
                     // SelectAll.
                     OverViewResultBody.OverViewJunkFilesResultItem.CheckBoxJunkFile.IsChecked = section.IsChecked;
                 }
                 else if (section.SectionName.Equals(Properties.Resources.IDS_Task_Name_InternetFile))
                 {
-                    MainViewModel.MainVM.SectionVisibilityWebFiles = visibitity;
+                    MainViewModel.MainVM.SectionVisibilityWebFiles = visibility;
                 }
             }
         }
@@ -244,7 +244,7 @@ namespace SOLLATRA.Controls
             // visibilities.
             MainControl.SollatraMainControl.SetWizardBar(BELVIVEL.Controls.BUTTONS.HOME_FIX | BELVIVEL.Controls.BUTTONS.SETTINGS);
 
-            this.GetSectionsVisibility();
+            this.ApplySectionsVisibility();
             this.textGuideTitle.Text = SOLLATRA.Properties.Resources.IDS_OVERVIEW_SCAN_RESULT;
             // NaN clears any progress left from an earlier clean so the circles start without a
             // stale value.
@@ -263,8 +263,7 @@ namespace SOLLATRA.Controls
                 // visible section is cleaned from this page.
                 UInt64 dFoundedSize = JunkFileViewModel.JunkFileVM.FoundSize + WebFilesViewModel.WebFilesVM.FoundSize;
                 UInt64 iFoundedCount = JunkFileViewModel.JunkFileVM.FoundCount + WebFilesViewModel.WebFilesVM.FoundCount;
-                String msg = String.Format(SOLLATRA.Properties.Resources.IDS_TEXT_SCANRESULTSUMMARY_JUNKFORMAT, SOLLATRAUtilities.FormatBytes(dFoundedSize), iFoundedCount);
-                this.calloutText.Text = msg;
+                this.calloutText.Text = String.Format(SOLLATRA.Properties.Resources.IDS_TEXT_SCANRESULTSUMMARY_JUNKFORMAT, SOLLATRAUtilities.FormatBytes(dFoundedSize), iFoundedCount);
             }
             else
             {

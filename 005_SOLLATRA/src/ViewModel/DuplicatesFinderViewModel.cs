@@ -314,29 +314,29 @@ namespace SOLLATRA.ViewModel
         public List<CategoryItem> GetCategoryList()
         {
             List<CategoryItem> list = new List<CategoryItem>();
-            CategoryItem item1 = new CategoryItem(SOLLATRA.Properties.Resources.IDS_CATEGORYBAR_MUSIC, MusicSize,
+            CategoryItem musicCategory = new CategoryItem(SOLLATRA.Properties.Resources.IDS_CATEGORYBAR_MUSIC, MusicSize,
                 new Uri(@"pack://application:,,,/SOLLATRA;component/Resources/Images/HorizontalBarMusic.png", UriKind.Absolute));
-            list.Add(item1);
+            list.Add(musicCategory);
 
-            CategoryItem item2 = new CategoryItem(SOLLATRA.Properties.Resources.IDS_CATEGORYBAR_VIDEO, VideoSize,
+            CategoryItem videoCategory = new CategoryItem(SOLLATRA.Properties.Resources.IDS_CATEGORYBAR_VIDEO, VideoSize,
                 new Uri(@"pack://application:,,,/SOLLATRA;component/Resources/Images/HorizontalBarVideo.png", UriKind.Absolute));
-            list.Add(item2);
+            list.Add(videoCategory);
 
-            CategoryItem item3 = new CategoryItem(SOLLATRA.Properties.Resources.IDS_CATEGORYBAR_IMAGE, ImageSize,
+            CategoryItem imageCategory = new CategoryItem(SOLLATRA.Properties.Resources.IDS_CATEGORYBAR_IMAGE, ImageSize,
                 new Uri(@"pack://application:,,,/SOLLATRA;component/Resources/Images/HorizontalBarImage.png", UriKind.Absolute));
-            list.Add(item3);
+            list.Add(imageCategory);
 
-            CategoryItem item4 = new CategoryItem(SOLLATRA.Properties.Resources.IDS_CATEGORYBAR_APP, AppSize,
+            CategoryItem appCategory = new CategoryItem(SOLLATRA.Properties.Resources.IDS_CATEGORYBAR_APP, AppSize,
                 new Uri(@"pack://application:,,,/SOLLATRA;component/Resources/Images/HorizontalBarApp.png", UriKind.Absolute));
-            list.Add(item4);
+            list.Add(appCategory);
 
-            CategoryItem item5 = new CategoryItem(SOLLATRA.Properties.Resources.IDS_CATEGORYBAR_DOCUMENT, DocSize,
+            CategoryItem documentCategory = new CategoryItem(SOLLATRA.Properties.Resources.IDS_CATEGORYBAR_DOCUMENT, DocSize,
                 new Uri(@"pack://application:,,,/SOLLATRA;component/Resources/Images/HorizontalBarDocument.png", UriKind.Absolute));
-            list.Add(item5);
+            list.Add(documentCategory);
 
-            CategoryItem item6 = new CategoryItem(SOLLATRA.Properties.Resources.IDS_CATEGORYBAR_OTHER, OthersSize,
+            CategoryItem otherCategory = new CategoryItem(SOLLATRA.Properties.Resources.IDS_CATEGORYBAR_OTHER, OthersSize,
                 new Uri(@"pack://application:,,,/SOLLATRA;component/Resources/Images/HorizontalBarOther.png", UriKind.Absolute));
-            list.Add(item6);
+            list.Add(otherCategory);
 
             // The total is the sum of the six category sizes.
             long totalSizeScanned = 0;
@@ -785,7 +785,7 @@ namespace SOLLATRA.ViewModel
         {
             Collection<FileObject> temp = new Collection<FileObject>();
 
-            for (int i = 0; i < (int)group.Count; i++)
+            for (int i = 0; i < group.Count; i++)
             {
                 bool isValid = true;
 
@@ -1221,7 +1221,7 @@ namespace SOLLATRA.ViewModel
                 }
             }
 
-            if (ScanMgr.CurrenScanType == ScanType.ScanDuplicate)
+            if (ScanMgr.CurrentScanType == ScanType.ScanDuplicate)
             {
                 int scanDiskTotal = 0, calculateHashTotal = 0, makeDupCollectionTotal = 0;
                 int scanDiskRemian = ScanMgr.GetTaskCount(ScanThreadType.ScanDiskThread, out scanDiskTotal);
@@ -1289,7 +1289,7 @@ namespace SOLLATRA.ViewModel
 
         private const double FiveSecond = 5000;
 
-        private const double TenSecond = 100000.0;
+        private const double HundredSeconds = 100000.0;
 
         private System.Timers.Timer _timer;
         #endregion //scan timer operation
@@ -1629,7 +1629,7 @@ namespace SOLLATRA.ViewModel
         {
             // Rename, move, copy and change events are forwarded only during duplicate scans.
             // Delete events are also forwarded during similar scans.
-            if (ScanMgr.CurrenScanType == ScanType.ScanDuplicate)
+            if (ScanMgr.CurrentScanType == ScanType.ScanDuplicate)
             {
                 DFCollection.OnRenameFileObject(eventArgs);
             }
@@ -1637,7 +1637,7 @@ namespace SOLLATRA.ViewModel
 
         public void OnMoveFileObject(FileMoveEventArgs eventArgs)
         {
-            if (ScanMgr.CurrenScanType == ScanType.ScanDuplicate)
+            if (ScanMgr.CurrentScanType == ScanType.ScanDuplicate)
             {
                 DFCollection.OnMoveFileObject(eventArgs);
             }
@@ -1645,7 +1645,7 @@ namespace SOLLATRA.ViewModel
 
         public void OnMoveReplaceFileObject(FileMoveReplaceEventArgs eventArgs)
         {
-            if (ScanMgr.CurrenScanType == ScanType.ScanDuplicate)
+            if (ScanMgr.CurrentScanType == ScanType.ScanDuplicate)
             {
                 DFCollection.OnMoveReplaceFileObject(eventArgs);
             }
@@ -1653,7 +1653,7 @@ namespace SOLLATRA.ViewModel
 
         public void OnCopyReplaceFileObject(FileCopyReplaceEventArgs eventArgs)
         {
-            if (ScanMgr.CurrenScanType == ScanType.ScanDuplicate)
+            if (ScanMgr.CurrentScanType == ScanType.ScanDuplicate)
             {
                 DFCollection.OnCopyReplaceFileObject(eventArgs);
             }
@@ -1661,7 +1661,7 @@ namespace SOLLATRA.ViewModel
 
         public void OnCopyFileObject(FileCopyEventArgs eventArgs)
         {
-            if (ScanMgr.CurrenScanType == ScanType.ScanDuplicate)
+            if (ScanMgr.CurrentScanType == ScanType.ScanDuplicate)
             {
                 DFCollection.OnCopyFileObject(eventArgs);
             }
@@ -1669,8 +1669,8 @@ namespace SOLLATRA.ViewModel
 
         public void OnDeleteFileObject(FileSystemEventArgs eventArgs)
         {
-            if (ScanMgr.CurrenScanType == ScanType.ScanDuplicate ||
-                ScanMgr.CurrenScanType == ScanType.ScanSimiliar)
+            if (ScanMgr.CurrentScanType == ScanType.ScanDuplicate ||
+                ScanMgr.CurrentScanType == ScanType.ScanSimiliar)
             {
                 DFCollection.OnDeleteFileObject(eventArgs);
             }
@@ -1678,7 +1678,7 @@ namespace SOLLATRA.ViewModel
 
         public void OnChangedFileObject(FileChangedEventArgs eventArgs)
         {
-            if (ScanMgr.CurrenScanType == ScanType.ScanDuplicate)
+            if (ScanMgr.CurrentScanType == ScanType.ScanDuplicate)
             {
                 DFCollection.OnChangedFileObject(eventArgs);
             }

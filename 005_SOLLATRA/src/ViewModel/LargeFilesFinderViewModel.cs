@@ -641,7 +641,7 @@ namespace SOLLATRA.ViewModel
             }
 
             // Display lists are rebuilt from the sets, so the deleted files vanish from every tab.
-            GetScanResults();
+            FillScanResults();
             ProgressInfo = "Total " + DiagnoseUtility.GetSizeDescription(SizeSortedFileSet.sizeScaned, 2) + " Scanned";
         }
 
@@ -757,7 +757,7 @@ namespace SOLLATRA.ViewModel
         /// Reads the sets' sizeScaned, so it reflects final totals only after IsScanOver has been
         /// set true.
         /// </summary>
-        public void GetCategoryList()
+        public void FillCategoryList()
         {
             CategoryList.Clear();
             CategoryItem musicCategory = new CategoryItem(Resources.IDS_CATEGORYBAR_MUSIC,
@@ -796,7 +796,7 @@ namespace SOLLATRA.ViewModel
         /// themselves keep up to KeepAmount, so rows removed by deletion are backfilled from the
         /// kept surplus.
         /// </summary>
-        public void GetScanResults()
+        public void FillScanResults()
         {
             int filterCount = 0;
             //LargeFilesList Tab
@@ -1050,8 +1050,7 @@ namespace SOLLATRA.ViewModel
             // range, reusing DisplayAmount as that 100. The multiplication runs before the integer
             // division, so 1 task with 4 threads gives 100 - 1*100/4 = 75, where 100 - 1/4*100
             // would give 100. If threadNum is 0, percent is 0.
-            int temp = threadNum == 0 ? 0 : (DisplayAmount - targetNumber * DisplayAmount / threadNum);
-            int percent = temp;
+            int percent = threadNum == 0 ? 0 : (DisplayAmount - targetNumber * DisplayAmount / threadNum);
             // ProgressPercent never goes down here and rises by at most 1 per tick. At the 100 ms
             // interval it needs at least 10 seconds to climb from 0 to 100 by this path alone.
             // IsScanOver jumps it straight to 100.
@@ -1199,7 +1198,7 @@ namespace SOLLATRA.ViewModel
 
         /// <summary>
         /// The first read builds the list from the current totals; later reads return it unchanged
-        /// until GetCategoryList is called again.
+        /// until FillCategoryList is called again.
         /// </summary>
         public List<CategoryItem> CategoryList
         {
@@ -1208,7 +1207,7 @@ namespace SOLLATRA.ViewModel
                 if (_categoryList == null)
                 {
                     _categoryList = new List<CategoryItem>();
-                    GetCategoryList();
+                    FillCategoryList();
                 }
                 return _categoryList;
             }
