@@ -1,6 +1,6 @@
 // Stands in for the interop assembly of the maker's junk-file cleaner COM engine (FILECLEANLib,
 // CLSID C38CBBA0-21B3-11D2-A993-006008C1C093), which is not in the tree. Only the members that
-// 005_SOLLATRA's JunkFileViewModel calls or implements, written from those callers. It lets the
+// SOLLATRA's JunkFileViewModel calls or implements, written from those callers. It lets the
 // part compile; the engine itself is created by CLSID and answers through IMXPSink, so on Windows
 // the engine's own interop (with its real IIDs) replaces this file.
 using System;

@@ -1,6 +1,6 @@
 // Stands in for the interop assembly of the maker's browser-cleaner COM engine (ICENGINELib,
 // CLSID 7B743654-EB0D-447F-9C11-4F2E38AF78EE), which is not in the tree. Only the members that
-// 005_SOLLATRA's WebFilesViewModel calls or implements, written from those callers. It lets the
+// SOLLATRA's WebFilesViewModel calls or implements, written from those callers. It lets the
 // part compile; the engine itself is created by CLSID and answers through IMXPSink, so on Windows
 // the engine's own interop (with its real IIDs) replaces this file.
 using System;

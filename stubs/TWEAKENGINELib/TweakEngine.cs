@@ -1,7 +1,7 @@
 // Stand-in for the native TweakEngine COM server (type library TWEAKENGINELib): its TweakManager and
 // Group, and the coclass interfaces of the four tweak kinds. Only the members 023 SystemTweakUI calls
 // (ManagedTweakEngine.cs, TweaksControl.xaml.cs). The manager loads nothing and answers no groups.
-// The ITweak* interfaces themselves stay in 023_SystemTweakUI/src/TWEAKENGINELib/TweakEngine.cs.
+// The ITweak* interfaces themselves stay in SystemTweakUI/src/TWEAKENGINELib/TweakEngine.cs.
 using System.Runtime.InteropServices;
 using System.Runtime.InteropServices.ComTypes;
 
