@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-    // 004 Program accelerator. ManagedPAEngine itself is not built here: its constructor creates the
+    // ProgramAcceleratorUI Program accelerator. ManagedPAEngine itself is not built here: its constructor creates the
     // native COM engine.
     public class AcceleratorTests
     {

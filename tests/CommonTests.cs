@@ -11,7 +11,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// 012 WPFCommon: Config, IniFile, ProductSettingsProvider, StringFormat, AntiVirusInfo. Config reads
+	/// WPFCommon: Config, IniFile, ProductSettingsProvider, StringFormat, AntiVirusInfo. Config reads
 	/// Product.cfg beside WPFCommon.dll once per AppDomain, so each case that needs an install folder runs
 	/// in a fresh AppDomain based on a temp folder holding copies of WPFCommon.dll, this assembly and the
 	/// INI stand-in.

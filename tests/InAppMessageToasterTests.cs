@@ -15,14 +15,14 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// 022 InAppMessage: MessageRetriever fetching a message from a local server, AdMessage as it builds it
-	/// from a server reply, and Global.LoadString (its strings through 012 Config and the INI stand-in).
+	/// InAppMessage: MessageRetriever fetching a message from a local server, AdMessage as it builds it
+	/// from a server reply, and Global.LoadString (its strings through WPFCommon Config and the INI stand-in).
 	/// Mono has no PresentationFramework, yet the ResourceManager reads InAppMessage's assembly attributes,
 	/// ThemeInfo among them; nor PresentationCore, which Url's RoutedCommand and StatusMessage's Color
 	/// fields need loaded. These cases run in an AppDomain of their own where those types (and ThemeInfo's
 	/// enum) are answered by an in-memory assembly; the retrieval runs in a temp folder "app" whose
 	/// Product.cfg points [URL] InAppMessaging at the server.
-	/// 019 WPFToasterEngine: Globals.InvokeFunction (the add-on call behind the toaster's buttons, links,
+	/// WPFToasterEngine: Globals.InvokeFunction (the add-on call behind the toaster's buttons, links,
 	/// dynamic text and enabled callback) and the resource ToasterManager reads before showing a toaster.
 	/// InvokeFunction loads add-ons from WPFToasterEngine.dll's folder, so those cases run in an AppDomain
 	/// based on a temp folder "app" holding WPFToasterEngine.dll, this assembly and an add-on, beside a folder "app2"

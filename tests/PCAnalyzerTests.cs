@@ -66,7 +66,7 @@ namespace PCAnalyzerTests
     }
 
     /// <summary>
-    /// An AppDomain over a copy of the test folder whose Product.cfg (read by 012 Config beside
+    /// An AppDomain over a copy of the test folder whose Product.cfg (read by WPFCommon Config beside
     /// WPFCommon.dll) puts Config.AppDataPath, where the engine opens its database, in a temporary
     /// folder. Test bodies run there by name.
     /// </summary>
@@ -133,7 +133,7 @@ namespace PCAnalyzerTests
         }
 
         /// <summary>
-        /// The empty database ProcessDBDataLayer ships (and 007 copies to AppData), put where the
+        /// The empty database ProcessDBDataLayer ships (and EltaLinClasses copies to AppData), put where the
         /// engine reads it, and a context to seed it through.
         /// </summary>
         static ProcessDatabaseSQLiteModel FreshDatabase()

@@ -6,9 +6,9 @@ using Xunit;
 
 namespace Tests
 {
-    // 024 Registry fixer settings: the protected-keys tree (regkeys.txt beside the program, read and
+    // RegistryFixerSettings Registry fixer settings: the protected-keys tree (regkeys.txt beside the program, read and
     // written through IniFile) and the scan settings store (StorageFile over CPropMgrProxy).
-    // 003's section and item models hold PresentationCore members; their path is checked by reading.
+    // RegistryFixerUI's section and item models hold PresentationCore members; their path is checked by reading.
     public class RegistryFixerTests : IDisposable
     {
         private readonly string _regkeys = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "regkeys.txt");

@@ -8,7 +8,7 @@ namespace SharedDataTests
     public class ProgramDataTests
     {
         // No ASRIOP2.dll here: GSND cannot answer, so the subscription must read as expired the way
-        // 006's expiry check tests it (state known, days left <= 0), never as unknown.
+        // SystemSuite's expiry check tests it (state known, days left <= 0), never as unknown.
         [Fact]
         public void WithoutLicenceModuleSubscriptionReadsExpired()
         {

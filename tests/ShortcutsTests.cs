@@ -11,7 +11,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// 001 Broken shortcut cleaner: scan, stop and remove through its ViewAdapter and data set, on a
+    /// BrokenShortcutCleanerUI Broken shortcut cleaner: scan, stop and remove through its ViewAdapter and data set, on a
     /// temp folder standing in for a drive.
     /// </summary>
     public class ShortcutsTests : IDisposable

@@ -14,7 +14,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// 005 SOLLATRA (disk space saver): the duplicate and large-file engines (ScanManager's worker
+	/// SOLLATRA (disk space saver): the duplicate and large-file engines (ScanManager's worker
 	/// threads over files written here), similar-name grouping, the history and scan-target store,
 	/// file types. Settings and the store are pointed at files under a temp folder; nothing here
 	/// creates the junk or browser COM engines.

@@ -5,7 +5,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// 023 System tweaks: only its resources can run under Mono (its logic types carry
+    /// SystemTweakUI System tweaks: only its resources can run under Mono (its logic types carry
     /// PresentationCore members and its engine needs a native DLL). The pending and applied counts
     /// are shown through these format strings, and check box values are compared with the
     /// Enabled/Disabled texts.

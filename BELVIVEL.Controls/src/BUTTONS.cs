@@ -4,7 +4,7 @@ namespace BELVIVEL.Controls
 {
     /// <summary>
     /// The wizard bar buttons, one bit each. The first fifteen follow the native tool control's
-    /// order (009 ToolHost IDC_MX*). The other names are the parts' own spellings of these bits.
+    /// order (WPFToolHost ToolHost IDC_MX*). The other names are the parts' own spellings of these bits.
     /// </summary>
     [Flags]
     public enum BUTTONS : int

@@ -76,7 +76,7 @@ public partial class CPropMgrProxy
 
 namespace PropMgrProxy
 {
-	// Lets `using PropMgrProxy;` and PropMgrProxy.CPropMgrProxy (021) name the same class.
+	// Lets `using PropMgrProxy;` and PropMgrProxy.CPropMgrProxy (PCAnalyzerUI) name the same class.
 	public class CPropMgrProxy : global::CPropMgrProxy
 	{
 	}

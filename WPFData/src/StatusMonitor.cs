@@ -19,7 +19,7 @@ namespace WPFData
     }
 
     /// <summary>
-    /// P/Invoke wrapper for StatusMonitor.dll (its exports as 011 ProblemManager calls them). When
+    /// P/Invoke wrapper for StatusMonitor.dll (its exports as ProblemsPageWPFUI ProblemManager calls them). When
     /// the library or an export is missing there is no data: calls do nothing, ref values stay
     /// unchanged and the found-problem count is 0.
     /// </summary>

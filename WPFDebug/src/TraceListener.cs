@@ -3,8 +3,8 @@ using System.Diagnostics;
 namespace WPFDebug
 {
     /// <summary>
-    /// Trace listener that hands each message to an attached debugger (007 EltaLinUtilities, and
-    /// 020 UpdaterUI loads it from WPFDebug.dll by name).
+    /// Trace listener that hands each message to an attached debugger (EltaLinClasses EltaLinUtilities, and
+    /// UpdaterUI loads it from WPFDebug.dll by name).
     /// </summary>
     public class TraceListener : System.Diagnostics.TraceListener
     {

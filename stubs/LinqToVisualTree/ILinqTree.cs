@@ -1,5 +1,5 @@
 // Stand-in for the LinqToVisualTree library's ILinqTree<T> interface (not served on NuGet), used
-// by 003 VisualTreeAdapter. Only the members the adapter implements.
+// by RegistryFixerUI VisualTreeAdapter. Only the members the adapter implements.
 using System.Collections.Generic;
 
 namespace LinqToVisualTree

@@ -1,8 +1,8 @@
 // Stand-in for the interop types of the native Program Accelerator COM engine (PAManagerEngine
-// typelib, coclass CLSID D09423A8-0D95-42A0-A910-BC48441DD3E3), used by 004 ManagedPAEngine.
+// typelib, coclass CLSID D09423A8-0D95-42A0-A910-BC48441DD3E3), used by ProgramAcceleratorUI ManagedPAEngine.
 // Compile only: the engine is created by CLSID, so no managed code here runs. The real IIDs are
 // not in the repository; an interop assembly made with tlbimp from the engine's typelib replaces
-// this file before the engine can be used. Only the members 004 calls are declared.
+// this file before the engine can be used. Only the members ProgramAcceleratorUI calls are declared.
 using System.Runtime.InteropServices;
 
 namespace PAManagerEngine

@@ -1,4 +1,4 @@
-// Stands in for the native property manager (CPropertyManager, outside code) that 025's
+// Stands in for the native property manager (CPropertyManager, outside code) that PropMgrProxy's
 // CPropMgrProxy wraps. It really stores the values: per scope (0 user, 1 machine, 2 user-local),
 // file, key and name, in a plain text file under ApplicationData, CommonApplicationData or
 // LocalApplicationData\PropMgr (a rooted file name is used as given). Returns HRESULTs.

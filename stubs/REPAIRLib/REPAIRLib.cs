@@ -1,5 +1,5 @@
 // Stand-in for REPAIRLib, the interop of the native registry repair COM engine (MXRegRepair) used
-// by 003 ProgressPage. Only the members 003 calls. It finds no problems: Start reports the scan
+// by RegistryFixerUI ProgressPage. Only the members RegistryFixerUI calls. It finds no problems: Start reports the scan
 // complete from a worker thread, counts are 0 and the summary is empty. Enum values are
 // placeholders (distinct bits where combined); the engine's typelib holds the real ones, and an
 // interop assembly made from it with tlbimp replaces this file.

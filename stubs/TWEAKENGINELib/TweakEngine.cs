@@ -1,5 +1,5 @@
 // Stand-in for the native TweakEngine COM server (type library TWEAKENGINELib): its TweakManager and
-// Group, and the coclass interfaces of the four tweak kinds. Only the members 023 SystemTweakUI calls
+// Group, and the coclass interfaces of the four tweak kinds. Only the members SystemTweakUI calls
 // (ManagedTweakEngine.cs, TweaksControl.xaml.cs). The manager loads nothing and answers no groups.
 // The ITweak* interfaces themselves stay in SystemTweakUI/src/TWEAKENGINELib/TweakEngine.cs.
 using System.Runtime.InteropServices;

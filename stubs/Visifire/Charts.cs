@@ -1,5 +1,5 @@
 // Stands in for the Visifire WPF charting library (assembly WPFVisifire.Charts), which no package
-// registry serves. It holds only the members 021 PCAnalyzerUI uses and draws nothing.
+// registry serves. It holds only the members PCAnalyzerUI uses and draws nothing.
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;

@@ -1,9 +1,9 @@
 /*
  * Stands in for the Windows kernel32 INI calls (GetPrivateProfileString, WritePrivateProfileString)
  * under Mono on Linux, where they do not exist. .ci/run builds it into libkernel32.so beside the
- * test assemblies. The ...W names take UTF-16 strings (CharSet.Unicode: 012 WinAPI); the plain
+ * test assemblies. The ...W names take UTF-16 strings (CharSet.Unicode: WPFCommon WinAPI); the plain
  * and ...A names take UTF-8 strings, as Mono passes them for declarations without a CharSet
- * (007 ConfigUtilities, 018 ProgressDialog.NativeMethods). Files are kept as UTF-8 text.
+ * (EltaLinClasses ConfigUtilities, WPFDialog ProgressDialog.NativeMethods). Files are kept as UTF-8 text.
  * As kernel32: section and key names match without regard to (ASCII) case; a NULL section lists
  * the section names, a NULL key the key names of the section, each ended by \0 with one more \0
  * at the end; a result longer than the buffer is cut at size-1 (size-2 for lists); a NULL key

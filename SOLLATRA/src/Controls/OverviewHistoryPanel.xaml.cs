@@ -42,7 +42,7 @@ namespace SOLLATRA.Controls
     }
 
     /// <summary>
-    /// Shows a byte count (the saved-space total) as 005 shows sizes, e.g. "15.00 MB".
+    /// Shows a byte count (the saved-space total) as SOLLATRA shows sizes, e.g. "15.00 MB".
     /// </summary>
     class SpaceSavedTextConverter : MarkupExtension, IValueConverter
     {
