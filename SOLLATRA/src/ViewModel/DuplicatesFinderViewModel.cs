@@ -1432,14 +1432,10 @@ namespace SOLLATRA.ViewModel
                 DeleteFilesByShellAPI(lstFiles);
             }
 
+            List<FileObject> deletedFiles = lstFiles.FindAll(file => !System.IO.File.Exists(file.FullPath));
             long spaceSaved = 0;
-            foreach (FileObject file in lstFiles)
+            foreach (FileObject file in deletedFiles)
             {
-                if (System.IO.File.Exists(file.FullPath))
-                {
-                    continue;
-                }
-
                 spaceSaved += file.Size;
 
                 switch (FileExtensionUtility.Utility.GetFileType(file.FullPath))
@@ -1465,13 +1461,8 @@ namespace SOLLATRA.ViewModel
                 }
             }
 
-            foreach (FileObject file in lstFiles)
+            foreach (FileObject file in deletedFiles)
             {
-                if (System.IO.File.Exists(file.FullPath))
-                {
-                    continue;
-                }
-
                 // A delete event is raised for every listed file that is gone so DFCollection drops them.
                 // OnDeleteFileObject acts only during duplicate or similar scans.
                 OnDeleteFileObject(new FileSystemEventArgs(WatcherChangeTypes.Deleted, file.Folder, file.Name));
