@@ -34,6 +34,15 @@ namespace PCAnalyzerEngine.Classes
             }
 
         }
+
+        public static double TotalPhysicalMemory
+        {
+            get
+            {
+                ManagementObject managementObject = m_SearcherCollection.Cast<ManagementObject>().FirstOrDefault();
+                return Convert.ToDouble(managementObject["TotalPhysicalMemory"]);
+            }
+        }
     }
 
     public class DiskIOPerformanceCounters

@@ -23,11 +23,7 @@ namespace PCAnalyzerEngine.Classes
         
         private ProcessPerformanceCounters()
         {
-            ManagementObjectSearcher memSearcher = new ManagementObjectSearcher("root\\CIMV2", "SELECT TotalPhysicalMemory FROM Win32_ComputerSystem");
-            foreach (ManagementObject memInfo in memSearcher.Get())
-            {
-                m_dMemAvailableBytes = Convert.ToDouble(memInfo["TotalPhysicalMemory"]);
-            }
+            m_dMemAvailableBytes = ComputerInformation.TotalPhysicalMemory;
 
             Process[] aProcesses = Process.GetProcesses();
             foreach(Process p in aProcesses)
