@@ -12,20 +12,6 @@ namespace WPFToolHost
 	public partial class ToolHostEx : IDisposable, INotifyPropertyChanged, IToolUI2, IToolUI, IToolUI3
 	{
 		#region Constructors
-        /// <summary>
-        /// Touches no managed objects; the tool is unloaded only through Dispose.
-        /// </summary>
-        ~ToolHostEx()
-        {
-            Dispose(false);
-        }
-
-        private void Dispose(bool bDisposing)
-        {
-            if (bDisposing)
-                UnloadTool(true);
-        }
-
 		public ToolHostEx()
 		{
 			InitializeComponent();
@@ -137,8 +123,7 @@ namespace WPFToolHost
         /// </summary>
         public void Dispose()
         {
-            Dispose(true);
-            GC.SuppressFinalize(this);
+            UnloadTool(true);
         }
 
         #endregion
