@@ -98,10 +98,6 @@ namespace BELVIVEL.Controls
         {
             InitializeComponent();
 
-            // Bindings without an explicit source resolve against the control itself, replacing
-            // any DataContext inherited from the parent.
-            DataContext = this;
-
             // Stops run top to bottom, from StartPoint (0,0) to EndPoint (0,1). Each brush has the
             // same color at 0 and 1 and a lighter band 40% of the way down.
             var gradientBrush = new LinearGradientBrush();

@@ -74,7 +74,8 @@ namespace EltaLin.Classes
             {
                 // Operations run in the order they were queued, and later steps rely on earlier
                 // ones, such as services being installed before they are started. The first
-                // exception ends the loop, so no operation after a failing one runs.
+                // exception ends the loop, so no operation after a failing one runs; the failure
+                // is written to the trace.
                 foreach (EltaLinOperation op in _SetupOperations)
                 {
                     _Debug.WriteLine("EltaLin: Calling Method: " + op.OperationMethod + " with params: " + op.OperationParameters);
@@ -105,9 +106,10 @@ namespace EltaLin.Classes
                         throw new MissingMethodException("Failed to locate method: " + op.OperationMethod);
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
-
+                // Invoke wraps the operation's own exception in a TargetInvocationException.
+                _Debug.WriteLine("EltaLin: Operation " + i + " failed, remaining operations skipped: " + (e.InnerException ?? e).Message);
             }
 
             if (OperationsCompletedEvent != null)
@@ -173,8 +175,8 @@ namespace EltaLin.Classes
                         _AppDataDirectory = Path.Combine(_AppDataDirectory, "PortableData", Environment.MachineName, BELVIVEL.Common.Config.Company, BELVIVEL.Common.Config.Product);
                     }
 
-                    // Update the AppDataPath in the config
-                    ConfigUtilities.WritePrivateProfileString("CONFIG", "AppDataPath", _AppDataDirectory, Path.Combine(_CurrentDirectory, @"Product.cfg"));
+                    // Update the AppDataPath in the config, in the copy when the run was re-rooted
+                    ConfigUtilities.WritePrivateProfileString("CONFIG", "AppDataPath", _AppDataDirectory, Path.Combine(Directory.GetCurrentDirectory(), @"Product.cfg"));
 
                     // The stop steps for the installed services are queued ahead of every other
                     // step in this branch.
@@ -321,8 +323,8 @@ namespace EltaLin.Classes
                         _AppDataDirectory = Path.Combine(_AppDataDirectory, "PortableData", Environment.MachineName, BELVIVEL.Common.Config.Company, BELVIVEL.Common.Config.Product);
                     }
                     
-                    // Update the AppDataPath in the config
-                    ConfigUtilities.WritePrivateProfileString("CONFIG", "AppDataPath", _AppDataDirectory,  Path.Combine(_CurrentDirectory, @"Product.cfg"));
+                    // Update the AppDataPath in the config, in the copy when the run was re-rooted
+                    ConfigUtilities.WritePrivateProfileString("CONFIG", "AppDataPath", _AppDataDirectory,  Path.Combine(Directory.GetCurrentDirectory(), @"Product.cfg"));
                 }
                 else
                 {
@@ -623,11 +625,11 @@ namespace EltaLin.Classes
         {
             if (bInstall) // INSTALLING
             {
-                OSUtilities.LaunchApplication(OSUtilities.SystemX86Folder + @"\MsiExec.exe", "/passive /i " + Directory.GetCurrentDirectory() + @"\SunbeltInstaller.msi", 120000, true);
+                OSUtilities.LaunchApplication(OSUtilities.SystemX86Folder + @"\MsiExec.exe", "/passive /i \"" + Directory.GetCurrentDirectory() + @"\SunbeltInstaller.msi""", 120000, true);
             }
             else // UNINSTALLING
             {
-                OSUtilities.LaunchApplication(OSUtilities.SystemX86Folder + @"\MsiExec.exe", "/passive /x " + Directory.GetCurrentDirectory() + @"\SunbeltInstaller.msi", 120000, true);
+                OSUtilities.LaunchApplication(OSUtilities.SystemX86Folder + @"\MsiExec.exe", "/passive /x \"" + Directory.GetCurrentDirectory() + @"\SunbeltInstaller.msi""", 120000, true);
             }
         }
 
@@ -794,16 +796,16 @@ namespace EltaLin.Classes
         {
             // The /s switch keeps regsvr32 from showing dialogs. Each call waits up to 30000 ms.
             if (bRegister)
-                OSUtilities.LaunchApplication(OSUtilities.SystemX86Folder + @"\regsvr32.exe", @"/s " + sFilePath, 30000, false);      // register
+                OSUtilities.LaunchApplication(OSUtilities.SystemX86Folder + @"\regsvr32.exe", @"/s """ + sFilePath + "\"", 30000, false);      // register
             else
-                OSUtilities.LaunchApplication(OSUtilities.SystemX86Folder + @"\regsvr32.exe", @"/s /u " + sFilePath, 30000, false);   // un-register
+                OSUtilities.LaunchApplication(OSUtilities.SystemX86Folder + @"\regsvr32.exe", @"/s /u """ + sFilePath + "\"", 30000, false);   // un-register
         }
         private void MsiExecFile(string sFilePath, bool bRegister)
         {
             if (bRegister)
-                OSUtilities.LaunchApplication(OSUtilities.SystemX86Folder + @"\MsiExec.exe", @"/y " + sFilePath, 30000, false);        // register COM / dll ops
+                OSUtilities.LaunchApplication(OSUtilities.SystemX86Folder + @"\MsiExec.exe", @"/y """ + sFilePath + "\"", 30000, false);        // register COM / dll ops
             else
-                OSUtilities.LaunchApplication(OSUtilities.SystemX86Folder + @"\MsiExec.exe", @"/z " + sFilePath, 30000, false);       // Un-register
+                OSUtilities.LaunchApplication(OSUtilities.SystemX86Folder + @"\MsiExec.exe", @"/z """ + sFilePath + "\"", 30000, false);       // Un-register
         }
 
         /// <summary>

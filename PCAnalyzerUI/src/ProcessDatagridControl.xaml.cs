@@ -220,7 +220,8 @@ namespace PCAnalyzerUI {
 			// .Value throws InvalidOperationException when a count is null. In an unchecked
 			// context the casts keep only the low 32 bits, and the sum can wrap.
 			sr.dwDiskIOValue = (UInt32)p.ReadOperationCount.Value + (UInt32)p.WriteOperationCount.Value;
-			sr.dwMemoryValue = Convert.ToUInt32(p.WorkingSetSize);
+			// A working set above uint.MaxValue is stored as uint.MaxValue, the DWORD's largest.
+			sr.dwMemoryValue = (uint)Math.Min(p.WorkingSetSize.GetValueOrDefault(), uint.MaxValue);
 
 			sr.dwPid = Convert.ToUInt32(p.ProcessId);
 			// The command line is split on every space and the first token is taken as the path. A
@@ -921,7 +922,7 @@ namespace PCAnalyzerUI {
 											// Kernel plus user time: 30000000 + 20000000 gives 50.
 											si.CPUValue = Convert.ToUInt32((mp.KernelModeTime + mp.UserModeTime) / 1000000);
 											si.DiskIOValue = (UInt32)mp.ReadOperationCount + (UInt32)mp.WriteOperationCount;
-											si.MemoryValue = Convert.ToUInt32(mp.WorkingSetSize);
+											si.MemoryValue = Math.Min(mp.WorkingSetSize.GetValueOrDefault(), uint.MaxValue);
 
 											si.NotifyPropertyChanged("FormattedValue");
 											si.NotifyPropertyChanged("DisplayValue");

@@ -171,6 +171,8 @@ namespace PCAnalyzerUI
                         Bitmap appAsBitmap = appIcon.ToBitmap();
 
                         appAsBitmap.Save(imageStream, ImageFormat.Png);
+                        appAsBitmap.Dispose();
+                        appIcon.Dispose();
                         imageStream.Position = 0;
 
                         return (BitmapFrame.Create(imageStream));

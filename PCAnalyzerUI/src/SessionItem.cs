@@ -394,10 +394,11 @@ namespace PCAnalyzerUI
                             string sUnitType = "Bps";
                             // The read and write rates are added, then divided by 1024 at each
                             // step while the result stays above 1. For example, 3,000,000 becomes
-                            // 2929.69 KBps and then 2.86 MBps.
+                            // 2929.69 KBps and then 2.86 MBps, and 500 stays 500.00 Bps.
                             double dTemp = m_ReadBytesPerSec + m_WriteBytesPerSec;
                             if (dTemp > 1)
                             {
+                                dIOValue = dTemp;
                                 //Convert to KBytes
                                 dTemp = dTemp / 1024;
                                 if (dTemp > 1)
@@ -599,6 +600,9 @@ namespace PCAnalyzerUI
                             MemoryStream strmBmp = new MemoryStream();
                             System.Drawing.Bitmap bmp = sysIcon.ToBitmap();
                             bmp.Save(strmBmp, System.Drawing.Imaging.ImageFormat.Png);
+                            bmp.Dispose();
+                            // The HICON returned by SHGetFileInfo belongs to the caller.
+                            BELVIVEL.Common.WinAPI.DestroyIcon(shinfo.hIcon);
                             strmBmp.Position = 0;
                             m_ProcessIcon = BitmapFrame.Create(strmBmp);
                             return m_ProcessIcon;

@@ -11,16 +11,16 @@ namespace WPFDialog
     public partial class ProgressDialog : Window, INotifyPropertyChanged
     {
         /// <summary>
-        /// HMODULE is declared as int here, and GetProcAddress and FreeLibrary take that same int.
+        /// HMODULE is pointer-sized, so it is an IntPtr in all three.
         /// </summary>
         [DllImport("kernel32", EntryPoint = "LoadLibrary")]
-        extern static int LoadLibrary([MarshalAs(UnmanagedType.LPStr)] string lpLibFileName);
+        extern static IntPtr LoadLibrary([MarshalAs(UnmanagedType.LPStr)] string lpLibFileName);
 
         [DllImport("kernel32", EntryPoint = "GetProcAddress")]
-        extern static IntPtr GetProcAddress(int hModule, [MarshalAs(UnmanagedType.LPStr)] string lpProcName);
+        extern static IntPtr GetProcAddress(IntPtr hModule, [MarshalAs(UnmanagedType.LPStr)] string lpProcName);
 
         [DllImport("kernel32", EntryPoint = "FreeLibrary")]
-        extern static bool FreeLibrary(int hModule);
+        extern static bool FreeLibrary(IntPtr hModule);
 
         /// <summary>
         /// nCmdShow takes the SW_ constants declared in ProgressDialog.cs.

@@ -298,8 +298,9 @@ namespace PCAnalyzerUI.Controls
             // In the default unchecked context, this sum wraps past uint.MaxValue instead of
             // throwing.
             r.dwDiskIOValue = (uint)p.ReadOperationCount + (uint)p.WriteOperationCount;
-            // Convert.ToUInt32 throws OverflowException for a working set above uint.MaxValue.
-            r.dwMemoryValue = Convert.ToUInt32(p.WorkingSetSize);
+            // The record holds a DWORD, so a working set above uint.MaxValue is stored as
+            // uint.MaxValue.
+            r.dwMemoryValue = (uint)Math.Min(p.WorkingSetSize.GetValueOrDefault(), uint.MaxValue);
             r.dwPid = Convert.ToUInt32(p.ProcessId);
             r.strPath = p.ExecutablePath;
             // CommandLine must be non-null, since Split is called on it directly.
@@ -553,7 +554,7 @@ namespace PCAnalyzerUI.Controls
                                     i.PercentCPUUsage = newCPUUsage;
                                     i.NotifyPropertyChanged("DisplayValue");
                                 }
-                                if (m_SelectedItem.Pid == i.Pid)
+                                if (m_SelectedItem != null && m_SelectedItem.Pid == i.Pid)
                                 {
                                     m_SelectedItem.PercentCPUUsage = i.PercentCPUUsage;
                                 }
@@ -561,7 +562,7 @@ namespace PCAnalyzerUI.Controls
                             else if (m_SortType == SORT_VALUE_TYPE.SVT_MEMORY)
                             {
                                 i.MemoryValue = ProcessPerformanceCounters.Instance().PercentMemUsage((int)i.Pid);
-                                if (m_SelectedItem.Pid == i.Pid)
+                                if (m_SelectedItem != null && m_SelectedItem.Pid == i.Pid)
                                 {
                                     m_SelectedItem.MemoryValue = i.MemoryValue;
                                 }
@@ -570,7 +571,7 @@ namespace PCAnalyzerUI.Controls
                             {
                                 i.ReadBytesPerSec = ProcessPerformanceCounters.Instance().PercentIOReadUsage((int)i.Pid);
                                 i.WriteBytesPerSec = ProcessPerformanceCounters.Instance().PercentIOWriteUsage((int)i.Pid);
-                                if (m_SelectedItem.Pid == i.Pid)
+                                if (m_SelectedItem != null && m_SelectedItem.Pid == i.Pid)
                                 {
                                     m_SelectedItem.ReadBytesPerSec = i.ReadBytesPerSec;
                                     m_SelectedItem.WriteBytesPerSec = i.WriteBytesPerSec;
@@ -579,81 +580,84 @@ namespace PCAnalyzerUI.Controls
                             
                         }
 
-                        // Update graph
-                        Process.GetProcessById((int)m_SelectedItem.Pid);
-                        // The GetProcessById call just above throws ArgumentException once the
-                        // selected process is gone. That skips the chart and pop-out updates for
-                        // this pass and flags the selected item as exited in the catch.
-                        if (m_SortType == SORT_VALUE_TYPE.SVT_CPU)
+                        // Update graph; there is nothing to chart until a row has been selected.
+                        if (m_SelectedItem != null)
                         {
-                            myDispatch = delegate()
+                            Process.GetProcessById((int)m_SelectedItem.Pid);
+                            // The GetProcessById call just above throws ArgumentException once the
+                            // selected process is gone. That skips the chart and pop-out updates for
+                            // this pass and flags the selected item as exited in the catch.
+                            if (m_SortType == SORT_VALUE_TYPE.SVT_CPU)
                             {
-                                ChartUsage.AddCPUDataPoint(m_SelectedItem.PercentCPUUsage);
-                                ChartUsage.NotifyPropertyChanged("ChartDataSourceA");
-                            };
-                            Dispatch(myDispatch);
-                        }
-                        else if (m_SortType == SORT_VALUE_TYPE.SVT_MEMORY)
-                        {
-                            myDispatch = delegate()
-                            {
-                                ChartUsage.AddMemoryDataPoint(m_SelectedItem.MemoryValue);
-                            };
-                            Dispatch(myDispatch);
-                        }
-                        else
-                        {
-                            myDispatch = delegate()
-                            {
-                                string sRead = "";
-                                string sWrite = "";
-                                ChartUsage.AddIOReadDataPoint(Globals.RoundBytesPerSec(m_SelectedItem.ReadBytesPerSec, ref sRead), sRead);
-                                ChartUsage.AddIOWriteDataPoint(Globals.RoundBytesPerSec(m_SelectedItem.WriteBytesPerSec, ref sWrite), sWrite);
-
-                                ChartHeader.Text = string.Format(Globals.GetString("IDS_DISKIO_BYTES_SEC"), sRead, sWrite);
-                            };
-
-                            Dispatch(myDispatch);
-                        }
-
-                        // The pop-out is a UI object, so it is updated inside the dispatched
-                        // delegate. m_PopoutChart is tested there, on the UI thread, where the
-                        // double-click handler sets it back to null after the dialog closes.
-                        myDispatch = delegate()
-                        {
-                            if (m_PopoutChart != null)
-                            {
-                                Visifire.Charts.DataPoint dp = new Visifire.Charts.DataPoint();
-
-                                if (m_SortType == SORT_VALUE_TYPE.SVT_CPU)
+                                myDispatch = delegate()
                                 {
-                                    dp.YValue = Math.Round(m_SelectedItem.PercentCPUUsage, 2);
-                                    m_PopoutChart.AddDataPoint(dp, null);
-                                    m_PopoutChart.ChartMain.AddCPUDataPoint(dp.YValue);
-                                }
-                                else if (m_SortType == SORT_VALUE_TYPE.SVT_MEMORY)
-                                {
-                                    dp.YValue = m_SelectedItem.MemoryValue;
-                                    m_PopoutChart.AddDataPoint(dp, null);
-                                    m_PopoutChart.ChartMain.AddMemoryDataPoint(dp.YValue);
-                                }
-                                else
-                                {
-                                    dp.YValue = m_SelectedItem.ReadBytesPerSec;
-
-                                    Visifire.Charts.DataPoint dp2 = new Visifire.Charts.DataPoint();
-                                    dp2.YValue = m_SelectedItem.WriteBytesPerSec;
-
-                                    m_PopoutChart.AddDataPoint(dp, dp2);
-
-                                    string units = "";
-                                    m_PopoutChart.ChartMain.AddIOReadDataPoint(Globals.RoundBytesPerSec(m_SelectedItem.ReadBytesPerSec, ref units), units);
-                                    m_PopoutChart.ChartMain.AddIOWriteDataPoint(Globals.RoundBytesPerSec(m_SelectedItem.WriteBytesPerSec, ref units), units);
-                                }
+                                    ChartUsage.AddCPUDataPoint(m_SelectedItem.PercentCPUUsage);
+                                    ChartUsage.NotifyPropertyChanged("ChartDataSourceA");
+                                };
+                                Dispatch(myDispatch);
                             }
-                        };
+                            else if (m_SortType == SORT_VALUE_TYPE.SVT_MEMORY)
+                            {
+                                myDispatch = delegate()
+                                {
+                                    ChartUsage.AddMemoryDataPoint(m_SelectedItem.MemoryValue);
+                                };
+                                Dispatch(myDispatch);
+                            }
+                            else
+                            {
+                                myDispatch = delegate()
+                                {
+                                    string sRead = "";
+                                    string sWrite = "";
+                                    ChartUsage.AddIOReadDataPoint(Globals.RoundBytesPerSec(m_SelectedItem.ReadBytesPerSec, ref sRead), sRead);
+                                    ChartUsage.AddIOWriteDataPoint(Globals.RoundBytesPerSec(m_SelectedItem.WriteBytesPerSec, ref sWrite), sWrite);
 
-                        Dispatch(myDispatch);
+                                    ChartHeader.Text = string.Format(Globals.GetString("IDS_DISKIO_BYTES_SEC"), sRead, sWrite);
+                                };
+
+                                Dispatch(myDispatch);
+                            }
+
+                            // The pop-out is a UI object, so it is updated inside the dispatched
+                            // delegate. m_PopoutChart is tested there, on the UI thread, where the
+                            // double-click handler sets it back to null after the dialog closes.
+                            myDispatch = delegate()
+                            {
+                                if (m_PopoutChart != null)
+                                {
+                                    Visifire.Charts.DataPoint dp = new Visifire.Charts.DataPoint();
+
+                                    if (m_SortType == SORT_VALUE_TYPE.SVT_CPU)
+                                    {
+                                        dp.YValue = Math.Round(m_SelectedItem.PercentCPUUsage, 2);
+                                        m_PopoutChart.AddDataPoint(dp, null);
+                                        m_PopoutChart.ChartMain.AddCPUDataPoint(dp.YValue);
+                                    }
+                                    else if (m_SortType == SORT_VALUE_TYPE.SVT_MEMORY)
+                                    {
+                                        dp.YValue = m_SelectedItem.MemoryValue;
+                                        m_PopoutChart.AddDataPoint(dp, null);
+                                        m_PopoutChart.ChartMain.AddMemoryDataPoint(dp.YValue);
+                                    }
+                                    else
+                                    {
+                                        dp.YValue = m_SelectedItem.ReadBytesPerSec;
+
+                                        Visifire.Charts.DataPoint dp2 = new Visifire.Charts.DataPoint();
+                                        dp2.YValue = m_SelectedItem.WriteBytesPerSec;
+
+                                        m_PopoutChart.AddDataPoint(dp, dp2);
+
+                                        string units = "";
+                                        m_PopoutChart.ChartMain.AddIOReadDataPoint(Globals.RoundBytesPerSec(m_SelectedItem.ReadBytesPerSec, ref units), units);
+                                        m_PopoutChart.ChartMain.AddIOWriteDataPoint(Globals.RoundBytesPerSec(m_SelectedItem.WriteBytesPerSec, ref units), units);
+                                    }
+                                }
+                            };
+
+                            Dispatch(myDispatch);
+                        }
 
                     }
                     catch (ArgumentException)
@@ -825,7 +829,9 @@ namespace PCAnalyzerUI.Controls
                             }
                             else if (ChartUsage.ChartMode == ChartDisplayMode.MEM)
                             {
-                                ChartUsage.AddMemoryDataPoint(ProcessPerformanceCounters.Instance().PercentMemUsage((int)process.ProcessId.Value));
+                                // The record's working set as a percent of physical memory, as
+                                // PercentMemUsage gives it for the live value.
+                                ChartUsage.AddMemoryDataPoint(Convert.ToDouble(process.WorkingSetSize) * 100 / ComputerInformation.TotalPhysicalMemory);
                             }
                         }
 
@@ -838,8 +844,8 @@ namespace PCAnalyzerUI.Controls
 
         /// <summary>
         /// Each click raises the priority by one class, from Idle up to RealTime. At RealTime a
-        /// message is shown instead. Only ArgumentException, raised when the pid no longer exists,
-        /// is swallowed.
+        /// message is shown instead. ArgumentException, raised when the pid no longer exists, and
+        /// Win32Exception, raised when the process denies access, are swallowed.
         /// </summary>
         private void PriorityIncreaseBtn_Click(object sender, RoutedEventArgs e)
         {
@@ -879,13 +885,16 @@ namespace PCAnalyzerUI.Controls
                 catch (ArgumentException)
                 {
                 }
+                catch (Win32Exception)
+                {
+                }
             }
         }
 
         /// <summary>
         /// Each click lowers the priority by one class, from RealTime down to Idle. At Idle a
-        /// message is shown instead. Only ArgumentException, raised when the pid no longer exists,
-        /// is swallowed.
+        /// message is shown instead. ArgumentException, raised when the pid no longer exists, and
+        /// Win32Exception, raised when the process denies access, are swallowed.
         /// </summary>
         private void PriorityDecreaseBtn_Click(object sender, RoutedEventArgs e)
         {
@@ -922,6 +931,9 @@ namespace PCAnalyzerUI.Controls
                     NotifyPropertyChanged("ProcessPriority");
                 }
                 catch (ArgumentException)
+                {
+                }
+                catch (Win32Exception)
                 {
                 }
             }
