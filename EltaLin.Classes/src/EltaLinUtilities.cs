@@ -108,8 +108,9 @@ namespace EltaLin.Classes
             }
             catch (Exception e)
             {
-                // Invoke wraps the operation's own exception in a TargetInvocationException.
-                _Debug.WriteLine("EltaLin: Operation " + i + " failed, remaining operations skipped: " + (e.InnerException ?? e).Message);
+                // The "Calling Method" line just above names the failing step. Invoke wraps the
+                // step's own exception in a TargetInvocationException.
+                _Debug.WriteLine("EltaLin: Operation failed, remaining operations skipped: " + (e.InnerException ?? e).Message);
             }
 
             if (OperationsCompletedEvent != null)
